@@ -1,0 +1,8 @@
+namespace LanlaRo
+{
+    public enum BrabetroEdition
+    {
+        Basic,
+        Plus
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanlaRo
+{
+    public enum ElapsedTimeStyle
+    {
+        Hide,
+        Thick,
+        Thin
+    }
+}

@@ -1,0 +1,20 @@
+namespace LanlaRo.Mapping
+{
+    public enum TimelineElementSection
+    {
+        MilestoneDate,
+        MilestoneTitle,
+        MilestoneConnector,
+        MilestoneShape,
+        TaskTitle,
+        TaskDateLeft,
+        TaskDateRight,
+        TaskConnectorHorizontal,
+        TaskConnectorVerticalLeft,
+        TaskConnectorVerticalRight,
+        TaskDuration,
+        TaskShape,
+        TaskPercentageOutside,
+        TaskPercentageInside
+    }
+}

@@ -1,0 +1,11 @@
+namespace LanlaRo
+{
+    public enum MilestoneShapeSelection
+    {
+        None,
+        Title,
+        Date,
+        Marker,
+        Connector
+    }
+}

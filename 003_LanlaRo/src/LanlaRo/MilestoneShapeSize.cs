@@ -1,0 +1,9 @@
+namespace LanlaRo
+{
+    public enum MilestoneShapeSize
+    {
+        Small,
+        Regular,
+        Large
+    }
+}

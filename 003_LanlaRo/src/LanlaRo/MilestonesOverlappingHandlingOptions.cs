@@ -1,0 +1,10 @@
+namespace LanlaRo
+{
+    public enum MilestonesOverlappingHandlingOptions
+    {
+        Check,
+		Rearrange,
+		Finish,
+		DoNotRearrange
+	}
+}

@@ -1,0 +1,12 @@
+namespace LanlaRo
+{
+    public enum ScaleInterval
+    {
+        Days,
+        Weeks,
+        Months,
+        Quarters,
+        Years,
+        IsoWeeks
+    }
+}

@@ -1,0 +1,10 @@
+namespace LanlaRo
+{
+	public enum ShapeBorderLineThickness
+	{
+		NoLine,
+		OnePointAndHalf,
+		TwoPointsAndQuarter,
+		ThreePoints
+	}
+}

@@ -1,0 +1,9 @@
+namespace LanlaRo
+{
+    public enum TaskConnectorThickness
+    {
+        Thin,
+        Thick,
+        Invisible
+    }
+}

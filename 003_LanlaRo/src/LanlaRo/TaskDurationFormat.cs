@@ -1,0 +1,13 @@
+namespace LanlaRo
+{
+    public enum TaskDurationFormat
+    {
+        days,
+        weeks,
+        months,
+        quarters,
+        years,
+        wks,
+        mons
+    }
+}

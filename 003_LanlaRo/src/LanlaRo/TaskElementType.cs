@@ -1,0 +1,10 @@
+namespace LanlaRo
+{
+	public enum TaskElementType
+	{
+		Title,
+		Date,
+		Duration,
+		PercentageCompleted,
+	}
+}

@@ -1,0 +1,13 @@
+namespace LanlaRo
+{
+	public enum TaskElementTypeExtended
+	{
+		Title,
+		LeftDate,
+		RightDate,
+		Duration,
+		Shape,
+		OutsidePercentageCompleted,
+		InsidePercentageCompleted
+	}
+}

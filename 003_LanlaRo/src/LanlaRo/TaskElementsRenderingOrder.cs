@@ -1,0 +1,11 @@
+namespace LanlaRo
+{
+	public enum TaskElementsRenderingOrder
+	{
+		Above,
+		Below,
+		Center,
+		Left,
+		Right
+	}
+}

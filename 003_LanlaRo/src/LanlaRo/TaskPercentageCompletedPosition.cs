@@ -1,0 +1,12 @@
+namespace LanlaRo
+{
+	public enum TaskPercentageCompletedPosition
+	{
+		Hide,
+		Inside,
+		Left,
+		Right,
+		Above,
+		Below
+	}
+}

@@ -1,0 +1,15 @@
+namespace LanlaRo
+{
+	public enum TaskShape
+	{
+		Rectangle,
+		RoundedRectangle,
+		Ellipse,
+		Pentagon,
+		Chevron,
+		RightArrow,
+		DoubleArrow,
+		SnipDiagonalCornerRectangle,
+		RoundDiagonalCornerRectangle
+	}
+}

@@ -1,0 +1,9 @@
+namespace LanlaRo
+{
+	public enum TaskShapeThickness
+	{
+		Thin,
+		Regular,
+		Thick
+	}
+}

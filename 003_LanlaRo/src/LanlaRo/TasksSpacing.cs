@@ -1,0 +1,9 @@
+namespace LanlaRo
+{
+	public enum TasksSpacing
+	{
+		Narrow,
+		Medium, 
+		Wide
+	}
+}

@@ -1,0 +1,9 @@
+namespace LanlaRo
+{
+	public enum TodayMarkerPosition
+	{
+		Hide,
+		Above,
+		Below
+	}
+}

@@ -1,0 +1,10 @@
+namespace MelneRia.Controller
+{
+    public enum TimelineUpgradeType
+    {
+        None,
+        TagsBasedTimelineToDom,
+        DomBasedTimelineToNewerDom,
+        NewerDomVersionDetected
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelneRia.Multithreading
+{
+    internal enum ExecutionType
+    {
+        Post,
+        Send
+    }
+}
