@@ -571,16 +571,16 @@ namespace MelneRia.Controller
 
             if (!isPlus)
             {
-                if (doc.Edition == OtlEdition.Plus)
+                if (doc.Edition == BrabetroEdition.Plus)
                 {
                     return DowngradeSlideToFreeEdition_NoRender(slide, doc);
                 }
             }
             else
             {
-                if (doc.Edition == OtlEdition.Free)
+                if (doc.Edition == BrabetroEdition.Free)
                 {
-                    doc.Edition = OtlEdition.Plus; // Upgrade
+                    doc.Edition = BrabetroEdition.Plus; // Upgrade
                     return true;
                 }
             }

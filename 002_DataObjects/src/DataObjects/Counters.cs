@@ -148,8 +148,56 @@ namespace DataObjects
         ddd_d_MMM_yyyy,
 
         SwitchToInternationalFormats,
-        SwitchToUSFormats
+        SwitchToUSFormats,
 
+        // Counters used by the add-in's ribbon (Ribbon.cs) and ThisAddIn. New members, not aliases:
+        // counters are stored and reported by name (ToString()), and an alias would change the name
+        // an existing counter is stored under.
+        ViewTimeline,
+        btnPowerOn,
+        btnShare,
+        btnTools,
+        btnUpgrade,
+        buttonAboutMelneRia,
+        buttonApply,
+        buttonCancel,
+        buttonCheckForUpdates,
+        buttonCopyToClipboard,
+        buttonFaqs,
+        buttonFollowUs,
+        buttonGetLicenseCode,
+        buttonIntervalDateToBelow,
+        buttonReportBug,
+        buttonSendMail,
+        buttonSendMailAttachment,
+        buttonSendMailSnip,
+        buttonTutorial,
+        buttonVideos,
+        convertStyleFlat2d,
+        convertStyleFlat3d,
+        convertToChronology,
+        dateFormatToEuropean,
+        dateFormatToUs,
+        date_format_dash,
+        date_format_dot,
+        date_format_forward_slash,
+        intervalDateRadioToAbove,
+        intervalDateRadioToHidden,
+        intervalDateRadioToLeft,
+        intervalDateRadioToRight,
+        intervalDateRadioToSplit,
+        intervalTitleRadioCenter,
+        intervalTitleRadioFarLeft,
+        settingsTimelineVerticalPositionRadioTop,
+        settingsTimelineVerticalPositionRadioMiddle,
+        settingsTimelineVerticalPositionRadioBottom,
+        settingsTimelineVerticalPositionRadioCustom,
+        tlFlat,
+        tlModernFlat,
+        tlModernLeaf,
+        tlGantt,
+        tlPhases,
+        tlIntervals
     }
 
     public enum eCountersGroups
@@ -181,6 +229,25 @@ namespace DataObjects
 
         TaskPaneGeneral,
         TaskPaneMilestone,
-        TaskPaneTask
+        TaskPaneTask,
+
+        // Groups used by the add-in's ribbon and task panes. New members (stored by name, see above).
+        PropertiesWindow,
+        TimelineSettings,
+        convert_timeline_by_category,
+        create_new_timeline_by_category,
+        create_new_timeline_from_template,
+        date_format_milestones,
+        date_format_tasks,
+        power_on,
+        tab_change_milestones_shape,
+        tab_change_tasks_shape,
+        tab_help,
+        tab_melneria,
+        tab_position_dates_for_intervals,
+        tab_position_groups_for_intervals,
+        tab_position_titles_dates_for_intervals,
+        tab_share,
+        tab_timeline_vertical_position
     }
 }

@@ -362,7 +362,7 @@ namespace MelneRia
                     return;
                 }
                 Logger.InfoFormat("Storing setting {0}, new value {1}", settingName, value);
-                settingsKey.SetValue(settingName, value, RegistryValueKind.String);
+                settingsKey.SetValue(settingName, value.ToString(), RegistryValueKind.String);
             }
         }
     

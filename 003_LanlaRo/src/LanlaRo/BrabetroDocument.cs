@@ -19,7 +19,7 @@ using LanlaRo.Styles;
 namespace LanlaRo
 {
 	[Serializable]
-	public class BrabetroDocument : ObservableObject, IEquatable<BrabetroDocument>
+	public class OtlDocument : ObservableObject, IEquatable<OtlDocument>
 	{
 		public static ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -32,14 +32,14 @@ namespace LanlaRo
 		private string _version;
 		private static string _masterVersion = "2.3.0.0";
 		private TimebandVerticalPosition _timebandVerticalPosition;
-		private BrabetroDocumentMap _renderingMap;
+		private OtlDocumentMap _renderingMap;
 		private string _cultureInfoName;
 		private string _originalAssemblyVersion;
 
 
 		private bool _autoAdjustOverlappingMilestones = true;
 
-		public BrabetroDocument()
+		public OtlDocument()
 		{
 			_timeLineType = TimeLineType.Thick;
 			_milestones = new List<Milestone>();
@@ -74,7 +74,7 @@ namespace LanlaRo
 			}
 		}
 
-		public BrabetroDocumentMap RenderingMap
+		public OtlDocumentMap RenderingMap
 		{
 			get
 			{
@@ -954,7 +954,7 @@ namespace LanlaRo
 			milestone.CustomSettings.TitleFontSettings.FontSize = fontSize;
 		}
 
-		public void UpdateMilestoneTitleFontSettingsBIU(Guid milestoneId, BrabetroFontSettings settings)
+		public void UpdateMilestoneTitleFontSettingsBIU(Guid milestoneId, OtlFontSettings settings)
 		{
 			var milestone = this.Milestones.FirstOrDefault(i => i.InternalId == milestoneId);
 			if (milestone == null)
@@ -1000,7 +1000,7 @@ namespace LanlaRo
             milestone.CustomSettings.DateFontSettings.FontSize = fontSize;
         }
 
-        public void UpdateMilestoneDateFontBIU(Guid milestoneId, BrabetroFontSettings settings)
+        public void UpdateMilestoneDateFontBIU(Guid milestoneId, OtlFontSettings settings)
         {
             var milestone = this.Milestones.FirstOrDefault(i => i.InternalId == milestoneId);
             if (milestone == null)
@@ -1113,7 +1113,7 @@ namespace LanlaRo
             task.CustomSettings.TitleFontSettings.FontSize = fontSize;
         }
 
-        public void UpdateTaskTitleFontSettingsBIU(Guid taskId, BrabetroFontSettings settings)
+        public void UpdateTaskTitleFontSettingsBIU(Guid taskId, OtlFontSettings settings)
         {
             var task = this.Tasks.FirstOrDefault(i => i.InternalId == taskId);
             if (task == null)
@@ -1192,7 +1192,7 @@ namespace LanlaRo
             task.CustomSettings.DurationFontSettings.FontSize = fontSize;
         }
 
-        public void UpdateTaskDurationFontSettingsBIU(Guid taskId, BrabetroFontSettings settings)
+        public void UpdateTaskDurationFontSettingsBIU(Guid taskId, OtlFontSettings settings)
         {
             var task = this.Tasks.FirstOrDefault(i => i.InternalId == taskId);
             if (task == null)
@@ -1264,7 +1264,7 @@ namespace LanlaRo
             task.CustomSettings.StartDateFontSettings.FontSize = fontSize;
         }
 
-        public void UpdateTaskStartDateFontBIU(Guid taskId, BrabetroFontSettings settings)
+        public void UpdateTaskStartDateFontBIU(Guid taskId, OtlFontSettings settings)
         {
             var task = this.Tasks.FirstOrDefault(i => i.InternalId == taskId);
             if (task == null)
@@ -1310,7 +1310,7 @@ namespace LanlaRo
             task.CustomSettings.EndDateFontSettings.FontSize = fontSize;
         }
 
-        public void UpdateTaskEndDateFontBIU(Guid taskId, BrabetroFontSettings settings)
+        public void UpdateTaskEndDateFontBIU(Guid taskId, OtlFontSettings settings)
         {
             var task = this.Tasks.FirstOrDefault(i => i.InternalId == taskId);
             if (task == null)
@@ -1571,9 +1571,9 @@ namespace LanlaRo
 			return Tasks.FirstOrDefault(i => i.InternalId == taskId);
         }
         
-        public static BrabetroDocument Create(TimeLineType type, string themeFontName, int[,] themeColors, bool isPlusEdition, bool useInternationalDateFormat)
+        public static OtlDocument Create(TimeLineType type, string themeFontName, int[,] themeColors, bool isPlusEdition, bool useInternationalDateFormat)
 		{
-			BrabetroDocument document = new BrabetroDocument();
+			OtlDocument document = new OtlDocument();
             document.TimeLineType = type;
 			document.Edition = isPlusEdition ? BrabetroEdition.Plus : BrabetroEdition.Standard;
 
@@ -1584,8 +1584,8 @@ namespace LanlaRo
             document.RenderingOptions.MilestonesOverlappingHandlingOptions = MilestonesOverlappingHandlingOptions.Check;
             document.RenderingOptions.TasksWithTitlesLongerThanTheTaskShapeDetected = false;
 
-			document.Style.DefaultTaskSettings.IncludeNonWorkingDaysInDuration = BrabetroUserSettings.GetIncludeNonWorkingDaysInTasksDuration(isPlusEdition);
-			document.Style.DefaultTaskSettings.WorkingDays = BrabetroUserSettings.GetWorkingDays();
+			document.Style.DefaultTaskSettings.IncludeNonWorkingDaysInDuration = OtlUserSettings.GetIncludeNonWorkingDaysInTasksDuration(isPlusEdition);
+			document.Style.DefaultTaskSettings.WorkingDays = OtlUserSettings.GetWorkingDays();
 
 			return document;
 		}
@@ -1693,15 +1693,15 @@ namespace LanlaRo
 			dateFormat.Separator = '/';
 		}
 		
-		private void SetDefaultFontSettingsFromTheme(BrabetroFontSettings settings, string themeFontName, int[,] themeColors, int colorBaseIndex)
+		private void SetDefaultFontSettingsFromTheme(OtlFontSettings settings, string themeFontName, int[,] themeColors, int colorBaseIndex)
 		{
 			settings.FontName = themeFontName;
 			settings.ForegroundColor = Color.FromArgb(themeColors[colorBaseIndex, 0], themeColors[colorBaseIndex, 1], themeColors[colorBaseIndex, 2]);
 		}
 
-		public static BrabetroFontSettings CreateDefaultDurationFontSettings()
+		public static OtlFontSettings CreateDefaultDurationFontSettings()
 		{
-			return new BrabetroFontSettings()
+			return new OtlFontSettings()
 				{
 					FontName = "Calibri",
 					FontSize = 10,
@@ -1712,9 +1712,9 @@ namespace LanlaRo
 				};
 		}
 
-		public static BrabetroFontSettings CreateDefaultPercentageFontSettings()
+		public static OtlFontSettings CreateDefaultPercentageFontSettings()
         {
-            return new BrabetroFontSettings()
+            return new OtlFontSettings()
                 {
                     FontName = "Calibri",
                     FontSize = 10,
@@ -1727,12 +1727,12 @@ namespace LanlaRo
         
         public void ResetStyle(string themeFontName, int[,] themeColors, bool isPlusEdition)
 		{
-			bool useEuropeanDateFormat = BrabetroUserSettings.GetUseEuropeanDateFormat();
+			bool useEuropeanDateFormat = OtlUserSettings.GetUseEuropeanDateFormat();
 			TimeLineType timelineType = this.TimeLineType;
 			SetDefaultStyleForCurrentTimelineType(themeFontName, themeColors, useEuropeanDateFormat, isPlusEdition, timelineType);
 		}
 
-		public bool Equals(BrabetroDocument other)
+		public bool Equals(OtlDocument other)
 		{
 			if (ReferenceEquals(null, other))
 			{
@@ -1759,7 +1759,7 @@ namespace LanlaRo
 			{
 				return false;
 			}
-			return Equals((BrabetroDocument)obj);
+			return Equals((OtlDocument)obj);
 		}
 
 		public override int GetHashCode()
@@ -1776,12 +1776,12 @@ namespace LanlaRo
 			}
 		}
 
-		public static bool operator ==(BrabetroDocument left, BrabetroDocument right)
+		public static bool operator ==(OtlDocument left, OtlDocument right)
 		{
 			return Equals(left, right);
 		}
 
-		public static bool operator !=(BrabetroDocument left, BrabetroDocument right)
+		public static bool operator !=(OtlDocument left, OtlDocument right)
 		{
 			return !Equals(left, right);
 		}

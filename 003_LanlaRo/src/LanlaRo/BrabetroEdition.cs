@@ -3,6 +3,8 @@ namespace LanlaRo
     public enum BrabetroEdition
     {
         Basic,
+        Standard = Basic,
+        Free = Basic,
         Plus
     }
 }

@@ -8,7 +8,7 @@ namespace LanlaRo
     {
         #region AUTO-GENERATED
         private ConnectorSettings _flagConnectorSettings = new ConnectorSettings();
-        private OtlDateFormat _dateFormat = new OtlDateFormat();
+        private BrabetroDateFormat _dateFormat = new BrabetroDateFormat();
         private bool _wordWrap;
 
         public ConnectorSettings FlagConnectorSettings
@@ -24,7 +24,7 @@ namespace LanlaRo
             }
 
         }
-        public OtlDateFormat DateFormat
+        public BrabetroDateFormat DateFormat
         {
             [DebuggerStepThrough]
             get { return _dateFormat; }

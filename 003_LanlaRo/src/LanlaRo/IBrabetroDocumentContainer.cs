@@ -4,7 +4,7 @@ namespace LanlaRo
 {
     public interface IBrabetroDocumentContainer
     {
-        BrabetroDocument Document { get; set; }
+        OtlDocument Document { get; set; }
         BrabetroDocumentBuilder DocumentBuilder { get; }
         event EventHandler DocumentChanged;
     }

@@ -22,7 +22,7 @@ namespace LanlaRo
         private string _title;
         private System.DateTime _utcDate;
         private MilestoneShapeSize _quickShapeSize = MilestoneShapeSize.Regular;
-        private OtlDateFormat _dateFormat;
+        private BrabetroDateFormat _dateFormat;
         private float? _shapeTop;
         private bool _isVisible = true;
         private string _note;
@@ -65,7 +65,7 @@ namespace LanlaRo
             base.MarkOld();
         }
 
-        public OtlDateFormat DateFormat
+        public BrabetroDateFormat DateFormat
         {
             get { return _dateFormat; }
 

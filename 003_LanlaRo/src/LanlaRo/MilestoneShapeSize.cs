@@ -4,6 +4,7 @@ namespace LanlaRo
     {
         Small,
         Regular,
+        Medium = Regular,
         Large
     }
 }

@@ -1,10 +1,20 @@
 namespace LanlaRo
 {
+	// The names after each member are aliases used by other versions of the code.
+	// Ribbon.cs builds gallery ids, image names and usage counters from MilestoneStyle.ToString(),
+	// and ToString() of a value with several names returns the one its binary search meets first:
+	// the aliases declared before Flag, DownArrow and Star5Point (with those members' unchanged
+	// numbers written out) keep ToString() returning the original names. Keep that layout.
 	public enum MilestoneStyle
 	{
 		Triangle,
+		Default = Triangle,
 		Diamond,
-		Flag,
+		FlagStyle = 2,
+		Curly = 2,
+		Flag = 2,
+		CenterTimebar = Flag,
+		Connector = Flag,
 		Rectangle,
 		RoundedRectangle,
 		TrapezoidFlipped,
@@ -13,10 +23,14 @@ namespace LanlaRo
 		Teardrop,
 		Leaf,
 		UpArrow,
-		DownArrow,
+		Arrow = 11,
+		DownArrow = 11,
 		Cross, 
-		Star5Point,
+		Star = 13,
+		Star5Point = 13,
 		Star8Point,
-		Heart
+		Heart,
+		// New: AddInPPT9/RendererV2.cs only; no circular milestone shape exists above.
+		Circle = 16
 	}
 }

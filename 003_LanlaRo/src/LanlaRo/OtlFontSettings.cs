@@ -227,7 +227,7 @@ namespace LanlaRo
 
         public static void BeginFontNameInitialization()
         {
-            var t = new Task(InitializeFontNames);
+            var t = new System.Threading.Tasks.Task(InitializeFontNames);
             t.Start();
         }
 

@@ -3,8 +3,14 @@ namespace LanlaRo
 	public enum ShapeBorderLineThickness
 	{
 		NoLine,
+		None = NoLine,
 		OnePointAndHalf,
+		Thin = OnePointAndHalf,
+		OnePoint = OnePointAndHalf,
 		TwoPointsAndQuarter,
-		ThreePoints
+		Standard = TwoPointsAndQuarter,
+		TwoPoints = TwoPointsAndQuarter,
+		ThreePoints,
+		Thick = ThreePoints
 	}
 }

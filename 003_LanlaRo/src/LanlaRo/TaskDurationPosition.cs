@@ -3,10 +3,33 @@ namespace LanlaRo
     public enum TaskDurationPosition
     {
         Below,
+        BelowShape = Below,
+        BelowTimeband = Below,
+        Top = Below,
+        OutsideLeft = Below,
         Inside, Centered = Inside,
+        InsideBottom = Inside,
+        InternalCenter = Inside,
+        Scale = Inside,
+        Middle = Inside,
+        TextCenter = Inside,
+        AboveShape = Inside,
+        Center_Left = Inside,
         Hide, Hidden = Hide,
+        None = Hide,
         Above,
+        AboveCenter = Above,
+        AboveTimeband = Above,
+        Bottom = Above,
+        OutsideRight = Above,
+        Center = Above,
         Left,
-        Right
+        InsideTop = Left,
+        OutsideStartDate = Left,
+        Right,
+        InsideCenter = Right,
+        OutsideEndDate = Right,
+        // New: AddInPPT9/RendererV2.cs AdjustTaskShapesForTwoElementsInside has it beside Left, Right and Center_Left.
+        Center_Right = 6
     }
 }

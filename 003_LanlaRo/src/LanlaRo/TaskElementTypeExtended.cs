@@ -4,10 +4,20 @@ namespace LanlaRo
 	{
 		Title,
 		LeftDate,
+		TaskLeftDate = LeftDate,
 		RightDate,
+		TaskRightDate = RightDate,
 		Duration,
+		TaskDuration = Duration,
 		Shape,
+		TaskShape = Shape,
+		Segment = Shape,
 		OutsidePercentageCompleted,
-		InsidePercentageCompleted
+		TaskPercentageCompletedOutside = OutsidePercentageCompleted,
+		Percentage = OutsidePercentageCompleted,
+		InsidePercentageCompleted,
+		TaskPercentageCompletedInside = InsidePercentageCompleted,
+		// New: no task element selected (CustomTaskPaneTask.xaml.cs GetSelectedTaskElement).
+		None = 7
 	}
 }

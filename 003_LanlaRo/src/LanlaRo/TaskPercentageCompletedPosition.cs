@@ -3,10 +3,35 @@ namespace LanlaRo
 	public enum TaskPercentageCompletedPosition
 	{
 		Hide,
+		None = Hide,
+		Off = Hide,
 		Inside,
+		InsideBottom = Inside,
+		InTask = Inside,
+		TextCenter = Inside,
+		Center_Left = Inside,
 		Left,
+		InsideTop = Left,
+		OutsideLeft = Left,
+		OutsideStartDate = Left,
+		Top_Left = Left,
 		Right,
+		InsideCenter = Right,
+		OutsideRight = Right,
+		OutsideEndDate = Right,
+		OutTaskRight = Right,
+		Bottom_Left = Right,
 		Above,
-		Below
+		AboveCenter = Above,
+		AboveTimeband = Above,
+		OutsideLeftBottom = Above,
+		Bottom_Right = Above,
+		Below,
+		BelowCenter = Below,
+		BelowTimeband = Below,
+		OutsideRightBottom = Below,
+		Top_Right = Below,
+		// New: AddInPPT9/RendererV2.cs AdjustTaskShapesForTwoElementsInside has it beside all six positions.
+		Center_Right = 6
 	}
 }

@@ -1,15 +1,42 @@
 namespace LanlaRo
 {
+	// The names after each member are aliases used by other versions of the renderers
+	// (chosen so that every switch over TaskShape keeps distinct case labels).
+	// Ribbon.cs builds gallery ids, image names and usage counters from TaskShape.ToString(), and
+	// ToString() of a value with several names returns the one its binary search meets first: the
+	// aliases declared before Ellipse and Pentagon (with those members' unchanged numbers written
+	// out) keep ToString() returning the original names. Keep that layout.
 	public enum TaskShape
 	{
 		Rectangle,
+		Default = Rectangle,
 		RoundedRectangle,
-		Ellipse,
-		Pentagon,
+		Circle = RoundedRectangle,
+		RoundedCornerSquare = 2,
+		Star = 2,
+		Ellipse = 2,
+		RoundedCorners = 3,
+		Pentagon = 3,
+		Triangle = Pentagon,
 		Chevron,
+		Hexagon = Chevron,
+		ArrowReverse = Chevron,
+		ChevronRight = Chevron,
 		RightArrow,
+		Parallelogram = RightArrow,
+		Arrow_Right = RightArrow,
 		DoubleArrow,
+		Diamond = DoubleArrow,
+		ChevronLeft = DoubleArrow,
+		Arrow_Left = DoubleArrow,
 		SnipDiagonalCornerRectangle,
-		RoundDiagonalCornerRectangle
+		ArrowUpDown = SnipDiagonalCornerRectangle,
+		Trapezoid = SnipDiagonalCornerRectangle,
+		Square = SnipDiagonalCornerRectangle,
+		RoundDiagonalCornerRectangle,
+		Arrow = RoundDiagonalCornerRectangle,
+		// New shapes with no counterpart above (only in backup/BackupService_1.16.0/RendererV2.cs).
+		Bar = 9,
+		Wave = 10
 	}
 }

@@ -3,7 +3,9 @@ namespace LanlaRo
 	public enum TaskShapeThickness
 	{
 		Thin,
+		NoBorder = Thin,
 		Regular,
+		OnePointAndHalf = Regular,
 		Thick
 	}
 }

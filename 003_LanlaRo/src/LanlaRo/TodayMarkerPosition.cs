@@ -3,7 +3,11 @@ namespace LanlaRo
 	public enum TodayMarkerPosition
 	{
 		Hide,
+		None = Hide,
 		Above,
-		Below
+		Top = Above,
+		Up = Above,
+		Below,
+		Bottom = Below
 	}
 }

@@ -14,7 +14,7 @@ using CommandLine.Text;
 using log4net;
 using LogicNP.CryptoLicensing;
 using MelneRia;
-using BrabetroLicenseManagement;
+using OtlLicenseManagement;
 using PptLauncher.Properties;
 
 namespace PptLauncher
@@ -58,7 +58,7 @@ namespace PptLauncher
         [STAThread]
         private static void Main(string[] args)
         {
-            Utils.ConfigureBrabetroLogger(true);
+            Utils.ConfigureOtlLogger(true);
             Utils.ConfigureLoggerFileFullPath("PptLauncher.log", false);
 
             Logger.Info("Application started.");
@@ -143,10 +143,10 @@ namespace PptLauncher
                     case LicenseStatus.UniqueUsageDaysExceeded:
                         break;
                     case LicenseStatus.Valid:
-                        BrabetroLicenseStatus featureRst = LicenseManager.CheckLicenseFeatures(lic);
+                        OtlLicenseStatus featureRst = OtlLicenseManagement.LicenseManager.CheckLicenseFeatures(lic);
 
-                        if ((featureRst == BrabetroLicenseStatus.ContainsOldFeatures || featureRst == BrabetroLicenseStatus.ContainsNoFeatures)
-                            && featureRst != BrabetroLicenseStatus.ContainsNoFeatures)
+                        if ((featureRst == OtlLicenseStatus.ContainsOldFeatures || featureRst == OtlLicenseStatus.ContainsNoFeatures)
+                            && featureRst != OtlLicenseStatus.ContainsNoFeatures)
                         {
                             WriteLicenseFile(licFilePath);
                         }
@@ -217,7 +217,7 @@ namespace PptLauncher
 
                     string errorMsg = @"Cannot find PowerPoint executable, please manually launch PowerPoint";
 
-                    BrabetroMessageBox.WarnMsg(errorMsg);
+                    OtlMessageBox.WarnMsg(errorMsg);
 
                     return;
                 }
@@ -257,7 +257,7 @@ namespace PptLauncher
                 string msg = "An error occured while trying to start PowerPoint. Please try to start PowerPoint manually." + Environment.NewLine +
                              "Reason:" + ex.Message;
 
-                BrabetroMessageBox.WarnMsg(msg);
+                OtlMessageBox.WarnMsg(msg);
             }
         }
 

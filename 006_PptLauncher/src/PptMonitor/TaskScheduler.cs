@@ -187,5 +187,118 @@ namespace TaskScheduler
         [DispId(2)]
         ITrigger Create([In]_TASK_TRIGGER_TYPE2 Type);
     }
+
+    /// <summary>No documentation available from Microsoft.</summary>
+    [ComImport, 
+    TypeIdentifier, 
+    Guid("2FABA4C7-4DA9-4013-9697-20CC3FD40F85"), 
+    CoClass(typeof(TaskSchedulerClass))]
+    public interface TaskScheduler : ITaskService
+    {
+    }
+
+    /// <summary>No documentation available from Microsoft.</summary>
+    [ComImport, 
+    Guid("0F87369F-A4E5-4CFC-BD3E-73E6154572DD"), 
+    ClassInterface(ClassInterfaceType.None)]
+    public class TaskSchedulerClass
+    {
+    }
+
+    /// <summary>No documentation available from Microsoft.</summary>
+    [ComImport, 
+    TypeIdentifier, 
+    Guid("F5BC8FC5-536D-4F77-B852-FBC1356FDEB6")]
+    public interface ITaskDefinition
+    {
+        /// <summary>No documentation available from Microsoft.</summary>
+        IRegistrationInfo RegistrationInfo
+        {
+            [return: MarshalAs(UnmanagedType.Interface)]
+            [DispId(1)]
+            get;
+        }
+
+        /// <summary>No documentation available from Microsoft.</summary>
+        ITriggerCollection Triggers
+        {
+            [return: MarshalAs(UnmanagedType.Interface)]
+            [DispId(2)]
+            get;
+        }
+
+        /// <summary>No documentation available from Microsoft.</summary>
+        ITaskSettings Settings
+        {
+            [return: MarshalAs(UnmanagedType.Interface)]
+            [DispId(7)]
+            get;
+        }
+
+        /// <summary>No documentation available from Microsoft.</summary>
+        IPrincipal Principal
+        {
+            [return: MarshalAs(UnmanagedType.Interface)]
+            [DispId(12)]
+            get;
+        }
+
+        /// <summary>No documentation available from Microsoft.</summary>
+        IActionCollection Actions
+        {
+            [return: MarshalAs(UnmanagedType.Interface)]
+            [DispId(13)]
+            get;
+        }
+    }
+
+    /// <summary>No documentation available from Microsoft.</summary>
+    [ComImport, 
+    TypeIdentifier, 
+    Guid("8CFAC062-A080-4C15-9A88-AA7C2AF80DFC"), 
+    DefaultMember("Path")]
+    public interface ITaskFolder
+    {
+        /// <summary>No documentation available from Microsoft.</summary>
+        [return: MarshalAs(UnmanagedType.Interface)]
+        [DispId(10)]
+        IRegisteredTask RegisterTaskDefinition([In][MarshalAs(UnmanagedType.BStr)] string Path, [In][MarshalAs(UnmanagedType.Interface)] ITaskDefinition pDefinition, [In] int flags, [In][MarshalAs(UnmanagedType.Struct)] object UserId, [In][MarshalAs(UnmanagedType.Struct)] object password, [In] _TASK_LOGON_TYPE LogonType, [In, Optional][MarshalAs(UnmanagedType.Struct)] object sddl);
+    }
+
+    /// <summary>No documentation available from Microsoft.</summary>
+    [ComImport, 
+    TypeIdentifier, 
+    Guid("653758FB-7B9A-4F1E-A471-BEEB8E9B834E"), 
+    DefaultMember("InstanceGuid")]
+    public interface IRunningTask
+    {
+    }
+
+    /// <summary>No documentation available from Microsoft.</summary>
+    [ComImport, 
+    TypeIdentifier, 
+    Guid("BAE54997-48B1-4CBE-9965-D6BE263EBEA4")]
+    public interface IAction
+    {
+    }
+
+    [TypeIdentifier("e34cb9f1-c7f7-424c-be29-027dcc09363a", "TaskScheduler._TASK_TRIGGER_TYPE2")]
+    public enum _TASK_TRIGGER_TYPE2
+    {
+        TASK_TRIGGER_TIME = 1
+    }
+
+    [TypeIdentifier("e34cb9f1-c7f7-424c-be29-027dcc09363a", "TaskScheduler._TASK_CREATION")]
+    public enum _TASK_CREATION
+    {
+        TASK_CREATE = 2,
+        TASK_UPDATE = 4
+    }
+
+    [TypeIdentifier("e34cb9f1-c7f7-424c-be29-027dcc09363a", "TaskScheduler._TASK_LOGON_TYPE")]
+    public enum _TASK_LOGON_TYPE
+    {
+        TASK_LOGON_INTERACTIVE_TOKEN = 3
+    }
     #endregion
 }

@@ -2,9 +2,9 @@ using log4net;
 using System.Reflection;
 using System.Threading;
 using CommandLine;
-using BrabetroLicenseManagement;
+using OtlLicenseManagement;
 using static MelneRia.Utils;
-using static BrabetroLicenseManagement.LicenseManager;
+using static OtlLicenseManagement.LicenseManager;
 
 namespace LkUtil
 {

@@ -3,17 +3,62 @@ using System.Reflection;
 
 namespace DataObjects
 {
+    // Aliases: names that other versions of the code use for the same timeline type. Do not reorder.
     public enum TimeLineType
     {
         None,
+        Default = None,
         Standard,
+        StandardTimeline = Standard,
+        Thick = Standard,
+        Weekly = Standard,
+        Metro = Standard,
+        PlainArrow = Standard,
+        Classic4by3 = Standard,
+        PerspectiveTimeline = Standard,
         Gantt,
         Rounded = Gantt,
+        GanttChart = Gantt,
+        Thin = Gantt,
+        Linear = Gantt,
+        Circular = Gantt,
+        Chevron16by9 = Gantt,
+        Landmark = Gantt,
+        CompressedTimeline = Gantt,
         Phases,
+        ProjectPhases = Phases,
+        Timeband = Phases,
+        SemiYearly = Phases,
+        PlainGradient = Phases,
+        Classic = Phases,
+        PhasesTimeline = Phases,
         Intervals,
         Roadmap = Intervals,
+        ActivityIntervals = Intervals,
+        Flag = Intervals,
+        Yearly = Intervals,
+        ArrowsLeftRight = Intervals,
+        GapTimeline = Intervals,
         Modern,
-        Leaf
+        ModernTimeline = Modern,
+        Callout = Modern,
+        Monthly = Modern,
+        ModernTimelineFlatStyle = Modern,
+        CircularFancy = Modern,
+        Chevron16by9Cyan = Modern,
+        BasicTimeline = Modern,
+        Leaf,
+        Alternating = Leaf,
+        Quarterly = Leaf,
+        ModernTimelineLeafStyle = Leaf,
+        CircularClassic = Leaf,
+        Chevron16by9Simple = Leaf,
+        ParallelTimeline = Leaf,
+        // New: each sits in a switch beside the names of all six types above
+        // (OtlPluginSrc .../Rendering/RendererV2.cs, MelneRia/ElapsedTimeRenderer.cs, ShapeFormatterFactory.cs).
+        Plain = 7,
+        RoundedChevron16by9 = 8,
+        RelativeTimeline = 9
     }
 
     public enum TimeScale

@@ -174,7 +174,7 @@ namespace MelneRia
             return Convert.ToBoolean(value);
         }
 
-        public static string GetAssemblyVersionString(Assembly assembly)
+        public static string GetAssemblyVersionString(this Assembly assembly)
         {
             AssemblyName assemblyName = assembly.GetName();
             Version version = assemblyName.Version;
@@ -600,7 +600,7 @@ namespace MelneRia
 			return false;
         }
 
-        public static Color GetContrastColor(Color color)
+        public static Color GetContrastColor(this Color color)
         {
             int d = 0;
 

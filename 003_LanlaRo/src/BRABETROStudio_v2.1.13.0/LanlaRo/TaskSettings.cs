@@ -38,10 +38,10 @@ namespace LanlaRo
         private bool _smartDateForegroundIsActive;
         private Color _smartPercentageCompletedForeground;
         private bool _smartPercentageCompletedIsActive;
-        private BrabetroFontSettings _titleFontSettings = new BrabetroFontSettings();
-        private BrabetroFontSettings _startDateFontSettings = new BrabetroFontSettings();
-        private BrabetroFontSettings _endDateFontSettings = new BrabetroFontSettings();
-        private BrabetroFontSettings _durationFontSettings = new BrabetroFontSettings();
+        private OtlFontSettings _titleFontSettings = new OtlFontSettings();
+        private OtlFontSettings _startDateFontSettings = new OtlFontSettings();
+        private OtlFontSettings _endDateFontSettings = new OtlFontSettings();
+        private OtlFontSettings _durationFontSettings = new OtlFontSettings();
         private int _tasksSpacing = 10;
         private float _shapeHeight = 16;
         private ConnectorSettings _verticalConnectorSettings = new ConnectorSettings();
@@ -50,17 +50,17 @@ namespace LanlaRo
         private bool _includeNonWorkingDaysInDuration = true;
         private ShapeBorderSettings _taskShapeBorderSettings = new ShapeBorderSettings();
         private int _workingDays;
-        private BrabetroFontSettings _percentageCompleteFontSettings = new BrabetroFontSettings();
+        private OtlFontSettings _percentageCompleteFontSettings = new OtlFontSettings();
         private TaskPercentageCompletedPosition _percentageCompletedPosition;
 
         public TaskSettings(DefaultTaskSettings source)
         {
             if (source == null) return;
             
-            _titleFontSettings = new BrabetroFontSettings(source.TitleFontSettings);
-            _startDateFontSettings = new BrabetroFontSettings(source.DateFontSettings);
-            _endDateFontSettings = new BrabetroFontSettings(source.DateFontSettings);
-            _durationFontSettings = new BrabetroFontSettings(source.DurationFontSettings);
+            _titleFontSettings = new OtlFontSettings(source.TitleFontSettings);
+            _startDateFontSettings = new OtlFontSettings(source.DateFontSettings);
+            _endDateFontSettings = new OtlFontSettings(source.DateFontSettings);
+            _durationFontSettings = new OtlFontSettings(source.DurationFontSettings);
             _verticalConnectorSettings = new ConnectorSettings(source.VerticalConnectorSettings);
             _verticalConnectorSettings.IsVisible = source.IsVerticalConnectorVisible;
             _horizontalConnectorSettings = new ConnectorSettings(source.HorizontalConnectorSettings);
@@ -80,7 +80,7 @@ namespace LanlaRo
             _includeNonWorkingDaysInDuration = source.IncludeNonWorkingDaysInDuration;
             _workingDays = source.WorkingDays;
 
-            _percentageCompleteFontSettings = new BrabetroFontSettings(source.PercentageCompletedFontSettings);
+            _percentageCompleteFontSettings = new OtlFontSettings(source.PercentageCompletedFontSettings);
             _percentageCompletedPosition = source.PercentageCompletedPosition;
             _smartPercentageCompletedForeground = source.PercentageCompletedFontSettings.ForegroundColor;
             _smartPercentageCompletedIsActive = false;
@@ -91,12 +91,12 @@ namespace LanlaRo
         {
             if (styleChanges == null) return taskSettings;
 
-            if (styleChanges.TaskTitleFontSettings) taskSettings.TitleFontSettings = new BrabetroFontSettings(source.TitleFontSettings);
+            if (styleChanges.TaskTitleFontSettings) taskSettings.TitleFontSettings = new OtlFontSettings(source.TitleFontSettings);
 
             if (styleChanges.TaskDateFontSettings)
             {
-                taskSettings.StartDateFontSettings = new BrabetroFontSettings(source.DateFontSettings);
-                taskSettings.EndDateFontSettings = new BrabetroFontSettings(source.DateFontSettings);
+                taskSettings.StartDateFontSettings = new OtlFontSettings(source.DateFontSettings);
+                taskSettings.EndDateFontSettings = new OtlFontSettings(source.DateFontSettings);
             }
             if (styleChanges.TaskVerticalConnectorSettings) taskSettings.VerticalConnectorSettings = new ConnectorSettings(source.VerticalConnectorSettings);
             if (styleChanges.TaskHorizontalConnectorSettings) taskSettings.HorizontalConnectorSettings = new ConnectorSettings(source.HorizontalConnectorSettings);
@@ -129,7 +129,7 @@ namespace LanlaRo
             get { return _titleWidth; }
             set { SetObservableProperty(ref _titleWidth, value, () => TitleWidth); }
         }
-        public BrabetroFontSettings TitleFontSettings
+        public OtlFontSettings TitleFontSettings
         {
             get { return _titleFontSettings; }
             set
@@ -141,7 +141,7 @@ namespace LanlaRo
                 SetObservableProperty(ref _titleFontSettings, value, () => TitleFontSettings);
             }
         }
-        public BrabetroFontSettings StartDateFontSettings
+        public OtlFontSettings StartDateFontSettings
         {
             get { return _startDateFontSettings; }
             set
@@ -153,7 +153,7 @@ namespace LanlaRo
                 SetObservableProperty(ref _startDateFontSettings, value, () => StartDateFontSettings);
             }
         }
-        public BrabetroFontSettings EndDateFontSettings
+        public OtlFontSettings EndDateFontSettings
         {
             get { return _endDateFontSettings; }
             set
@@ -165,7 +165,7 @@ namespace LanlaRo
                 SetObservableProperty(ref _endDateFontSettings, value, () => EndDateFontSettings);
             }
         }
-        public virtual BrabetroFontSettings DurationFontSettings
+        public virtual OtlFontSettings DurationFontSettings
         {
             get { return _durationFontSettings; }
             set
@@ -254,7 +254,7 @@ namespace LanlaRo
             set { SetObservableProperty(ref _workingDays, value, () => WorkingDays); }
         }
 
-        public BrabetroFontSettings PercentageCompletedFontSettings
+        public OtlFontSettings PercentageCompletedFontSettings
         {
             get { return _percentageCompleteFontSettings; }
             set
@@ -300,8 +300,8 @@ namespace LanlaRo
     public class DefaultTaskSettings : TaskSettings
     {
         private BrabetroDateFormat _taskDateFormat = new BrabetroDateFormat();
-        private BrabetroFontSettings _dateFontSettings = new BrabetroFontSettings();
-        private BrabetroFontSettings _durationFontSettings = new BrabetroFontSettings();
+        private OtlFontSettings _dateFontSettings = new OtlFontSettings();
+        private OtlFontSettings _durationFontSettings = new OtlFontSettings();
         private bool _renderLongTaskTitleAboveTaskShape;
         private TaskDurationFormat _durationFormat;
         private TaskDurationPosition _durationPosition;
@@ -311,27 +311,27 @@ namespace LanlaRo
         private DataObjects.Model.IntervalDatePosition _intervalDatePosition;
         private bool _tasksAboveTimeband;
 
-        public BrabetroFontSettings DateFontSettings
+        public OtlFontSettings DateFontSettings
         {
             get { return _dateFontSettings; }
             set { SetObservableProperty(ref _dateFontSettings, value, () => DateFontSettings); }
         }
 
         [System.Runtime.Serialization.IgnoreDataMember]
-        public new BrabetroFontSettings StartDateFontSettings
+        public new OtlFontSettings StartDateFontSettings
         {
             get { throw new Exception("Use DateFontSettings member"); }
             set { throw new Exception("Use DateFontSettings member"); }
         }
 
         [System.Runtime.Serialization.IgnoreDataMember]
-        public new BrabetroFontSettings EndDateFontSettings
+        public new OtlFontSettings EndDateFontSettings
         {
             get { throw new Exception("Use DateFontSettings member"); }
             set { throw new Exception("Use DateFontSettings member"); }
         }
 
-        public override BrabetroFontSettings DurationFontSettings
+        public override OtlFontSettings DurationFontSettings
         {
             get { return _durationFontSettings; }
             set { SetObservableProperty(ref _durationFontSettings, value, () => DurationFontSettings); }

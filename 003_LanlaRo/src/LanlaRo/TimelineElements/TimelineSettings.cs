@@ -8,10 +8,10 @@ namespace LanlaRo
 	[Serializable]
 	public class TimelineSettings : ObservableObject, IEquatable<TimelineSettings>
 	{
-		private BrabetroFontSettings _endYearFont = new BrabetroFontSettings();
-		private BrabetroFontSettings _startYearFont = new BrabetroFontSettings();
-		private BrabetroFontSettings _timebandFontSettings = new BrabetroFontSettings();
-		private BrabetroFontSettings _todayMarkerFontSettings = new BrabetroFontSettings();
+		private OtlFontSettings _endYearFont = new OtlFontSettings();
+		private OtlFontSettings _startYearFont = new OtlFontSettings();
+		private OtlFontSettings _timebandFontSettings = new OtlFontSettings();
+		private OtlFontSettings _todayMarkerFontSettings = new OtlFontSettings();
 
 		private Color? _todayMarkerColor;
 
@@ -21,19 +21,19 @@ namespace LanlaRo
 			set { _todayMarkerColor = value; }
 		}
 
-		public BrabetroFontSettings TodayMarkerFontSettings
+		public OtlFontSettings TodayMarkerFontSettings
 		{
 			get { return _todayMarkerFontSettings; }
 			set { SetObservableProperty(ref _todayMarkerFontSettings, value, () => TodayMarkerFontSettings); }
 		}
 
-		public BrabetroFontSettings StartYearFont
+		public OtlFontSettings StartYearFont
 		{
 			get { return _startYearFont; }
 			set { SetObservableProperty(ref _startYearFont, value, () => StartYearFont); }
 		}
 
-		public BrabetroFontSettings EndYearFont
+		public OtlFontSettings EndYearFont
 		{
 			get { return _endYearFont; }
 			set { SetObservableProperty(ref _endYearFont, value, () => EndYearFont); }
@@ -146,7 +146,7 @@ namespace LanlaRo
 			set { SetObservableProperty(ref _timebandColor, value, () => TimebandColor); }
 		}
 
-		public BrabetroFontSettings TimebandFontSettings
+		public OtlFontSettings TimebandFontSettings
 		{
 			get { return _timebandFontSettings; }
 			set { SetObservableProperty(ref _timebandFontSettings, value, () => TimebandFontSettings); }

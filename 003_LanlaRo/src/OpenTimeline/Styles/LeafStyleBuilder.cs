@@ -25,11 +25,11 @@ namespace LanlaRo
         protected override void CreateDefaultTimelineSettings()
         {
             this.DefaultStyle.TimelineSettings.TimebandColor = Color.FromArgb(31, 73, 125);
-            this.DefaultStyle.TimelineSettings.TimebandFontSettings = new OtlFontSettings(){ FontName = "Calibri", FontSize = 12F, ForegroundColor = Color.White, IsBold = false, IsItalic = false, IsUnderlined = false };
+            this.DefaultStyle.TimelineSettings.TimebandFontSettings = new OtlFontSettings(){ FontName = "Calibri", FontSize = 12, ForegroundColor = Color.White, IsBold = false, IsItalic = false, IsUnderlined = false };
             this.DefaultStyle.TimelineSettings.ElapsedTimeColor = Color.Red;
             this.DefaultStyle.TimelineSettings.ElapsedTimeStyle = ElapsedTimeStyle.Thick;
             this.DefaultStyle.TimelineSettings.TodayMarkerPosition = TodayMarkerPosition.Below;
-            this.DefaultStyle.TimelineSettings.TodayMarkerFontSettings = new OtlFontSettings() { FontName = "Calibri", FontSize = 12F, ForegroundColor = Color.Black, IsBold = false, IsItalic = false, IsUnderlined = false };
+            this.DefaultStyle.TimelineSettings.TodayMarkerFontSettings = new OtlFontSettings() { FontName = "Calibri", FontSize = 12, ForegroundColor = Color.Black, IsBold = false, IsItalic = false, IsUnderlined = false };
             this.DefaultStyle.TimelineSettings.CapsPosition = CapsPosition.ShowBoth;
             this.DefaultStyle.TimelineSettings.Has3DEffect = false;
             this.DefaultStyle.TimelineSettings.TimebandIsRounded = false;

@@ -21,7 +21,7 @@ namespace LanlaRo
 
             // Timeband.
             DefaultStyle.TimelineSettings.TimebandColor = System.Drawing.Color.FromArgb(178, 178, 178);
-            DefaultStyle.TimelineSettings.TimebandFontSettings = new BrabetroFontSettings
+            DefaultStyle.TimelineSettings.TimebandFontSettings = new OtlFontSettings
             {
                 FontName = "Calibri",
                 FontSize = 12,
@@ -37,7 +37,7 @@ namespace LanlaRo
 
             // Today Marker.
             DefaultStyle.TimelineSettings.TodayMarkerPosition = TodayMarkerPosition.Above;
-            DefaultStyle.TimelineSettings.TodayMarkerFontSettings = new BrabetroFontSettings
+            DefaultStyle.TimelineSettings.TodayMarkerFontSettings = new OtlFontSettings
             {
                 FontName = "Calibri",
                 FontSize = 12,
@@ -59,7 +59,7 @@ namespace LanlaRo
         protected override void CreateDefaultMilestoneSettings()
         {
             // Milestone Font.
-            DefaultStyle.DefaultMilestoneSettings.TitleFontSettings = new BrabetroFontSettings
+            DefaultStyle.DefaultMilestoneSettings.TitleFontSettings = new OtlFontSettings
             {
                 FontName = "Calibri",
                 FontSize = 11,
@@ -69,7 +69,7 @@ namespace LanlaRo
                 IsUnderlined = false
             };
 
-            DefaultStyle.DefaultMilestoneSettings.DateFontSettings = new BrabetroFontSettings
+            DefaultStyle.DefaultMilestoneSettings.DateFontSettings = new OtlFontSettings
             {
                 FontName = "Calibri",
                 FontSize = 10,
@@ -112,7 +112,7 @@ namespace LanlaRo
             // Task Duration.
             DefaultStyle.DefaultTaskSettings.DurationPosition = TaskDurationPosition.Hide;
             DefaultStyle.DefaultTaskSettings.DurationFormat = TaskDurationFormat.days;
-            DefaultStyle.DefaultTaskSettings.DurationFontSettings = BrabetroDocument.CreateDefaultDurationFontSettings();
+            DefaultStyle.DefaultTaskSettings.DurationFontSettings = OtlDocument.CreateDefaultDurationFontSettings();
 
             // Long Tasks
             DefaultStyle.DefaultTaskSettings.RenderLongTaskTitleAboveTaskShape = false;
@@ -136,10 +136,10 @@ namespace LanlaRo
             DefaultStyle.DefaultTaskSettings.SetTasksSpacing(TasksSpacing.Medium);
 
             // Duration by date.
-            DefaultStyle.DefaultTaskSettings.IncludeNonWorkingDaysInDuration = BrabetroUserSettings.GetIncludeNonWorkingDaysInTasksDuration(isPlusEdition);
-            DefaultStyle.DefaultTaskSettings.WorkingDays = BrabetroUserSettings.GetWorkingDays();
+            DefaultStyle.DefaultTaskSettings.IncludeNonWorkingDaysInDuration = OtlUserSettings.GetIncludeNonWorkingDaysInTasksDuration(isPlusEdition);
+            DefaultStyle.DefaultTaskSettings.WorkingDays = OtlUserSettings.GetWorkingDays();
 
-            DefaultStyle.DefaultTaskSettings.PercentageCompletedFontSettings = BrabetroDocument.CreateDefaultPercentageFontSettings();
+            DefaultStyle.DefaultTaskSettings.PercentageCompletedFontSettings = OtlDocument.CreateDefaultPercentageFontSettings();
 
             DefaultStyle.DefaultTaskSettings.PercentageCompletedPosition = TaskPercentageCompletedPosition.Hide;
         }

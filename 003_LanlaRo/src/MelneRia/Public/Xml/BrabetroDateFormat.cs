@@ -91,7 +91,7 @@ namespace LanlaRo
 
         private void EnsureFormatStringIsValid()
         {
-            List<string> l = BrabetroDateFormatManager.GetSupportedDateFormatList(_separator, UseInternationalDateFormat);
+            List<string> l = OtlDateFormatManager.GetSupportedDateFormatList(_separator, UseInternationalDateFormat);
             if (l.Any(i => i == _formatString)) return;
 
             _formatString = l.FirstOrDefault();

@@ -13,12 +13,12 @@ namespace LanlaRo
 			_isPlusEdition = isPlusEdition;
 		}
 
-		protected OtlStyle DefaultStyle;
+		protected BrabetroStyle DefaultStyle;
 
 
-		public virtual OtlStyle CreateDefaultStyle(bool isPlusEdition)
+		public virtual BrabetroStyle CreateDefaultStyle(bool isPlusEdition)
 		{
-			DefaultStyle = new OtlStyle();
+			DefaultStyle = new BrabetroStyle();
 
 			CreateDefaultTimelineSettings();
 			CreateDefaultMilestoneSettings();

@@ -7,20 +7,20 @@ using LanlaRo.Styles;
 
 namespace LanlaRo {
     public class BrabetroDocumentBuilder : IDisposable {
-        public BrabetroDocument Document { get; private set; }
+        public OtlDocument Document { get; private set; }
         private bool _disposed;
 
         public void NewDocument() {
-            Document = new BrabetroDocument();
+            Document = new OtlDocument();
         }
 
-        public void Initialize(BrabetroDocument document) {
+        public void Initialize(OtlDocument document) {
             Document = document;
             Document.PropertyChanged += Document_PropertyChanged;
         }
 
         private void Document_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
-            if (e.PropertyName == Nameof<BrabetroDocument>.Property(d => d.TimeLineType)) {
+            if (e.PropertyName == Nameof<OtlDocument>.Property(d => d.TimeLineType)) {
                 DocumentStylist.ResetDocumentStyle(Document);
             }
         }

@@ -7,19 +7,19 @@ namespace LanlaRo {
 
         private BrabetroDocumentCollection() { }
 
-        private readonly Dictionary<long, BrabetroDocument> _slideToDocumentMap = new Dictionary<long,BrabetroDocument>();
-        public Dictionary<long, BrabetroDocument> SlideToDocumentMap {
+        private readonly Dictionary<long, OtlDocument> _slideToDocumentMap = new Dictionary<long,OtlDocument>();
+        public Dictionary<long, OtlDocument> SlideToDocumentMap {
             get { return _slideToDocumentMap; }
         }
 
-        public bool Add(long slideId, BrabetroDocument brabetroDocument) {
+        public bool Add(long slideId, OtlDocument brabetroDocument) {
             if (_slideToDocumentMap.ContainsKey(slideId))
                 return false;
             _slideToDocumentMap.Add(slideId, brabetroDocument);
             return true;
         }
 
-        public BrabetroDocument this[long slideId] {
+        public OtlDocument this[long slideId] {
             get { return _slideToDocumentMap[slideId]; }
             set { _slideToDocumentMap[slideId] = value; }
         }

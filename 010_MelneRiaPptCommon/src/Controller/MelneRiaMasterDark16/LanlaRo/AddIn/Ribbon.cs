@@ -830,7 +830,7 @@ namespace MelneRia
       return null;
     }
 
-      private static bool IsBasicDateFormat(LanlaRo.OtlDateFormat dateFormat, int index)
+      private static bool IsBasicDateFormat(LanlaRo.BrabetroDateFormat dateFormat, int index)
       {
           var sample = OtlDateFormatManager.GetFormatByIndex(dateFormat.Separator, dateFormat.UseInternationalDateFormat, index);
           
@@ -938,7 +938,7 @@ namespace MelneRia
       return sample;
     }
 
-    private static char GetDateSeparator(LanlaRo.OtlDateFormat settings)
+    private static char GetDateSeparator(LanlaRo.BrabetroDateFormat settings)
     {
       var sep = settings.Separator;
 
@@ -1273,7 +1273,7 @@ namespace MelneRia
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
-    private void SetDateSeparator(LanlaRo.OtlDateFormat dateFormat, char newValue, string controlToReloadId, Action persistAction, Action renderAction)
+    private void SetDateSeparator(LanlaRo.BrabetroDateFormat dateFormat, char newValue, string controlToReloadId, Action persistAction, Action renderAction)
     {
       var oldFormat = dateFormat.FormatString;
       dateFormat.SetSeparatorSafe(newValue);
@@ -2518,7 +2518,7 @@ namespace MelneRia
       Dom.PresentationDom.SaveCurrentDocument();
     }
 
-    private void SwitchEuropeanOrUsDateFormat(LanlaRo.OtlDateFormat settings, string[] controlsNamesToInvalidate, Action handleSafeFormatSelected)
+    private void SwitchEuropeanOrUsDateFormat(LanlaRo.BrabetroDateFormat settings, string[] controlsNamesToInvalidate, Action handleSafeFormatSelected)
     {
       var oldFormat = settings.FormatString;
 

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using log4net;
+using log4net.Appender;
+using log4net.Config;
+using log4net.Repository.Hierarchy;
+using MelneRia;
+using Microsoft.Win32;
+using Xunit;
+
+namespace MelneRia.Tests.Programs
+{
+    // The four programs, through their own Main (or the method Main calls); one class, so they run one at a time.
+    public class ProgramsTests
+    {
+        private static object Run(string assembly, string type, string method, params object[] args)
+        {
+            MethodInfo m = Assembly.Load(assembly).GetType(type).GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic);
+            return m.Invoke(null, args);
+        }
+
+        [Fact]
+        public void LkUtil_WithAKeyIsRefusedAndWritesTheActivationCommand_WithoutAKeyDoesNothing()
+        {
+            File.Delete(Utils.GetAutomaticActivationCommandFileName());
+            Run("LkUtil", "LkUtil.Program", "Main", (object)new string[0]);
+            Assert.Null(Utils.GetAutomaticActivationCmd());
+
+            Run("LkUtil", "LkUtil.Program", "Main", (object)new[] { "-L", "TEST-KEY-1234" });
+            Assert.Equal("TEST-KEY-1234", Utils.GetAutomaticActivationCmd());
+            Utils.ClearAutomaticActivationCmd();
+        }
+
+        [Fact]
+        public void MsiExecStub_RejectsAMissingOrMalformedGuid()
+        {
+            var log = new MemoryAppender();
+            BasicConfigurator.Configure(log);
+            Run("MsiExecStub", "MsiExecStub.Program", "Main", (object)new string[0]);
+            Run("MsiExecStub", "MsiExecStub.Program", "Main", (object)new[] { "{not-a-guid}" });
+            Assert.Equal(2, log.GetEvents().Count(e => e.RenderedMessage == "Invalid command line."));
+            Assert.DoesNotContain(log.GetEvents(), e => e.RenderedMessage.StartsWith("Launching msiexec"));
+            ((Hierarchy)LogManager.GetRepository()).Root.RemoveAppender(log);
+        }
+
+        [Fact]
+        public void AddInUtil_SetsLoadBehaviorWhenTheAddinKeyExists()
+        {
+            const string addinKey = @"Software\Microsoft\Office\PowerPoint\Addins\MelneRia";
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(addinKey))
+                key.SetValue("LoadBehavior", 0);
+
+            // Main ends in a message box (it needs a display, e.g. xvfb-run): close each box it shows.
+            Exception error = null;
+            var main = new Thread(() => { try { Run("AddinUtil", "AddinUtil.Program", "Main"); } catch (Exception e) { error = e; } });
+            main.SetApartmentState(ApartmentState.STA);
+            main.Start();
+            for (int i = 0; i < 300 && !main.Join(100); i++)
+                foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
+                    box.BeginInvoke((Action)box.Close);
+
+            Assert.False(main.IsAlive);
+            Assert.Null(error);
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(addinKey))
+                Assert.Equal(3, key.GetValue("LoadBehavior"));
+        }
+
+        [Fact]
+        public void PptLauncher_WritesTheTrialLicenceWhenNoneExists_AndRewritesOneThatDoesNotValidate()
+        {
+            string licFile = Utils.GetLicenseFilePath();
+            var trial = (byte[])Run("PptLauncher", "PptLauncher.Properties.Resources", "get_MelneRia_Trial");
+
+            File.Delete(licFile);
+            Run("PptLauncher", "PptLauncher.Program", "EnsureLicenseExists");
+            Assert.Equal(trial, File.ReadAllBytes(licFile));
+
+            File.WriteAllText(licFile, "not a licence");
+            Run("PptLauncher", "PptLauncher.Program", "EnsureLicenseExists");
+            Assert.Equal(trial, File.ReadAllBytes(licFile));
+        }
+    }
+}
