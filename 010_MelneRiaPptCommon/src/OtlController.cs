@@ -22,16 +22,17 @@ using Office = Microsoft.Office.Core;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using OutlookApplication = Microsoft.Office.Interop.Outlook.ApplicationClass;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
-using Utils = MelneRia.Helpers.Utils;
+using Utils = MelneRia.Utils;
 using Otl.Analytics.Client;
 using Otl.Analytics.Client.Analytics.Services;
 using MelneRia.Model;
-using OtlConstants;
 using LanlaRo;
 using LanlaRo.Mapping;
+using LanlaRo.Styles;
 using OtlLicenseManagement;
 using MelneRia.Dom;
 using Templates;
+using Otl.Views.Common;
 
 namespace MelneRia.Controller
 {
@@ -281,6 +282,54 @@ namespace MelneRia.Controller
             }
         }
 
+        private static void HandleSlideSelectionChangedInternal()
+        {
+            Slide activeSlide = PptUtils.GetActiveSlideSafe();
+            PresentationDom.SetCurrentSlide(activeSlide == null ? (int?)null : activeSlide.SlideID);
+
+            if (activeSlide != null)
+            {
+                OtlDocument doc = PresentationDom.CurrentDocument;
+                TimelineUpgradeType upgradeType = GetTimelineUpgradeType(activeSlide, doc);
+
+                if ((upgradeType == TimelineUpgradeType.TagsBasedTimelineToDom || upgradeType == TimelineUpgradeType.DomBasedTimelineToNewerDom) &&
+                    activeSlide.Tags[TagsNames.TagAutomaticUpgradeProcessRun] != "True")
+                {
+                    UpgradeDOM_To_2_1_VersionWithBackup(slide: activeSlide, validateLicense: true, trackUsage: true);
+                }
+                else if (upgradeType == TimelineUpgradeType.None && doc != null && doc.Is_2_1_VersionFormat())
+                {
+                    SlideSelectionChanged_2_1_Version_Updates(activeSlide, doc);
+                }
+                else if (upgradeType == TimelineUpgradeType.None && doc != null && doc.Is_2_2_VersionFormat())
+                {
+                    SlideSelectionChanged_2_2_Version_Updates(activeSlide, doc);
+                }
+                else if (doc != null && PresentationDom.PlusIsOpenedInFreeEdition(doc.Edition) &&
+                         activeSlide.Tags[TagsNames.TagAutomaticDowngradeProcessRun] != "True")
+                {
+                    DowngradeSlideToFreeEdition_WithBackup(activeSlide);
+                }
+            }
+
+            Globals.ThisAddIn.SetTaskPaneVisibility();
+        }
+
+        private static TimelineUpgradeType GetTimelineUpgradeType(Slide slide, OtlDocument doc)
+        {
+            if (doc == null)
+            {
+                return HasTagsBasedTimeline(slide) ? TimelineUpgradeType.TagsBasedTimelineToDom : TimelineUpgradeType.None;
+            }
+
+            if (doc.IsNewerVersionFormat())
+            {
+                return TimelineUpgradeType.NewerDomVersionDetected;
+            }
+
+            return doc.IsOlderThen_2_1_VersionFormat() ? TimelineUpgradeType.DomBasedTimelineToNewerDom : TimelineUpgradeType.None;
+        }
+
         private static void SlideSelectionChanged_2_1_Version_Updates(Slide activeSlide, OtlDocument doc)
         {
             doc.Style.DefaultTaskSettings.IncludeNonWorkingDaysInDuration = true;
@@ -390,6 +439,30 @@ namespace MelneRia.Controller
             doc.Version = doc.MasterVersion;
             PresentationDom.SaveDocumentToSlideAndSetCurrentSlide(activeSlide, doc);
             RedrawCurrentSlide();
+        }
+
+        public static void UpgradeDOM_To_2_1_VersionWithBackup(Slide slide, bool validateLicense, bool trackUsage, bool withAddUpgradeMessage = true)
+        {
+            if (validateLicense && !LicenseManager.IsActivated())
+            {
+                Logger.Warn("Timeline upgrade not run, MelneRia is not activated");
+                return;
+            }
+
+            TimelineUpgradeType upgradeType = GetTimelineUpgradeType(slide, PresentationDom.GetTimelineDomFromSlide(slide));
+            if (upgradeType == TimelineUpgradeType.None || upgradeType == TimelineUpgradeType.NewerDomVersionDetected)
+            {
+                Logger.WarnFormat("Timeline upgrade requested, but the slide needs none ({0})", upgradeType);
+                return;
+            }
+
+            if (trackUsage)
+            {
+                CountersManager.IncrementCounter(upgradeType.ToString(), eCountersGroups.Timeline);
+            }
+
+            UpgradeDOM_To_2_1_VersionWithBackup(activeSlide: slide, withAddUpgradeMessage: withAddUpgradeMessage,
+                upgradeTagsBased: upgradeType == TimelineUpgradeType.TagsBasedTimelineToDom);
         }
 
         public static void UpgradeDOM_To_2_1_VersionWithBackup(Slide activeSlide, bool withAddUpgradeMessage = true, bool upgradeTagsBased = false)
@@ -585,6 +658,180 @@ namespace MelneRia.Controller
                 }
             }
             return true;
+        }
+
+        private static bool DowngradeSlideToFreeEdition_NoRender(Slide slide, OtlDocument doc)
+        {
+            if (slide == null || doc == null)
+            {
+                return false;
+            }
+
+            var freeStyleBuilder = StyleBuilderFactory.Create(doc.TimeLineType, false);
+
+            doc.Edition = BrabetroEdition.Free;
+            doc.ResetStyle(GetThemeFontName(slide), PptThemeUtils.GetThemeColorsForColorPickerControl(slide), false);
+            doc.ResetMilestonesCustomSettings();
+            doc.ResetTasksCustomSettings();
+            doc.Milestones.Where(i => i.Style.IsPlusOnly()).ToList().ForEach(i => i.Style = freeStyleBuilder.DefaultMilestoneShape);
+            doc.Tasks.Where(i => !ImageListResources.FreeTaskShapes.Contains(i.Shape)).ToList().ForEach(i => i.Shape = freeStyleBuilder.DefaultTaskShape);
+
+            PresentationDom.SaveDocumentToSlide(slide, doc);
+            return true;
+        }
+
+        private static bool UpgradeDOM_2_0_To_2_1_NoRender(Slide slide, OtlDocument doc)
+        {
+            if (slide == null || doc == null)
+            {
+                return false;
+            }
+
+            if (!doc.IsOlderThen_2_1_VersionFormat())
+            {
+                return true;
+            }
+
+            if (doc.RenderingMap != null && doc.RenderingMap.Timeband.SegmentShapesNames.Any())
+            {
+                // Keep the timeband where the 2.0 rendering left it on the slide
+                doc.TimebandVerticalPosition.AbsolutePosition -= CalcTimebandRenderingAndStoredVerticalPositionDelta(slide, doc);
+                doc.TimebandVerticalPosition.PreviousAbsolutePosition = doc.TimebandVerticalPosition.AbsolutePosition;
+            }
+
+            doc.Style.DefaultTaskSettings.IncludeNonWorkingDaysInDuration = true;
+            doc.Style.DefaultTaskSettings.WorkingDays = OtlUserSettings.GetWorkingDays();
+            doc.Style.DefaultTaskSettings.PercentageCompletedFontSettings = OtlDocument.CreateDefaultPercentageFontSettings();
+
+            foreach (Milestone m in doc.Milestones)
+            {
+                if (m.TitleWidth != null)
+                {
+                    // Add horizontal margins to the width of milestones when title shows over it
+                    m.TitleWidth -= 14;
+                }
+
+                if (doc.Style.TimelineSettings.IsThick && m.TitleTop != null)
+                {
+                    // When thick timeline, in 2.0 shapes sticks to the timeband with margins, in 2.1 does not.
+                    m.TitleTop += m.AboveTimeband ? 10 : -10;
+                }
+            }
+
+            foreach (Task t in doc.Tasks)
+            {
+                t.CustomSettings.IncludeNonWorkingDaysInDuration = doc.Style.DefaultTaskSettings.IncludeNonWorkingDaysInDuration;
+                t.CustomSettings.WorkingDays = doc.Style.DefaultTaskSettings.WorkingDays;
+                t.DurationValue = LanlaRo.Task.GetDurationValueByEndDateAndDurationFormat(t.DurationFormat, t.UtcStartDate,
+                    t.UtcEndDate, t.CustomSettings.IncludeNonWorkingDaysInDuration, t.CustomSettings.WorkingDays);
+                t.CustomSettings.PercentageCompletedFontSettings = ObjectCopier.DeepClone(doc.Style.DefaultTaskSettings.PercentageCompletedFontSettings);
+            }
+
+            doc.Version = doc.MasterVersion;
+            if (string.IsNullOrEmpty(doc.OriginalAssemblyVersion))
+            {
+                doc.OriginalAssemblyVersion = Utils.GetNotKnownAssemblyVersionString();
+            }
+
+            PresentationDom.SaveDocumentToSlide(slide, doc);
+            return true;
+        }
+
+        private static bool UpgradeTagsBasedTimelineNoRender(Slide slide)
+        {
+            try
+            {
+                bool tagVersionExists = TagData.HasTag(slide, TagsNames.TagVersion);
+                int[,] themeColors = PptThemeUtils.GetThemeColorsForColorPickerControl(slide);
+                int text1ColorRgb = Color.FromArgb(themeColors[1, 0], themeColors[1, 1], themeColors[1, 2]).ToArgb();
+                int text2ColorRgb = Color.FromArgb(themeColors[3, 0], themeColors[3, 1], themeColors[3, 2]).ToArgb();
+                if (!tagVersionExists)
+                {
+                    SwapRAndBForColorTag(slide, TagsNames.TagTimeBandColor);
+                }
+
+                OtlDocument doc;
+                var milestones = new List<Tuple<Milestone, MileStone>>();
+                var tasks = new List<Tuple<Task, Interval>>();
+                using (var builder = new BrabetroDocumentBuilder())
+                {
+                    builder.Initialize(OtlDocument.Create(TagData.GetEnumValue(slide, TagsNames.TagTimelineType, TimeLineType.Standard),
+                        GetThemeFontName(slide), themeColors, LicenseManager.IsPlusEdition(), OtlUserSettings.GetUseEuropeanDateFormat()));
+                    doc = builder.Document;
+                    doc.Style.TimelineSettings.TimebandColor = ParseLegacyColorTag(slide.Tags[TagsNames.TagTimeBandColor], doc.Style.TimelineSettings.TimebandColor);
+
+                    foreach (Shape shape in slide.Shapes)
+                    {
+                        string tagName = shape.Tags.Count > 0 ? shape.Tags.Name(1) : string.Empty;
+                        string originalTag = shape.Tags.Count > 0 ? shape.Tags.Value(1) : string.Empty;
+                        if (tagName.StartsWith("MILESTONE", StringComparison.Ordinal))
+                        {
+                            UpgradeMilestoneShape(text1ColorRgb, text2ColorRgb, tagName, shape, tagVersionExists);
+                            MileStone legacy = TagData.ParseMilestoneTagSafe(shape.Tags.Value(1), tagVersionExists || shape.Tags.Value(1) != originalTag);
+                            if (legacy.ItemCheckFlag == "tbName")
+                            {
+                                Milestone milestone = builder.NewMilestone();
+                                milestone.Title = legacy.mileStoneName;
+                                milestone.UtcDate = legacy.mileStoneDate;
+                                milestone.Color = ParseLegacyColorTag(legacy.mileStoneColor, milestone.Color);
+                                milestone.IsVisible = !legacy.mileStoneHide;
+                                milestone.ShowDate = !legacy.mileStoneHideDate;
+                                milestone.BelowTimeband = legacy.mileStoneBelowBand;
+                                doc.Milestones.Add(milestone);
+                                milestones.Add(Tuple.Create(milestone, legacy));
+                            }
+                        }
+                        else if (tagName.StartsWith("INTERVAL", StringComparison.Ordinal))
+                        {
+                            UpgradeTaskShape(tagName, text2ColorRgb, text1ColorRgb, shape, tagVersionExists);
+                            Interval legacy = TagData.ParseTaskTagSafe(shape.Tags.Value(1), tagVersionExists || shape.Tags.Value(1) != originalTag);
+                            if (legacy._shapeType == "Shape")
+                            {
+                                Task task = builder.NewTask();
+                                task.Title = legacy.intervalName;
+                                task.UtcStartDate = legacy.intervalStartDate.AsUtcDate();
+                                task.UtcEndDate = legacy.intervalFinishDate;
+                                task.Shape = legacy.intervalShape.ToTaskShape();
+                                task.Color = ParseLegacyColorTag(legacy.intervalColor, task.Color);
+                                doc.Tasks.Add(task);
+                                tasks.Add(Tuple.Create(task, legacy));
+                            }
+                        }
+                    }
+
+                    builder.SetDefaultDocumentSettings();
+                }
+
+                if (!doc.Milestones.Any() && !doc.Tasks.Any())
+                {
+                    Logger.Warn("No milestone or task found in the tags based timeline");
+                    return false;
+                }
+
+                // Fonts are copied once the style gave the new elements their settings
+                foreach (var pair in milestones)
+                {
+                    pair.Item1.CustomSettings.TitleFontSettings.Copy(pair.Item2.GetTitleFontSettings());
+                    pair.Item1.CustomSettings.DateFontSettings.Copy(pair.Item2.GetDateFontSettings());
+                }
+
+                foreach (var pair in tasks)
+                {
+                    pair.Item1.CustomSettings.TitleFontSettings.Copy(pair.Item2.GetTitleFontSettings());
+                    pair.Item1.CustomSettings.StartDateFontSettings.Copy(pair.Item2.GetStartDateFontSettings());
+                    pair.Item1.CustomSettings.EndDateFontSettings.Copy(pair.Item2.GetEndDateFontSettings());
+                }
+
+                DeleteLegacyTimelineShapes(slide);
+                DeleteLegacyTimelineTags(slide);
+                PresentationDom.SaveDocumentToSlide(slide, doc);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                return false;
+            }
         }
 
         public static void InitializeAsync()
@@ -1107,6 +1354,61 @@ namespace MelneRia.Controller
             PresentationDom.SaveCurrentDocument();
         }
 
+        public static void TranslateAllTasksElements(OtlDocument doc, Slide slide)
+        {
+            RendererV2.TranslateAllTaskElements(slide, doc, GetThemeFontName(slide), LicenseManager.IsPlusEdition());
+            PresentationDom.SaveDocumentToSlide(slide, doc);
+        }
+
+        public static void TranslateSingleTaskElements(OtlDocument doc, Slide slide, Task task, bool isPlusEdition)
+        {
+            RendererV2.TranslateSingleTaskElements(slide, doc, task, GetThemeFontName(slide), isPlusEdition);
+            PresentationDom.SaveDocumentToSlide(slide, doc);
+        }
+
+        public static void SaveAndChangeAllTaskShapes()
+        {
+            Slide slide = PptUtils.GetActiveSlideSafe();
+            OtlDocument doc = PresentationDom.CurrentDocument;
+            if (slide == null || doc == null)
+            {
+                Logger.Warn("SaveAndChangeAllTaskShapes called, but no active slide or no current document!");
+                return;
+            }
+
+            PresentationDom.SaveCurrentDocument();
+            new RendererV2(slide, doc).ChangeAllTaskShapes(slide, doc, GetThemeFontName(slide), LicenseManager.IsPlusEdition());
+            PresentationDom.SaveCurrentDocument();
+        }
+
+        public static void SaveAndChangeSingleTaskShape(Task task, bool isPlusEdition)
+        {
+            Slide slide = PptUtils.GetActiveSlideSafe();
+            OtlDocument doc = PresentationDom.CurrentDocument;
+            if (slide == null || doc == null)
+            {
+                Logger.Warn("SaveAndChangeSingleTaskShape called, but no active slide or no current document!");
+                return;
+            }
+
+            PresentationDom.SaveCurrentDocument();
+            new RendererV2(slide, doc).ChangeSingleTaskShape(slide, doc, task, GetThemeFontName(slide), isPlusEdition);
+            PresentationDom.SaveCurrentDocument();
+        }
+
+        public static void ResetChanges()
+        {
+            Slide slide = PptUtils.GetActiveSlideSafe();
+            OtlDocument doc = PresentationDom.CurrentDocument;
+            if (slide == null || doc == null)
+            {
+                Logger.Warn("ResetChanges called, but no active slide or no current document!");
+                return;
+            }
+
+            doc.ResetChanges(GetThemeFontName(slide), PptThemeUtils.GetThemeColorsForColorPickerControl(slide), LicenseManager.IsPlusEdition());
+        }
+
         public static void ChangeAllTaskDateFormats()
         {
             RendererV2.ChangeAllTaskDateFormats();
@@ -1512,6 +1814,29 @@ namespace MelneRia.Controller
             string blue = values[2];
             string tempValue = string.Format("{0},{1},{2},false", blue, green, red);
             slide.Tags.Add(tagName, tempValue);
+        }
+
+        private static Color ParseLegacyColorTag(string colorTag, Color defaultColor)
+        {
+            string[] values = colorTag.Split(',');
+            int red, green, blue;
+            if (values.Length < 3 || !int.TryParse(values[0], out red) || !int.TryParse(values[1], out green) || !int.TryParse(values[2], out blue))
+            {
+                return defaultColor;
+            }
+
+            return Color.FromArgb(red, green, blue);
+        }
+
+        private static bool HasTagsBasedTimeline(Slide slide)
+        {
+            return slide.Shapes.Cast<Shape>().Any(i => i.Tags.Count > 0 &&
+                (i.Tags.Name(1).StartsWith("MILESTONE", StringComparison.Ordinal) || i.Tags.Name(1).StartsWith("INTERVAL", StringComparison.Ordinal)));
+        }
+
+        private static string GetThemeFontName(Slide slide)
+        {
+            return PptThemeUtils.GetThemeFonts(PptUtils.GetParentPresentation(slide)).BodyFont;
         }
 
         public static bool FirstTimelineCreationInSession { get { return _firstTimelineCreationInSession; } set { _firstTimelineCreationInSession = value; } }

@@ -44,6 +44,27 @@ namespace DataObjects
 			}
 		}
 
+		/// <summary>
+		///  Increments the counter in the group the counter mappings pair it with.
+		/// </summary>
+		public static void IncrementCounter(eCounters counterName)
+		{
+			if (!isMappingLoaded)
+			{
+				FillCounterMappings();
+				isMappingLoaded = true;
+			}
+
+			var pair = _countersMappings.FirstOrDefault(i => i.counter == counterName);
+			if (pair == null)
+			{
+				Logger.WarnFormat("No counter group mapped for counter '{0}'", counterName.ToString());
+				return;
+			}
+
+			IncrementCounter(counterName, pair.group);
+		}
+
 		public static void IncrementCounter(string counterName, eCountersGroups group)
 		{
 			if (string.IsNullOrWhiteSpace(counterName))
@@ -248,6 +269,7 @@ namespace DataObjects
                 // handle Timeline
                 _countersMappings.Add(new CounterNameGroupPair(eCounters.EnableRibbon, eCountersGroups.Timeline));
                 _countersMappings.Add(new CounterNameGroupPair(eCounters.Show, eCountersGroups.Timeline));
+                _countersMappings.Add(new CounterNameGroupPair(eCounters.ViewTimeline, eCountersGroups.Timeline));
 
                 _countersMappings.Add(new CounterNameGroupPair(eCounters.Metro, eCountersGroups.NewTimeLine));
                 _countersMappings.Add(new CounterNameGroupPair(eCounters.Modern, eCountersGroups.NewTimeLine));

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.Serialization;
 using DataObjects;
 
 namespace LanlaRo
@@ -53,6 +54,12 @@ namespace LanlaRo
         {
             get { return _titleFontSettings; }
             set { SetObservableProperty(ref _titleFontSettings, value, () => TitleFontSettings); }
+        }
+
+        [IgnoreDataMember]
+        public string TitleFontName
+        {
+            get { return TitleFontSettings.FontName; }
         }
 
         public OtlFontSettings DateFontSettings

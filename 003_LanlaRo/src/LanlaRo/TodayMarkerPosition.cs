@@ -8,6 +8,9 @@ namespace LanlaRo
 		Top = Above,
 		Up = Above,
 		Below,
-		Bottom = Below
+		Bottom = Below,
+		// AddInPPT9/RendererV2.cs RenderTasksLegacy names the two shown positions (via its TimelineTodayMarkerPosition alias).
+		ShowAsHardLine = Below,
+		ShowAboveTimeband = Above
 	}
 }

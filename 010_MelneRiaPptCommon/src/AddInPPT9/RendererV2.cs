@@ -7,17 +7,14 @@ using System.Globalization;
 using System.Linq;
 using DataObjects;
 using DataObjects.Model;
-using DataObjects.Model.Flags;
 using Microsoft.Office.Core;
 using Office = Microsoft.Office.Interop.PowerPoint;
 using MelneRia.Properties;
 using LanlaRo;
 using LanlaRo.Mapping;
-using OtlPivotTable;
-using OtlUtils;
 
-using LicenseType = OtlLicenseManagement.LicenseType;
 using LicenseManager = OtlLicenseManagement.LicenseManager;
+using TimelineTodayMarkerPosition = LanlaRo.TodayMarkerPosition;
 
 namespace MelneRia
 {
@@ -216,7 +213,7 @@ namespace MelneRia
             _doc.Style.TimelineSettings.TodayMarkerPosition ==
             TimelineTodayMarkerPosition.ShowAboveTimeband;
 
-            var taskLimitPosition = GetTasksRenderingAreaLimit(_doc);
+            var taskLimitPosition = GetTasksRenderingAreaLimit(_slide, _doc);
 
             var showConnector = _doc.Style.DefaultTaskSettings.IsHorizontalConnectorVisible;
 
@@ -292,11 +289,11 @@ namespace MelneRia
         }
 
         //taskLimitPosition top of the area
-        private static float GetTasksRenderingAreaLimit(OtlDocument doc)
+        private static float GetTasksRenderingAreaLimit(Office.Slide slide, OtlDocument doc)
         {
             if (doc.Style.DefaultTaskSettings.TasksAboveTimeband)
             {
-                var milestonesArea = GetMilestonesAreaTop(doc);
+                var milestonesArea = GetMilestonesAreaTop(slide, doc);
 
                 //When a milestone is above the timeline the task area bottom is
                 //restricted by the milestone above area
@@ -305,17 +302,17 @@ namespace MelneRia
                     return milestonesArea.Value - 16f;
                 }
 
-                return GetTasksAboveTimebandAreaBottomWhenNoMilestonesExistAboveTimeband(doc); 
+                return GetTasksAboveTimebandAreaBottomWhenNoMilestonesExistAboveTimeband(slide, doc); 
             }
 
-            var milestonesBottom = GetMilestonesAreaBottom(doc);
+            var milestonesBottom = GetMilestonesAreaBottom(slide, doc);
 
             if (milestonesBottom != null)
             {
                 return milestonesBottom.Value + 16f;
             }
 
-            return GetTasksBelowTimebandAreaTopWhenNoMilestonesExistBelowTimeband(doc);
+            return GetTasksBelowTimebandAreaTopWhenNoMilestonesExistBelowTimeband(slide, doc);
         }
 
         private float CalcTaskTotalHeight(TaskMap map, Task task, bool bIntervalAbove, float taskLimitPosition)
@@ -462,6 +459,7 @@ namespace MelneRia
                         break;
                     case TaskDurationPosition.Left:
                     case TaskDurationPosition.Right:
+                    case TaskDurationPosition.Hide:
                         break;
                     case TaskDurationPosition.Bottom:
                         if (doc.Style.DefaultTaskSettings.TasksAboveTimeband)
@@ -484,6 +482,7 @@ namespace MelneRia
                 {
                     case TaskPercentageCompletedPosition.Top_Left:
                     case TaskPercentageCompletedPosition.Bottom_Left:
+                    case TaskPercentageCompletedPosition.Hide:
                         break;
                     case TaskPercentageCompletedPosition.Top_Right:
                         percentageInterInternalShape.Top = taskShape.Bottom();

@@ -8,6 +8,7 @@ namespace MelneRia
 {
 	public partial class PptTextboxChangeManager
 	{
+		private readonly Slide _slide;
 		private readonly string _shapeName;
 		private Shape _shape;
 		private float _initialShapeWidth;

@@ -224,5 +224,23 @@ namespace MelneRia
 				return ls.Get("Today");
 			}
 		}
+
+		#region TimebandRendererBase members
+
+		public override bool Initialize()
+		{
+			SetTimebandPositionFieldsFromDocumentMap();
+
+			CalcTimelineRenderingParameters();
+			CalcElapsedTimeMarkerPosition();
+
+			_previousPosition = GetPreviousMarkerPosition();
+			_themeFontName = PptThemeUtils.GetThemeFonts(PptUtils.GetParentPresentation(_slide)).BodyFont;
+			_todayIsWithinTimelineLimits = _elapsedMarkerPosition.HasValue && _actualStartDate <= DateTime.Today && DateTime.Today <= _actualEndDate;
+
+			return true;
+		}
+
+		#endregion
 	}
 }

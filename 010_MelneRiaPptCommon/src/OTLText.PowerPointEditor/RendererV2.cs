@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Windows;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
-using Otl.Addins;
 using LanlaRo;
 using LanlaRo.Mapping;
 using RenviRo;
@@ -16,6 +15,9 @@ namespace MelneRia
     public partial class RendererV2
     {
         #region ------------ TASKS CONNECTORS -----------------
+
+        // The connector's left/top/right/bottom; stands in for System.Windows.Thickness (WPF), which Mono cannot load.
+        struct Thickness { public double Left, Top, Right, Bottom; }
 
         Thickness CalculateTaskVerticalConnectorPosition(Shape taskShape, TaskShape otlTaskShape, 
             float connectorWeight, bool isLeftVerticalConnector)
@@ -386,16 +388,16 @@ namespace MelneRia
             SetTaskPercentageFont_byPosition(slide, task, insideShape, themeFontName);
             SetShapeBackColor(slide,insideShape, task.CustomSettings.PercentageCompletedFontSettings.BackColor ?? Color.Black, 0.65f);
             float percentageTextWidth = insideShape.TextFrame2.TextRange.BoundWidth;
-            insideShape.Width = CalculateInsidePercentageShapeWidth(task, percentageTextWidth, taskWidth);
+            insideShape.Width = CalculateInsidePercentageShapeWidth(slide, task, percentageTextWidth, taskWidth);
             insideShape.Left = taskLeft;
             insideShape.Top = taskTop;
             insideShape.Height = taskHeight;
         }
         
-        static float CalculateInsidePercentageShapeWidth(Task task, float textWidth, float taskWidth)
+        static float CalculateInsidePercentageShapeWidth(Slide slide, Task task, float textWidth, float taskWidth)
         {
             float percentageTextWidth = CalculatePercentageShapeWidth(task, textWidth, taskWidth);
-            float minTaskPercentageTextWidth = GetMinTaskPercentageTextWidth(task);
+            float minTaskPercentageTextWidth = GetMinTaskPercentageTextWidth(slide, task);
             if (percentageTextWidth < minTaskPercentageTextWidth) return minTaskPercentageTextWidth;
             return percentageTextWidth;
         }

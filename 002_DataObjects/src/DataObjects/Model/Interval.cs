@@ -103,9 +103,9 @@ namespace DataObjects.Model
         BelowShape = Below,
         // New: no free slot left for the title (TaskElementsPositionManager.GetFirstFreeSlot).
         Hide = 6,
-        // New, not "= Center": Brabetro.Core/Renderer/RendererV2.cs RenderTaskTitleLegacy has both
-        // "case Centered" and "case Inside" (Inside = Center), so the two must differ.
-        Centered = 7
+        // The title inside (centred on) the task shape, as BrabetroStyle.TasksTextAndDateAreCentered and
+        // AcceptChangesProcessor read it. RenderTaskTitleLegacy's far-left case (x = 16) is FarLeft.
+        Centered = Center
     }
 
     public enum ShowMilestoneDate

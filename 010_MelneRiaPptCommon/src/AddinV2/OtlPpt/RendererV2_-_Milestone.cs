@@ -5,8 +5,6 @@ using System.Linq;
 using DataObjects;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
-using MelneRia.Util;
-using OtlCommon;
 using LanlaRo;
 using LanlaRo.Mapping;
 using OtlLicenseManagement;
@@ -227,8 +225,8 @@ namespace MelneRia
                 {
                     var flagExceed3D = false;
                     var flagExceedNeg = false;
-                    var mileHeight = PptUtils.MeasureTextHeight(milestone.Title, milestone.CustomSettings.TitleFontSettings,
-                        milestone.TitleWidth);
+                    var mileHeight = RendererUtils.MeasureText(_slide, milestone.Title, milestone.CustomSettings.TitleFontSettings,
+                        milestone.TitleWidth).Height;
                     mileNameWidth = milestone.TitleWidth ?? 120;
                     var twoColumnHeight = 0f;
 
@@ -551,7 +549,7 @@ namespace MelneRia
                 if (!milestone.IsFlag)
                     shapeMilestoneTitle.Left = PptUtils.MiddleX(shapeMileStone) - shapeMilestoneTitle.Width / 2;
 
-                var shapeConnector = PptUtils.GetShapeByNameSafe(milestoneMap.ConnectorShapeName);
+                var shapeConnector = PptUtils.GetShapeByNameSafe(_slide, milestoneMap.ConnectorShapeName);
 
                 FixTitleTopPosition(milestone, shapeMilestoneTitle, shapeMilestoneDate, shapeConnector, shapeMileStone);
 

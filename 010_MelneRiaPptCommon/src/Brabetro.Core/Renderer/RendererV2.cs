@@ -2,16 +2,12 @@ using System;
 using System.Drawing;
 using System.Linq;
 using DataObjects.Model;
-using DataObjects.StylingDefaults;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Brabetro;
 using LanlaRo;
 using LanlaRo.Mapping;
-using OtlRendering.Timeline.Rendering;
 using Shape = Microsoft.Office.Interop.PowerPoint.Shape;
-using TextBox = Microsoft.Office.Interop.PowerPoint.TextBox;
-using utils = DataObjects.CoreUtility;
 
 namespace MelneRia
 {
@@ -19,6 +15,8 @@ namespace MelneRia
     {
         public const float TodayMarkerTopMargin = 3.5f;
         public const float TodayMarkerBottomMargin = 3.5f;
+        private readonly Slide _slide;
+        private readonly Presentation _presentation;
         private readonly OtlDocument _doc;
 
         private float _bandWidth;
@@ -217,7 +215,7 @@ namespace MelneRia
 
 
         private void RenderTaskShapeLegacy(Task task, ref float taskLeft, ref float taskTop, float taskWidth,
-            float taskHeight, TaskMap map, bool isTaskPanelUpdate)
+            float taskHeight, TaskMap map, bool isTaskPanelUpdate = false)
         {
             // add shape to slide for a single task
             MsoAutoShapeType msoAutoShapeType;
@@ -567,7 +565,7 @@ namespace MelneRia
             task.CustomSettings.TitleWidth = shapeWidth;
             shape.Height = shape.TextFrame2.TextRange.BoundHeight;
             shape.Top = taskTop - (shape.Height - taskHeight) / 2;
-            if (doc.Style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.Inside)
+            if (doc.Style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.FarLeft)
             {
                 shape.TextFrame2.TextRange.ParagraphFormat.Alignment = MsoParagraphAlignment.msoAlignLeft;
             }
@@ -582,7 +580,7 @@ namespace MelneRia
             }
             else
             {
-                if (doc.Style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.Inside)
+                if (doc.Style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.FarLeft)
                 {
                     shape.Left = 16f;
                 }
@@ -613,7 +611,7 @@ namespace MelneRia
                 case IntervalTextPosition.BelowShape:
                     taskShapeName = RenderTaskTitleBelowLegacy(task, taskLeft, ref taskTop, taskShapeHeight, themeFontName);
                     break;
-                case IntervalTextPosition.Inside:
+                case IntervalTextPosition.FarLeft:
                     taskShapeName = RenderTaskTitleLeftLegacy(task, taskLeft, ref taskTop, themeFontName);
                     break;
                 default:

@@ -1,7 +1,6 @@
 namespace MelneRia {
     using Core = Microsoft.Office.Core;
     using PowerPoint = Microsoft.Office.Interop.PowerPoint;
-    using Otl.Common;
     using LanlaRo;
     using System.Drawing;
 
@@ -16,7 +15,7 @@ namespace MelneRia {
 
             Core.FillFormat fillFormat = font.Fill;
             if (themeColorIndex == Core.MsoThemeColorIndex.msoNotThemeColor) {
-                fillFormat.ForeColor.RGB = fillFormat.BackColor.RGB = color.GetRgb(withAlpha: true);
+                fillFormat.ForeColor.RGB = fillFormat.BackColor.RGB = color.GetRgb(withSwapRAndB: true);
             }
             else {
                 fillFormat.ForeColor.ObjectThemeColor = fillFormat.BackColor.ObjectThemeColor = themeColorIndex;

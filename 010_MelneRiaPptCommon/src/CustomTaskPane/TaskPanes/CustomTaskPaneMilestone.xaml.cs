@@ -493,6 +493,16 @@ namespace MelneRia.TaskPanes
             PresentationDom.SaveCurrentDocument();
         }
 
+        private static void SetTitleFontName(Milestone milestone, Font2 font)
+        {
+            font.Name = milestone.CustomSettings.TitleFontSettings.FontName;
+        }
+
+        private static void SetDateFontName(Milestone milestone, Font2 font)
+        {
+            font.Name = milestone.CustomSettings.DateFontSettings.FontName;
+        }
+
         private static void ApplyTitleForegroundColor(MilestoneUIWrapper data)
         {
             ApplyPartialUpdate(data.Data.InternalId,

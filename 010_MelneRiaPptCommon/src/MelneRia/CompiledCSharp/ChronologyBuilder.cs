@@ -18,6 +18,8 @@ namespace MelneRia
     {
         public static ILog Logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private readonly OtlDocument _doc;
+        private readonly Slide _slide;
+        private Slide _chronologySlide;
         private readonly SizeF _slideSize;
         private float _twidth;
         private float _tleft;

@@ -6,7 +6,7 @@ using log4net;
 
 namespace MelneRia.Controller
 {
-    class TimelineDatesValidation
+    public class TimelineDatesValidation
     {
         public static ILog Logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         /// <summary>

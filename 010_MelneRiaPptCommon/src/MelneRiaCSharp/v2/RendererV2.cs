@@ -54,15 +54,15 @@ namespace MelneRia
             
         }
 
-        public static float GetMilestoneBottom(OtlDocument doc, Milestone milestone)
+        public static float GetMilestoneBottom(Slide slide, OtlDocument doc, Milestone milestone)
         {
             var map = doc.RenderingMap.GetMilestoneMapById(milestone.InternalId);
 
-            var titleShape = PptUtils.GetShapeByNameSafe(map.TitleShapeName);
+            var titleShape = PptUtils.GetShapeByNameSafe(slide, map.TitleShapeName);
             var titleBottom = PptUtils.Bottom(titleShape);
             if (milestone.IsFlag)
             {
-                var markerShape = PptUtils.GetShapeByNameSafe(map.MarkerShapeName);
+                var markerShape = PptUtils.GetShapeByNameSafe(slide, map.MarkerShapeName);
                 var markerBounds = PptUtils.Bottom(markerShape);
 
                 return Math.Max(markerBounds, titleBottom);
@@ -71,16 +71,16 @@ namespace MelneRia
             return titleBottom;
         }
 
-        public static float GetMilestoneTop(OtlDocument doc, Milestone milestone)
+        public static float GetMilestoneTop(Slide slide, OtlDocument doc, Milestone milestone)
         {
             var map = doc.RenderingMap.GetMilestoneMapById(milestone.InternalId);
 
-            var titleShape = PptUtils.GetShapeByNameSafe(map.TitleShapeName);
+            var titleShape = PptUtils.GetShapeByNameSafe(slide, map.TitleShapeName);
             var titleTop = titleShape.Top;
             
             if (milestone.IsFlag)
             {
-                var markerShape = PptUtils.GetShapeByNameSafe(map.MarkerShapeName);
+                var markerShape = PptUtils.GetShapeByNameSafe(slide, map.MarkerShapeName);
                 var markerBounds = markerShape.Top;
 
                 return Math.Min(markerBounds, titleTop);
@@ -91,19 +91,29 @@ namespace MelneRia
 
         public static float? GetMilestonesAreaBottom(OtlDocument doc)
         {
+            return GetMilestonesAreaBottom(PptUtils.GetActiveSlideSafe(), doc);
+        }
+
+        public static float? GetMilestonesAreaBottom(Slide slide, OtlDocument doc)
+        {
             var belowMilestones = doc.VisibleMilestones.Where(i => i.BelowTimeband).ToList();
             if (!belowMilestones.Any()) return null;
 
-            var maxBottom = belowMilestones.Select(i => GetMilestoneBottom(doc, i)).Max();
+            var maxBottom = belowMilestones.Select(i => GetMilestoneBottom(slide, doc, i)).Max();
             return maxBottom;
         }
 
         public static float? GetMilestonesAreaTop(OtlDocument doc)
         {
+            return GetMilestonesAreaTop(PptUtils.GetActiveSlideSafe(), doc);
+        }
+
+        public static float? GetMilestonesAreaTop(Slide slide, OtlDocument doc)
+        {
             var aboveMilestones = doc.VisibleMilestones.Where(i => i.AboveTimeband).ToList();
             if (!aboveMilestones.Any()) return null;
 
-            var minTop = aboveMilestones.Select(i => GetMilestoneTop(doc, i)).Min();
+            var minTop = aboveMilestones.Select(i => GetMilestoneTop(slide, doc, i)).Min();
             return minTop;
         }
 

@@ -38,7 +38,7 @@ namespace MelneRia.Multithreading {
 
         internal void Stop() {
             _mStopEvent.Set();
-            _mQueueConsumer.Dispose();
+            _mQueueConsumer.Add(null);
             _mStaThread.Join();
             _mQueueConsumer.Dispose();
         }

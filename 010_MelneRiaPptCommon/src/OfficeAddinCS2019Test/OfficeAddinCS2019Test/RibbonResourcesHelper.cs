@@ -5,7 +5,6 @@ namespace MelneRia
     using System.Linq;
     using System;
     using System.Reflection;
-    using Utils = Otl.Misc.Utils;
 
     /// <summary>
     /// Helper class to search and load bitmaps from

@@ -127,6 +127,41 @@ namespace MelneRia
             action(task, currentFont);
         }
 
+        public static void ApplyTaskDateFontChange(OtlDocument doc, LanlaRo.Task task, Presentation presentation)
+        {
+            var taskMap = doc.RenderingMap.Tasks.FirstOrDefault(i => i.TaskId == task.InternalId);
+            if (taskMap == null)
+            {
+                Logger.ErrorFormat("Cannot apply task change, unknown task id:{0}", task.InternalId);
+                return;
+            }
+
+            // the task pane's task is a copy: its date fonts go into the document's task
+            doc.UpdateTaskStartDateFontName(task.InternalId, task.CustomSettings.StartDateFontSettings.FontName);
+            doc.UpdateTaskEndDateFontName(task.InternalId, task.CustomSettings.EndDateFontSettings.FontName);
+
+            var slide = PptUtils.GetActiveSlideSafe();
+            var themeFontName = PptThemeUtils.GetThemeFonts(presentation).BodyFont;
+
+            var shape = PptUtils.GetShapeByNameSafe(slide, taskMap.LeftDateShapeName);
+            if (shape == null)
+            {
+                Logger.ErrorFormat("Cannot apply task change, unknown shape name:{0}", taskMap.LeftDateShapeName);
+                return;
+            }
+
+            SetShapeFont(shape, task.CustomSettings.StartDateFontSettings, themeFontName);
+
+            shape = PptUtils.GetShapeByNameSafe(slide, taskMap.RightDateShapeName);
+            if (shape == null)
+            {
+                Logger.ErrorFormat("Cannot apply task change, unknown shape name:{0}", taskMap.RightDateShapeName);
+                return;
+            }
+
+            SetShapeFont(shape, task.CustomSettings.EndDateFontSettings, themeFontName);
+        }
+
         public static void ApplyTaskDateFormatChange(OtlDocument doc, LanlaRo.Task task)
         {
             var taskMap = PresentationDom.CurrentDocument.RenderingMap.Tasks.FirstOrDefault(i => i.TaskId == task.InternalId);
@@ -285,6 +320,45 @@ namespace MelneRia
             shape.Width = originalWidth;
         }
 
+        public static void ApplyTaskPercentageCompletedFontChange(Slide slide, OtlDocument doc, LanlaRo.Task task)
+        {
+            var taskMap = doc.RenderingMap.Tasks.FirstOrDefault(i => i.TaskId == task.InternalId);
+            if (taskMap == null)
+            {
+                Logger.ErrorFormat("Cannot apply task change, unknown task id:{0}", task.InternalId);
+                return;
+            }
+
+            // the task pane's task is a copy: its percentage font goes into the document's task
+            var font = task.CustomSettings.PercentageCompletedFontSettings;
+            doc.UpdateTask(task.InternalId, i =>
+            {
+                i.CustomSettings.PercentageCompletedFontSettings.FontName = font.FontName;
+                i.CustomSettings.PercentageCompletedFontSettings.IsBold = font.IsBold;
+                i.CustomSettings.PercentageCompletedFontSettings.IsItalic = font.IsItalic;
+                i.CustomSettings.PercentageCompletedFontSettings.IsUnderlined = font.IsUnderlined;
+            });
+
+            var outsideShape = PptUtils.GetShapeByNameSafe(slide, taskMap.OutsidePercentageShapeName);
+            var insideShape = PptUtils.GetShapeByNameSafe(slide, taskMap.InsidePercentageShapeName);
+
+            Shape shape = null;
+
+            if (outsideShape != null && outsideShape.Visible == MsoTriState.msoTrue)
+                shape = outsideShape;
+
+            if (insideShape != null && insideShape.Visible == MsoTriState.msoTrue)
+                shape = insideShape;
+
+            if (shape == null)
+                return;
+
+            var originalWidth = shape.Width;
+            var themeFontName = PptThemeUtils.GetThemeFonts(PptUtils.GetParentPresentation(slide)).BodyFont;
+            SetShapeFont(shape, task.CustomSettings.PercentageCompletedFontSettings, themeFontName);
+            shape.Width = originalWidth;
+        }
+
         public static void ApplyTaskPercentageCompletedChangeBackColor(Slide slide, OtlDocumentMap renderingMap, LanlaRo.Task task)
         {
             var position = task.CustomSettings.PercentageCompletedPosition;
@@ -315,7 +389,7 @@ namespace MelneRia
 
                 SetShapeBackColor(slide, shape, task.CustomSettings.PercentageCompletedFontSettings.BackColor ?? Color.Black, 0.65F);
                 var shapeWidth = shape.TextFrame2.TextRange.BoundWidth;
-                shape.Width = CalculateInsidePercentageShapeWidth(task, shapeWidth, taskShape.Width);
+                shape.Width = CalculateInsidePercentageShapeWidth(slide, task, shapeWidth, taskShape.Width);
             }
         }
 

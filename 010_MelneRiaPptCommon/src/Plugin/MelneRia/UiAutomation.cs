@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows;
+using Accessibility;
 using Microsoft.Office.Core;
 using Microsoft.Office.Tools.Ribbon;
 

@@ -10,8 +10,6 @@ using log4net;
 using MelneRia.Controller;
 using MelneRia.Dom;
 using LanlaRo;
-using LanlaRo.Core;
-using LanlaRo.Core.Exceptions;
 using LanlaRo.Mapping;
 using OtlLicenseManagement;
 
@@ -40,6 +38,7 @@ namespace MelneRia
         [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields")]
         public static ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
+        private readonly PresentationSlide _slide;
         private readonly OtlDocument _doc;
         #endregion
 
@@ -125,7 +124,7 @@ namespace MelneRia
             //get alll tick names from rendering map
             List<string> tickNames = new List<string>(_doc.RenderingMap.Timeband.SegmentShapesNames);
             tickNames.RemoveAt(0);
-            RectangleF timebandRc = RendererV2.GetTimebandRc();
+            RectangleF timebandRc = RendererV2.GetTimebandRc(_slide, _doc);
 
             if (timebandRc.IsEmpty)
             {
@@ -333,7 +332,7 @@ namespace MelneRia
             //scan title
             if (_doc.Style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.Centered)
             {
-                PresentationShape titleShape = PptUtils.GetShapeByNameSafe(map.TitleShapeName);
+                PresentationShape titleShape = GetShapeByNameSafe(map.TitleShapeName);
 
                 if (titleShape != null && titleShape.Fill.Visible == MsoTriState.msoTrue)
                 {
@@ -342,7 +341,7 @@ namespace MelneRia
                     //colors of those texts outside task shape, those colors cannot be
                     //updated to task shape.
 
-                    PresentationShape taskSegment = PptUtils.GetShapeByNameSafe(map.SegmentShapeName);
+                    PresentationShape taskSegment = GetShapeByNameSafe(map.SegmentShapeName);
                     bool colorCanBeScanned = true;
 
                     if (taskSegment != null)
@@ -365,7 +364,7 @@ namespace MelneRia
             if (_doc.Style.DefaultTaskSettings.IntervalDatePosition == IntervalDatePosition.CombinedDateCentered)
             {
                 //we need to use start date font settings and location!
-                PresentationShape leftDateShape = PptUtils.GetShapeByNameSafe(map.LeftDateShapeName);
+                PresentationShape leftDateShape = GetShapeByNameSafe(map.LeftDateShapeName);
 
                 if (leftDateShape != null && leftDateShape.Fill.Visible == MsoTriState.msoTrue)
                 {
@@ -377,7 +376,7 @@ namespace MelneRia
             //scan duration
             if (_doc.Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Centered)
             {
-                PresentationShape durationShape = PptUtils.GetShapeByNameSafe(map.DurationTextShapeName);
+                PresentationShape durationShape = GetShapeByNameSafe(map.DurationTextShapeName);
 
                 if (durationShape != null && durationShape.Fill.Visible == MsoTriState.msoTrue)
                 {
@@ -879,8 +878,8 @@ namespace MelneRia
                 data.ShapeTop = markerShape.Top;
                 //need to adjust title top and left also!
 
-                PresentationShape dateShape = PptUtils.GetShapeByNameSafe(map.DateShapeName);
-                PresentationShape titleShape = PptUtils.GetShapeByNameSafe(map.TitleShapeName);
+                PresentationShape dateShape = GetShapeByNameSafe(map.DateShapeName);
+                PresentationShape titleShape = GetShapeByNameSafe(map.TitleShapeName);
                 if (titleShape == null)
                 {
                     Logger.ErrorFormat("Cannot accept changes for milestone {0}, shape named '{1}' not found",
@@ -1022,9 +1021,9 @@ namespace MelneRia
                         data.TitleTop = shape.Top;
                         data.TitleTopIsCustom = true;
 
-                        PresentationShape dateShape = PptUtils.GetShapeByNameSafe(map.DateShapeName);
+                        PresentationShape dateShape = GetShapeByNameSafe(map.DateShapeName);
                         //need to adjust marker top if in vertical relayout
-                        PresentationShape markerShape = PptUtils.GetShapeByNameSafe(map.MarkerShapeName);
+                        PresentationShape markerShape = GetShapeByNameSafe(map.MarkerShapeName);
                         if (markerShape == null)
                         {
                             Logger.ErrorFormat("Cannot accept changes for milestone {0}, shape named '{1}' not found",

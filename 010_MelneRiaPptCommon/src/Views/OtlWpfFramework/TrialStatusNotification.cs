@@ -6,6 +6,7 @@ namespace MelneRia
 	using System.Windows;
 	using System.Windows.Interop;
 	using System.Windows.Media;
+	using Brabetro.Views.Common;
 	using log4net;
 	using OtlLicenseManagement;
 	using Otl.Views.Common;

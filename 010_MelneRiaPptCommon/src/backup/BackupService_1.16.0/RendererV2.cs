@@ -294,12 +294,12 @@ namespace MelneRia
             return false;
         }
 
-        private static bool PrerenderTest_TextCenter_IsWiderThenTaskShape(OtlDocument doc, Task task, float shapeWidth)
+        private static bool PrerenderTest_TextCenter_IsWiderThenTaskShape(Slide slide, OtlDocument doc, Task task, float shapeWidth)
         {
             var titlePos = doc.Style.DefaultTaskSettings.IntervalTextPosition;
             if (titlePos != IntervalTextPosition.TextCenter) return false;
 
-            var labelWidth = PptUtils.MeasureTextBoundWidth(task.Title, task.CustomSettings.TitleFontSettings);
+            var labelWidth = RendererUtils.MeasureText(slide, task.Title, task.CustomSettings.TitleFontSettings, null).Width;
 
             if (labelWidth > shapeWidth) return true;
 
@@ -307,22 +307,22 @@ namespace MelneRia
         }
 
 
-        private static bool PrerenderTest_PercentageCenter_IsWiderThenTaskShape(OtlDocument doc, Task task, float shapeWidth)
+        private static bool PrerenderTest_PercentageCenter_IsWiderThenTaskShape(Slide slide, OtlDocument doc, Task task, float shapeWidth)
         {
             var labelPosition = ((TaskSettings)doc.Style.DefaultTaskSettings).PercentageCompletedPosition;
             if (labelPosition != TaskPercentageCompletedPosition.TextCenter) return false;
 
-            var labelWidth = GetMinTaskPercentageTextWidth(task);
+            var labelWidth = GetMinTaskPercentageTextWidth(slide, task);
 
             if (labelWidth > shapeWidth) return true;
 
             return false;
         }
 
-        private static float GetMinTaskPercentageTextWidth(Task task)
+        private static float GetMinTaskPercentageTextWidth(Slide slide, Task task)
         {
             var formattedText = FormatTaskPercentageCompleted(task);
-            var workingWidth = PptUtils.MeasureTextBoundWidth(formattedText, task.CustomSettings.PercentageCompletedFontSettings);
+            var workingWidth = RendererUtils.MeasureText(slide, formattedText, task.CustomSettings.PercentageCompletedFontSettings, null).Width;
 
             switch (task.Shape)
             {
@@ -345,26 +345,26 @@ namespace MelneRia
             return workingWidth;
         }
 
-        private static bool PrerenderTest_DurationCenter_IsWiderThenTaskShape(OtlDocument doc, Task task, float shapeWidth)
+        private static bool PrerenderTest_DurationCenter_IsWiderThenTaskShape(Slide slide, OtlDocument doc, Task task, float shapeWidth)
         {
             var dateJoinPosition = doc.Style.DefaultTaskSettings.DurationPosition;
             if (dateJoinPosition != TaskDurationPosition.TextCenter) return false;
 
             var text = task.GetDurationDisplay(doc.CultureInfoName);
-            var labelWidth = PptUtils.MeasureTextBoundWidth(text, task.CustomSettings.DurationFontSettings);
+            var labelWidth = RendererUtils.MeasureText(slide, text, task.CustomSettings.DurationFontSettings, null).Width;
 
             if (labelWidth > shapeWidth) return true;
 
             return false;
         }
 
-        private static bool PrerenderTest_DateCenter_IsWiderThenTaskShape(OtlDocument doc, Task task, float shapeWidth)
+        private static bool PrerenderTest_DateCenter_IsWiderThenTaskShape(Slide slide, OtlDocument doc, Task task, float shapeWidth)
         {
             var dateJoinPosition = doc.Style.DefaultTaskSettings.IntervalDatePosition;
             if (dateJoinPosition != IntervalDatePosition.MiddleJoin) return false;
 
             var text = FormatTaskDateJoin(task, doc.CultureInfo);
-            var labelWidth = PptUtils.MeasureTextBoundWidth(text, task.CustomSettings.EndDateFontSettings);
+            var labelWidth = RendererUtils.MeasureText(slide, text, task.CustomSettings.EndDateFontSettings, null).Width;
 
             if (labelWidth > shapeWidth) return true;
 
@@ -707,7 +707,7 @@ namespace MelneRia
             float tasksTopPosition = 0;
             float tasksYOffset = 0;
 
-            var pptBottomLimit = GetTasksRenderingAreaLimit(doc);
+            var pptBottomLimit = GetTasksRenderingAreaLimit(slide, doc);
 
             /// ABOVE TIMEBAND
             /// The tasks end at the rendering area limit.

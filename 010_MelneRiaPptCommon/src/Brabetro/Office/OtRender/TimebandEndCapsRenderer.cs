@@ -4,8 +4,6 @@ using log4net;
 using Microsoft.Office.Interop.PowerPoint;
 using Otl.Analytics.Client;
 using LanlaRo;
-using OtlCommon;
-using MelneRia.Globals;
 using Microsoft.Office.Core;
 
 namespace MelneRia
@@ -58,7 +56,7 @@ namespace MelneRia
 
         private Shape RenderEndCapsShape(string content, OtlFontSettings font)
         {
-            var themeFonts = PptThemeUtils.GetThemeFonts(PptUtils.GetActivePresentationSafe());
+            var themeFonts = PptThemeUtils.GetThemeFonts(PptUtils.GetParentPresentation(_slide));
             var themeFont  = themeFonts.BodyFont;
             var shape      = CreateTextBox(content, font, themeFont, false);
             shape.TextFrame2.TextRange.ParagraphFormat.Alignment = MsoParagraphAlignment.msoAlignCenter;

@@ -33,6 +33,7 @@ namespace MelneRia
             _slide = slide;
         }
 
+        private readonly Slide _slide;
         private CultureInfo ci;
         private CultureInfo ciLocal;
 

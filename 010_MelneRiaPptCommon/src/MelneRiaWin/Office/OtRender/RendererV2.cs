@@ -3,7 +3,6 @@ using log4net;
 using Microsoft.Office.Interop.PowerPoint;
 using Newtonsoft.Json;
 using Otl.Analytics.Client;
-using OtlCommon;
 using LanlaRo;
 using LanlaRo.Mapping;
 using MelneRia.ShapeFormatters;

@@ -2,9 +2,6 @@ namespace MelneRia {
     using System;
     using System.Drawing;
     using PowerPoint = Microsoft.Office.Interop.PowerPoint;
-    using Otl.Common;
-    using Otl.Common.MiscellaneousUtilities;
-    using Otl.Views.Timeline;
     using LanlaRo;
     using LanlaRo.Mapping;
 
@@ -16,6 +13,7 @@ namespace MelneRia {
 
         protected OtlDocumentMap _map;
         protected OtlDocument    _doc;
+        protected PowerPoint.Slide _slide;
         protected float _bandWidth;
         protected float _bandHeight;
         protected float _bandXposition;

@@ -1,30 +1,15 @@
-using Define;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using MelneRia;
 using MelneRia.Dom;
 using MelneRia.TaskPanes;
-using Otl.MilestoneEditHelper;
-using OtlCommon;
 using LanlaRo.Mapping;
-using LanlaRo.PercentageCompleted;
-using OtlLicenseManagement.Dom;
-using OTLWpfApplication.ViewModels;
-using OtlWpf.WpfControls;
-using Shared;
-using Shared.Common.LicenseManagement;
-using Shared.Utilities;
 using System;
 using System.Drawing;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using LanlaRo;
-using OTLWpfApplication;
-using OtlCommon.ChartingEngine;
 using System.ComponentModel;
-using Otl.DependenciesInterop;
-using OtlCommon.Extensions;
-using Otl.Charting;
 
 
 namespace MelneRia
@@ -43,7 +28,7 @@ namespace MelneRia
 
             float? taskAreaMinPos = null;
             float? taskAreaMaxPos = null;
-            CalculateMinMaxPosition_ForCurrentTask(taskMap, out taskAreaMinPos, out taskAreaMaxPos);
+            CalculateMinMaxPosition_ForCurrentTask(taskMap, ref taskAreaMinPos, ref taskAreaMaxPos);
 
             Shape segment = PptUtils.GetShapeByNameSafe(taskMap.SegmentShapeName);
 
@@ -55,7 +40,7 @@ namespace MelneRia
 
             CalcTimebandSizeAndPosition();
             segment.Delete();
-            RenderTaskShapeLegacy(task, ref left, ref top, width, height, taskMap, suppressMilestoneSegmentWarningMessage: true);
+            RenderTaskShapeLegacy(task, ref left, ref top, width, height, taskMap, isTaskPanelUpdate: true);
             Shape outsidePercentage = PptUtils.GetShapeByNameSafe(taskMap.OutsidePercentageShapeName);
             Shape insidePercentage = PptUtils.GetShapeByNameSafe(taskMap.InsidePercentageShapeName);
 
@@ -66,7 +51,7 @@ namespace MelneRia
             if (insidePercentage != null)
                 insidePercentage.Delete();
 
-            var forcePercentageWithWideText = PrerenderTaskTest_PercentageIsWider(doc, task, width, OtlLicenseManagement.LicenseManager.IsPlusEdition());
+            var forcePercentageWithWideText = PrerenderTaskTest_PercentageIsWider(slide, doc, task, width, OtlLicenseManagement.LicenseManager.IsPlusEdition());
             RenderTaskPercentageCompletedLegacy(task, left, ref top, right, height,
                 width, themeFontName, taskMap);
             if (forcePercentageWithWideText)
@@ -98,7 +83,7 @@ namespace MelneRia
             // now we calculate the difference between the new min pos and expected min pos:
             float? newTaskAreaMinPos = null;
             float? newTaskAreaMaxPos = null;
-            CalculateMinMaxPosition_ForCurrentTask(taskMap, out newTaskAreaMinPos, out newTaskAreaMaxPos);
+            CalculateMinMaxPosition_ForCurrentTask(taskMap, ref newTaskAreaMinPos, ref newTaskAreaMaxPos);
             float translateDelta = 0;
             if (doc.Style.DefaultTaskSettings.TasksAboveTimeband)
             {
@@ -298,7 +283,7 @@ namespace MelneRia
                 float? taskAreaMaxPos = null;
                 foreach (var visibleTask in doc.RenderingMap.Tasks)
                 {
-                    CalculateMinMaxPosition_ForCurrentTask(visibleTask, out taskAreaMinPos, out taskAreaMaxPos);
+                    CalculateMinMaxPosition_ForCurrentTask(visibleTask, ref taskAreaMinPos, ref taskAreaMaxPos);
                 }
                 AdjustPhasesElapsedRectanglePosition(slide, doc,
                     taskAreaMinPos ?? 0, doc.TimebandVerticalPosition.AbsolutePosition, false);

@@ -6,11 +6,10 @@ using Microsoft.Office.Interop.PowerPoint;
 using Newtonsoft.Json;
 using LanlaRo;
 using RenviRo;
-using OtlWindows.Messages;
 
 namespace MelneRia
 {
-    using LanlaRo = LanlaRo.LanlaRo;
+    using Mapping = LanlaRo.Mapping;
     public partial class RendererV2
     {
         public static void SetShapeFont(Shape shape, OtlFontSettings settings, string themeFontName = null)
@@ -43,6 +42,12 @@ namespace MelneRia
             SetShapeTextColor(shape, color, themeIndex);
         }
 
+        public static void SetShapeTextColor(Slide slide, Shape shape, Color color)
+        {
+            var themeIndex = PptThemeUtils.GetObjectThemeColorIndex(slide, color.ToArgb());
+            SetShapeTextColor(shape, color, themeIndex);
+        }
+
         static void SetShapeBackColor(Shape shape, Color backColor, MsoThemeColorIndex themeColorIndex, float? transparency = null)
         {
             var fillFormat = shape.TextFrame2.TextRange.Font.Fill;
@@ -60,6 +65,39 @@ namespace MelneRia
             {
                 shape.Fill.Transparency = transparency ?? 0;
                 
+            }
+        }
+
+        public static void SetShapeBackColor(Slide slide, Shape shape, Color backColor, float transparency)
+        {
+            var themeIndex = PptThemeUtils.GetObjectThemeColorIndex(slide, backColor.ToArgb());
+            SetShapeBackColor(shape, backColor, themeIndex, transparency);
+        }
+
+        // The colour is matched to the slide's theme colours unless forceNotThemeFill; RGB in PowerPoint's order needs withSwapRAndB.
+        public static void SetShapeColor(Slide slide, Shape shape, Color color, bool withSwapRAndB = true, bool forceNotThemeFill = false)
+        {
+            var themeIndex = forceNotThemeFill ? MsoThemeColorIndex.msoNotThemeColor : PptThemeUtils.GetObjectThemeColorIndex(slide, color.ToArgb());
+            if (themeIndex == MsoThemeColorIndex.msoNotThemeColor)
+            {
+                shape.Fill.ForeColor.RGB = color.GetRgb(withSwapRAndB);
+            }
+            else
+            {
+                shape.Fill.ForeColor.ObjectThemeColor = themeIndex;
+            }
+        }
+
+        public static void SetShapeLineColor(Slide slide, Shape shape, Color color, bool withSwapRAndB = true, bool forceNotThemeFill = false)
+        {
+            var themeIndex = forceNotThemeFill ? MsoThemeColorIndex.msoNotThemeColor : PptThemeUtils.GetObjectThemeColorIndex(slide, color.ToArgb());
+            if (themeIndex == MsoThemeColorIndex.msoNotThemeColor)
+            {
+                shape.Line.ForeColor.RGB = color.GetRgb(withSwapRAndB);
+            }
+            else
+            {
+                shape.Line.ForeColor.ObjectThemeColor = themeIndex;
             }
         }
 
@@ -226,18 +264,18 @@ namespace MelneRia
             }
         }
 
-        public static bool PrerenderTaskTest_IsCenteredElementWiderThenTaskShape(OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
+        public static bool PrerenderTaskTest_IsCenteredElementWiderThenTaskShape(Slide slide, OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
         {
-            var isWider = PrerenderTaskTest_TitleIsWider(doc, task, intervalWidth, isPlusEdition);
-            var isWider2 = PrerenderTaskTest_DurationIsWider(doc, task, intervalWidth, isPlusEdition);
-            var isWider3 = PrerenderTaskTest_DateIsWider(doc, task, intervalWidth, isPlusEdition);
-            var isWider4 = PrerenderTaskTest_PercentageIsWider(doc, task, intervalWidth, isPlusEdition);
+            var isWider = PrerenderTaskTest_TitleIsWider(slide, doc, task, intervalWidth, isPlusEdition);
+            var isWider2 = PrerenderTaskTest_DurationIsWider(slide, doc, task, intervalWidth, isPlusEdition);
+            var isWider3 = PrerenderTaskTest_DateIsWider(slide, doc, task, intervalWidth, isPlusEdition);
+            var isWider4 = PrerenderTaskTest_PercentageIsWider(slide, doc, task, intervalWidth, isPlusEdition);
             return isWider || isWider2 || isWider3 || isWider4;
         }
 
-        static bool PrerenderTaskTest_PercentageIsWider(OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
+        static bool PrerenderTaskTest_PercentageIsWider(Slide slide, OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
         {
-            var isWider4 = PrerenderTest_PercentageCenter_IsWiderThenTaskShape(doc, task, intervalWidth);
+            var isWider4 = PrerenderTest_PercentageCenter_IsWiderThenTaskShape(slide, doc, task, intervalWidth);
             if (isWider4)
             {
                 task.TaskPercentageCompletedIsWider = true;
@@ -282,9 +320,9 @@ namespace MelneRia
             return isWider4;
         }
 
-        static bool PrerenderTaskTest_DateIsWider(OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
+        static bool PrerenderTaskTest_DateIsWider(Slide slide, OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
         {
-            var isWider3 = PrerenderTest_DateCenter_IsWiderThenTaskShape(doc, task, intervalWidth);
+            var isWider3 = PrerenderTest_DateCenter_IsWiderThenTaskShape(slide, doc, task, intervalWidth);
             if (isWider3)
             {
                 task.TaskDateIsWider = true;
@@ -327,9 +365,9 @@ namespace MelneRia
             return isWider3;
         }
 
-        static bool PrerenderTaskTest_DurationIsWider(OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
+        static bool PrerenderTaskTest_DurationIsWider(Slide slide, OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
         {
-            var isWider2 = PrerenderTest_DurationCenter_IsWiderThenTaskShape(doc, task, intervalWidth);
+            var isWider2 = PrerenderTest_DurationCenter_IsWiderThenTaskShape(slide, doc, task, intervalWidth);
             if (isWider2)
             {
                 task.TaskDurationIsWider = true;
@@ -372,9 +410,9 @@ namespace MelneRia
             return isWider2;
         }
 
-        static bool PrerenderTaskTest_TitleIsWider(OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
+        static bool PrerenderTaskTest_TitleIsWider(Slide slide, OtlDocument doc, Task task, float intervalWidth, bool isPlusEdition)
         {
-            var isWider = PrerenderTest_TextCenter_IsWiderThenTaskShape(doc, task, intervalWidth);
+            var isWider = PrerenderTest_TextCenter_IsWiderThenTaskShape(slide, doc, task, intervalWidth);
             if (isWider)
             {
                 task.TaskTitleIsWider = true;
@@ -424,7 +462,7 @@ namespace MelneRia
         {
             var tasksAboveTimeband = _doc.Style.DefaultTaskSettings.TasksAboveTimeband;
 
-            var isWider = PrerenderTaskTest_IsCenteredElementWiderThenTaskShape(_doc, task, intervalWidth, isPlusEdition);
+            var isWider = PrerenderTaskTest_IsCenteredElementWiderThenTaskShape(_slide, _doc, task, intervalWidth, isPlusEdition);
 
             RenderTaskElements_ByPosition(task, intervalRightPosition, intervalLeftPosition, ref intervalTopPosition,
                 intervalHeight, intervalWidth, themeFontName, map, tasksAboveTimeband
@@ -510,14 +548,14 @@ namespace MelneRia
 
             if (_doc.Style.DefaultTaskSettings.IntervalTextPosition == intervalTextPosition ||
                 (intervalTextPosition == IntervalTextPosition.OutsideStartDate &&
-                 _doc.Style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.Center))
+                 _doc.Style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.FarLeft))
                 RenderTaskTitleLegacy(task, intervalRightPosition, intervalLeftPosition, ref intervalTopPosition,
                     intervalHeight, themeFontName, map);
             
-            if ((_doc.Style.DefaultTaskSettings.IntervalDatePosition == intervalDatePosition ||
+            if (_doc.Style.DefaultTaskSettings.IntervalDatePosition == intervalDatePosition ||
                  (intervalDatePosition == IntervalDatePosition.OutsideStartDate &&
-                  _doc.Style.DefaultTaskSettings.IntervalDatePosition == IntervalDatePosition.Outside)) ||
-                _doc.Style.DefaultTaskSettings.IntervalDatePosition == IntervalDatePosition.Center)
+                  (_doc.Style.DefaultTaskSettings.IntervalDatePosition == IntervalDatePosition.Outside ||
+                   _doc.Style.DefaultTaskSettings.IntervalDatePosition == IntervalDatePosition.Center)))
                 RenderTaskDateLegacy(task, intervalLeftPosition, ref intervalTopPosition, intervalRightPosition,
                     intervalHeight, themeFontName, map);
 

@@ -560,6 +560,9 @@ namespace MelneRia
         [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
         private void ThisAddIn_Shutdown(object sender, System.EventArgs e)
         {
+            if (_presentationsManager != null)
+                _presentationsManager.Dispose();
+
             Logger.Info("Add-in finished");
         }
 

@@ -2,7 +2,7 @@ using System.Drawing;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using LanlaRo;
-using Extensions = OtlCommon.Extensions;
+using Extensions = MelneRia.Extensions;
 using TextFrame2 = Microsoft.Office.Interop.PowerPoint.TextFrame2;
 
 namespace MelneRia.ShapeFormatters
@@ -13,6 +13,8 @@ namespace MelneRia.ShapeFormatters
         {
             Slide = slide;
         }
+
+        public Slide Slide { get; private set; }
 
         public abstract void ApplyTimeband3DStyle(Shape shape, Color timebandColor);
 
@@ -39,6 +41,11 @@ namespace MelneRia.ShapeFormatters
         public void SetColor(Shape shape, Color color, bool withSwapRAndB = false)
         {
             SetColor(Slide, shape, color, withSwapRAndB);
+        }
+
+        public static void SetColor(Slide slide, Shape shape, Color color, bool withSwapRAndB = false)
+        {
+            RendererV2.SetShapeColor(slide, shape, color, withSwapRAndB);
         }
 
         public virtual void SetElapsedTimeRactangleShapeGradient(Shape shape, Color color)

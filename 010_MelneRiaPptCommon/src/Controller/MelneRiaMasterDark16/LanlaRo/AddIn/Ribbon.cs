@@ -167,6 +167,64 @@ namespace MelneRia
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
+    public void btnNewTimeline_Click(IRibbonControl control)
+    {
+      MelneRia.Controller.OtlController.ShowSplashScreen("Loading timeline wizard...");
+
+      var themeColors = PptThemeUtils.GetThemeColorsForColorPickerControl(PptUtils.GetActiveSlideSafe());
+      var themeFontName = GetThemeFontName();
+      var document = OtlDocument.Create(TimeLineType.Standard, themeFontName, themeColors, LicenseManager.IsPlusEdition(), OtlUserSettings.GetUseEuropeanDateFormat());
+
+      RunwPFTimelineCreationWizard(document, themeColors, themeFontName, GetPowerpointMainWindow());
+    }
+
+    [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
+    public void ShowWpfEditWizardDialog(OtlDocument document, WizardPageSelector pageSelector)
+    {
+      InsideWizard = true;
+
+      try
+      {
+        Brabetro.Views.TimelineWizard.TransparentWindow wizardForm;
+        using (new WaitCursorManager())
+        {
+          var themeColors = PptThemeUtils.GetThemeColorsForColorPickerControl(PptUtils.GetActiveSlideSafe());
+          wizardForm = new Brabetro.Views.TimelineWizard.TransparentWindow(document, themeColors);
+          wizardForm.SlideHeight = PptUtils.GetMasterSlideHeight();
+          wizardForm.ThemeDefaultFont = GetThemeFontName();
+          pageSelector.Apply(wizardForm.ViewModel);
+        }
+
+        var result = TrialStatusNotification.ShowWpfDialog(wizardForm, GetPowerpointMainWindow());
+
+        if (result == true)
+        {
+          using (new WaitCursorManager())
+          {
+            OnWizardFinish(wizardForm.ViewModel.Document);
+          }
+          MelneRia.Controller.OtlController.RefreshTaskPanes(false);
+        }
+      }
+      catch (Exception ex)
+      {
+        Logger.Error(ex);
+        OtlMessageBox.ErrorMsg("Cannot edit timeline:" + ex.Message);
+      }
+      finally
+      {
+        InsideWizard = false;
+
+        this.ribbon.Invalidate();
+      }
+    }
+
+    private static string GetThemeFontName()
+    {
+      return PptThemeUtils.GetThemeFonts(PptUtils.GetActivePresentationSafe()).BodyFont;
+    }
+
+    [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     private bool RunwPFTimelineCreationWizard(OtlDocument document, int[,] themeColors, string themeFontName, IntPtr parentHwnd)
     {
       var dialogResult = false;
@@ -511,6 +569,18 @@ namespace MelneRia
 
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
+    private void ChangeTimelineType(string id)
+    {
+      var newTimelineType = RibbonControlIndexToTimelineType(id);
+      var themeColors = PptThemeUtils.GetThemeColorsForColorPickerControl(PptUtils.GetActiveSlideSafe());
+
+      CurrentDocument.ChangeTimelineType(newTimelineType, GetThemeFontName(), themeColors, OtlUserSettings.GetUseEuropeanDateFormat(),
+        LicenseManager.IsPlusEdition(), PptUtils.GetActiveSlideBackgroundColor());
+
+      SetUsageCounters(newTimelineType);
+    }
+
+    [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     private void OnWizardFinish(OtlDocument doc)
     {
 
@@ -716,7 +786,7 @@ namespace MelneRia
     public Bitmap OnGetMilestoneStyleItemImage(IRibbonControl control, int index)
     {
       var imageResourcePattern = "16X16_{0}.png";
-      var rootType = typeof(Brabetro.Views.Common.ImageListResources);
+      var rootType = typeof(ImageListResources);
       var bitmaps = GetResourceNames(rootType.Assembly, "resources/milestoneshapes/");
       var item = ImageListResources.MilestoneShapeItemsSource[index];
 
@@ -730,7 +800,7 @@ namespace MelneRia
     public Bitmap OnGetConvertTimelineStyleItemImage(IRibbonControl control, int index)
     {
         var imageResourcePattern = "changestyle_{0}.png";
-        var rootType = typeof(Brabetro.Views.Common.ImageListResources);
+        var rootType = typeof(ImageListResources);
         var bitmaps = GetResourceNames(rootType.Assembly, "resources/buttons/converttimeline/");
         var item = ImageListResources.TimelineConversionShapeItemsSource[index];
 
@@ -891,7 +961,7 @@ namespace MelneRia
     public Bitmap OnGetTaskShapeItemImage(IRibbonControl control, int index)
     {
       var imageResourcePattern = "{0}.ico";
-      var rootType = typeof(Brabetro.Views.Common.ImageListResources);
+      var rootType = typeof(ImageListResources);
       var bitmaps = GetResourceNames(rootType.Assembly, "resources/taskshapeimages/");
       var item = ImageListResources.TaskShapeItemsSource[index];
 

@@ -5,7 +5,6 @@ using System.Globalization;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Tools.Ribbon;
-using ModuleA;
 using MelneRia;
 using Shape = Microsoft.Office.Interop.PowerPoint.Shape;
 using TimeLineType = DataObjects.TimeLineType;

@@ -8,7 +8,6 @@ namespace MelneRia
 	using Microsoft.Office.Interop.PowerPoint;
 	using LanlaRo;
 	using LanlaRo.Mapping;
-	using Utilities;
 	using Task = LanlaRo.Task;
 
 	public partial class RendererV2
@@ -115,7 +114,7 @@ namespace MelneRia
 
 			AdjustIntervalTopPositionLegacyForTasksAbove(ref intervalTopPosition_BeforeRendering, tasksAboveTimeband, task.CustomSettings.ShapeHeight);
 
-			var isLongElement = PrerenderTaskTest_IsCenteredElementWiderThenTaskShape(doc, task, taskShapeWidth, isPlusEdition);
+			var isLongElement = PrerenderTaskTest_IsCenteredElementWiderThenTaskShape(slide, doc, task, taskShapeWidth, isPlusEdition);
 
 			TranslateTaskElements_ByPosition(slide, doc, task, intervalRightPosition, intervalLeftPosition, ref
 			intervalTopPosition_BeforeRendering, taskShapeHeight, taskShapeWidth, themeFontName, map, tasksAboveTimeband ? TaskElementsRenderingOrder.BelowTimeband : TaskElementsRenderingOrder.AboveTimeband);

@@ -11,21 +11,16 @@ using Microsoft.Office.Tools;
 using System.Data;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using log4net;
-using OtlCommon;
 using DataObjects;
 using MelneRia.Controller;
 using MelneRia;
 using Otl.Views.UserControls;
-using OtlCommon.Helpers;
-using Otl.Views.DataConversion;
 using LanlaRo;
 using Otl.ViewModels;
+using Otl.Views.Common;
 using Otl.Views.CustomControls;
-using LanlaRo.Interfaces;
 using MelneRia.Dom;
-using MelneRia.TaskPanes.Logic;
 using Microsoft.Office.Core;
-using MelneRia.Dom.DataHandlers;
 
 namespace MelneRia.TaskPanes
 {
@@ -194,7 +189,10 @@ namespace MelneRia.TaskPanes
             HorizontalConnectorCtl.IsControlEnabled = PresentationDom.CurrentDocument.Style.DefaultTaskSettings.IntervalTextPosition == DataObjects.Model.IntervalTextPosition.Center;
 
             VerticalConnectorCtl.IsVerticalConnector = true;
-            
+
+            // the free edition is offered only the free task shapes, as in the ribbon's task shape gallery
+            var isPlusEdition = OtlLicenseManagement.LicenseManager.IsPlusEdition();
+            fldTaskShape.ItemsSource = ImageListResources.TaskShapeItemsSource.Where(i => isPlusEdition || !i.IsPlusEditionOnly).ToList();
         }
 
         private void HandleDataPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -15,7 +15,6 @@ using System.Reflection;
 using log4net;
 using Microsoft.Office.Core;
 using MelneRia.Properties;
-using Line = LanlaRo.Style.Line;
 
 
 namespace MelneRia
@@ -226,6 +225,19 @@ namespace MelneRia
       }
     }
 
+    public static void ApplyTimebandForegroundColorChange(Slide slide, OtlDocumentMap renderingMap, Color color)
+    {
+      foreach (string segmentShapeName in renderingMap.Timeband.SegmentShapesNames)
+      {
+        Shape shape = PptUtils.GetShapeByNameSafe(slide, segmentShapeName);
+
+        if (shape.Type != MsoShapeType.msoTextBox)
+          continue;
+
+        SetShapeTextColor(slide, shape, color);
+      }
+    }
+
     public static void ApplyTimebandColorChange(Slide slide, OtlDocumentMap renderingMap, Color color)
     {
       Logger.Info("Entered ApplyTimebandColorChange");
@@ -320,8 +332,8 @@ namespace MelneRia
       float x = xPos;
 
       float y = milestone.AboveTimeband
-                  ? GetTimebandTop(PresentationDom.CurrentDocument) - 30
-                  : GetTimebandBottom(PresentationDom.CurrentDocument) + 30;
+                  ? GetTimebandTop(activeSlide, PresentationDom.CurrentDocument) - 30
+                  : GetTimebandBottom(activeSlide, PresentationDom.CurrentDocument) + 30;
 
       RectangleF rect = new RectangleF(x, y, milestone.ShapeWidth, milestone.ShapeHeight);
 
@@ -330,20 +342,20 @@ namespace MelneRia
       return shape;
     }
 
-    public static float GetTimebandTop(OtlDocument doc)
+    public static float GetTimebandTop(Slide slide, OtlDocument doc)
     {
       string shapeName = doc.RenderingMap.Timeband.SegmentShapesNames[0];
 
-      Shape shpTimeband = PptUtils.GetShapeByNameSafe(shapeName);
+      Shape shpTimeband = PptUtils.GetShapeByNameSafe(slide, shapeName);
 
       return shpTimeband.Top;
     }
 
-    public static float GetTimebandBottom(OtlDocument doc)
+    public static float GetTimebandBottom(Slide slide, OtlDocument doc)
     {
       string shapeName = doc.RenderingMap.Timeband.SegmentShapesNames[0];
 
-      Shape shpTimeband = PptUtils.GetShapeByNameSafe(shapeName);
+      Shape shpTimeband = PptUtils.GetShapeByNameSafe(slide, shapeName);
 
       return PptUtils.Bottom(shpTimeband);
     }
@@ -372,16 +384,26 @@ namespace MelneRia
 
     public static Shape GetTimebandShape()
     {
-      string shapeName = PresentationDom.CurrentDocument.RenderingMap.Timeband.SegmentShapesNames[0];
+      return GetTimebandShape(PptUtils.GetActiveSlideSafe(), PresentationDom.CurrentDocument);
+    }
 
-      Shape shpFirstTimeBandSegment = PptUtils.GetShapeByNameSafe(shapeName);
+    public static Shape GetTimebandShape(Slide slide, OtlDocument doc)
+    {
+      string shapeName = doc.RenderingMap.Timeband.SegmentShapesNames[0];
+
+      Shape shpFirstTimeBandSegment = PptUtils.GetShapeByNameSafe(slide, shapeName);
 
       return shpFirstTimeBandSegment;
     }
 
     public static RectangleF GetTimebandRc()
     {
-      Shape shpFirstTimeBandSegment = GetTimebandShape();
+      return GetTimebandRc(PptUtils.GetActiveSlideSafe(), PresentationDom.CurrentDocument);
+    }
+
+    public static RectangleF GetTimebandRc(Slide slide, OtlDocument doc)
+    {
+      Shape shpFirstTimeBandSegment = GetTimebandShape(slide, doc);
 
       if (shpFirstTimeBandSegment != null)
       {
@@ -398,24 +420,29 @@ namespace MelneRia
 
     public static float GetTasksAboveTimebandAreaBottomWhenNoMilestonesExistAboveTimeband(OtlDocument doc)
     {
+      return GetTasksAboveTimebandAreaBottomWhenNoMilestonesExistAboveTimeband(PptUtils.GetActiveSlideSafe(), doc);
+    }
+
+    public static float GetTasksAboveTimebandAreaBottomWhenNoMilestonesExistAboveTimeband(Slide slide, OtlDocument doc)
+    {
       if (doc.Style.TimelineSettings.TodayMarkerPosition == TodayMarkerPosition.Top)
       {
-        float? todayMarkerTop = GetTodayMarkerTop(doc);
+        float? todayMarkerTop = GetTodayMarkerTop(slide, doc);
 
         if (todayMarkerTop.HasValue)
           return todayMarkerTop.Value - 16f - 3.5f;
 
-        return GetTimebandTop(doc) - 16f;
+        return GetTimebandTop(slide, doc) - 16f;
       }
       else
       {
-        return GetTimebandTop(doc) - 16f;
+        return GetTimebandTop(slide, doc) - 16f;
       }
     }
 
-    private static float? GetTodayMarkerTop(OtlDocument doc)
+    private static float? GetTodayMarkerTop(Slide slide, OtlDocument doc)
     {
-      Shape todayMarker = PptUtils.GetShapeByNameSafe(doc.RenderingMap.Timeband.TodayMarkerTextShapeName);
+      Shape todayMarker = PptUtils.GetShapeByNameSafe(slide, doc.RenderingMap.Timeband.TodayMarkerTextShapeName);
 
       if (todayMarker != null)
         return todayMarker.Top;
@@ -425,25 +452,30 @@ namespace MelneRia
 
     public static float GetTasksBelowTimebandAreaTopWhenNoMilestonesExistBelowTimeband(OtlDocument doc)
     {
+      return GetTasksBelowTimebandAreaTopWhenNoMilestonesExistBelowTimeband(PptUtils.GetActiveSlideSafe(), doc);
+    }
+
+    public static float GetTasksBelowTimebandAreaTopWhenNoMilestonesExistBelowTimeband(Slide slide, OtlDocument doc)
+    {
       if (doc.Style.TimelineSettings.TodayMarkerPosition == TodayMarkerPosition.Bottom)
       {
-        float? todayMarkerBottom = GetTodayMarkerBottom(doc);
+        float? todayMarkerBottom = GetTodayMarkerBottom(slide, doc);
 
         if (todayMarkerBottom.HasValue)
           return todayMarkerBottom.Value + 16f + 3.5f;
 
-        return GetTimebandBottom(doc) + 16f;
+        return GetTimebandBottom(slide, doc) + 16f;
       }
       else
       {
         //Its tasks below the timeband. and only the timeband may be deep
-        return GetTimebandBottom(doc) + 16f;
+        return GetTimebandBottom(slide, doc) + 16f;
       }
     }
 
-    private static float? GetTodayMarkerBottom(OtlDocument doc)
+    private static float? GetTodayMarkerBottom(Slide slide, OtlDocument doc)
     {
-      Shape todayMarker = PptUtils.GetShapeByNameSafe(doc.RenderingMap.Timeband.TodayMarkerTextShapeName);
+      Shape todayMarker = PptUtils.GetShapeByNameSafe(slide, doc.RenderingMap.Timeband.TodayMarkerTextShapeName);
 
       if (todayMarker == null)
         return null;

@@ -1,0 +1,15 @@
+using Otl.Views.Common;
+
+namespace Brabetro.Views.Welcome
+{
+    /// <summary>
+    /// Greets the user before the activation dialog.
+    /// </summary>
+    public class WelcomeBeforeActivation : InfoWindow
+    {
+        public WelcomeBeforeActivation()
+            : base("Welcome to MelneRia", "Thank you for installing MelneRia! MelneRia adds a MelneRia tab to PowerPoint from which you create and edit timelines.\n\nNext, you can activate MelneRia Plus with your licence key, or go on with the free edition.", "Continue", null)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows.Forms;
+using System.Windows.Forms.Integration;
+
+namespace MelneRia.TaskPanes
+{
+    /// <summary>
+    /// The WinForms control that each PowerPoint custom task pane holds (ThisAddIn.CreateTaskPane);
+    /// the WPF pane shown in it is ContentHost.Child.
+    /// </summary>
+    public class CustomTaskPaneHost : UserControl
+    {
+        public CustomTaskPaneHost()
+        {
+            ContentHost = new ElementHost { Dock = DockStyle.Fill };
+            Controls.Add(ContentHost);
+        }
+
+        public ElementHost ContentHost { get; private set; }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using DataObjects;
+using DataObjects.Model;
+using LanlaRo;
+using MelneRia.Controller;
+using MelneRia.Tests.Libraries;
+using Xunit;
+
+namespace MelneRia.Tests.AddIn
+{
+    public class ControllerTests
+    {
+        [Fact]
+        public void AcceptChangesReadsMovedAndRetitledShapesBackIntoTheDocument()
+        {
+            var slide = PptStreamTests.NewSlide();
+            var doc = DocumentModelTests.NewDocument(TimeLineType.Standard, isPlusEdition: true);
+            new RendererV2(slide, doc).RenderTimeline();
+
+            var milestoneTitle = slide.Shapes[doc.RenderingMap.Milestones.Single().TitleShapeName];
+            var taskTitle = slide.Shapes[doc.RenderingMap.Tasks.Single().TitleShapeName];
+            var timeband = slide.Shapes[doc.RenderingMap.Timeband.SegmentShapesNames[0]];
+            milestoneTitle.TextFrame2.TextRange.Text = "Go live";
+            milestoneTitle.Left += 40;
+            taskTitle.TextFrame2.TextRange.Text = "Build and test";
+            timeband.Top -= 30;
+
+            new AcceptChangesProcessor(slide, doc, true).AcceptChanges();
+
+            Assert.Equal("Go live", doc.Milestones.Single().Title);
+            Assert.Equal(milestoneTitle.Left, doc.Milestones.Single().TitleLeft);
+            Assert.Equal("Build and test", doc.Tasks.Single().Title);
+            Assert.Equal(timeband.Top, doc.TimebandVerticalPosition.AbsolutePosition);
+            Assert.Equal(TimebandPositionDefinition.Custom, doc.TimebandVerticalPosition.QuickPosition);
+        }
+
+        [Fact]
+        public void AcceptChangesInTheFreeEditionReadsTitlesButNotPositions()
+        {
+            var slide = PptStreamTests.NewSlide();
+            var doc = DocumentModelTests.NewDocument(TimeLineType.Standard);
+            new RendererV2(slide, doc).RenderTimeline();
+            float storedTimebandTop = doc.TimebandVerticalPosition.AbsolutePosition;
+
+            slide.Shapes[doc.RenderingMap.Tasks.Single().TitleShapeName].TextFrame2.TextRange.Text = "Build and test";
+            slide.Shapes[doc.RenderingMap.Timeband.SegmentShapesNames[0]].Top -= 30;
+
+            new AcceptChangesProcessor(slide, doc, false).AcceptChanges();
+
+            Assert.Equal("Build and test", doc.Tasks.Single().Title);
+            Assert.Equal(storedTimebandTop, doc.TimebandVerticalPosition.AbsolutePosition);
+        }
+
+        [Fact]
+        public void TitleRulesAcceptPlainTitlesAndRejectLongOrSemicolonTitles()
+        {
+            string longTitle = new string('a', 201);
+
+            Assert.Equal("OK", TimelineDatesValidation.IntervalsValidationTitle("Build"));
+            Assert.NotEqual("OK", TimelineDatesValidation.IntervalsValidationTitle(longTitle));
+            Assert.NotEqual("OK", TimelineDatesValidation.IntervalsValidationTitle("Build;test"));
+
+            Assert.True(TimelineDatesValidation.MilestoneTitleIsValid("Launch"));
+            Assert.False(TimelineDatesValidation.MilestoneTitleIsValid("   "));
+            Assert.False(TimelineDatesValidation.MilestoneTitleIsValid(longTitle));
+            Assert.False(TimelineDatesValidation.MilestoneTitleIsValid("Launch;v2"));
+        }
+
+        [Fact]
+        public void DateRulesAcceptDatesInTheFormatAndRejectOthers()
+        {
+            var original = new DateTime(2024, 3, 15);
+
+            Assert.True(TimelineDatesValidation.DateStringIsValid("3/15/2024", original, "M/d/yyyy", new CultureInfo("en-US"), '/'));
+            Assert.True(TimelineDatesValidation.DateStringIsValid("4/1/2025", original, "M/d/yyyy", new CultureInfo("en-US"), '/'));
+            Assert.False(TimelineDatesValidation.DateStringIsValid("next week", original, "M/d/yyyy", new CultureInfo("en-US"), '/'));
+            Assert.False(TimelineDatesValidation.DateStringIsValid("1/1/2099", original, "M/d/yyyy", new CultureInfo("en-US"), '/'));
+
+            var tagDate = new DateTime(2024, 3, 15, 10, 30, 0);
+            Assert.Equal(tagDate, TimelineDatesValidation.GetDateTimeFromInputString("3/15/2024", tagDate, "M/d/yyyy", new CultureInfo("en-US"), '/'));
+            Assert.Equal(new DateTime(2025, 4, 1), TimelineDatesValidation.GetDateTimeFromInputString("4/1/2025", tagDate, "M/d/yyyy", new CultureInfo("en-US"), '/'));
+            Assert.Equal(new DateTime(2024, 4, 1), TimelineDatesValidation.GetDateTimeFromInputString("4.1", tagDate, "M.d", new CultureInfo("en-US"), '.'));
+            Assert.Equal(new DateTime(2024, 3, 15), TimelineDatesValidation.GetDateTimeFromInputString("next week", tagDate, "M/d/yyyy", new CultureInfo("en-US"), '/'));
+
+            Assert.Equal(new[] { "3/15/2024", "4/1/2024" }, TimelineDatesValidation.GetStartEndTimeFromIntervalDate("3/15/2024 - 4/1/2024"));
+            Assert.Equal(new[] { "3/15/2024", "4/1/2024" }, TimelineDatesValidation.GetStartEndTimeFromIntervalDate("3/15/2024 – 4/1/2024"));
+            Assert.Single(TimelineDatesValidation.GetStartEndTimeFromIntervalDate("3/15/2024"));
+        }
+    }
+}

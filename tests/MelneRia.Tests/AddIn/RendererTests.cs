@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Linq;
+using DataObjects;
+using DataObjects.Model;
+using LanlaRo;
+using MelneRia.Tests.Libraries;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.PowerPoint;
+using Xunit;
+
+namespace MelneRia.Tests.AddIn
+{
+    public class RendererTests
+    {
+        public static IEnumerable<object[]> Types() =>
+            new[] { TimeLineType.Standard, TimeLineType.Gantt, TimeLineType.Phases, TimeLineType.Intervals, TimeLineType.Modern, TimeLineType.Leaf }
+                .Select(t => new object[] { t });
+
+        [Theory]
+        [MemberData(nameof(Types))]
+        public void RendersEachTimelineTypeAndReplacesItOnTheNextRender(TimeLineType type)
+        {
+            var slide = PptStreamTests.NewSlide();
+            var doc = DocumentModelTests.NewDocument(type);
+            doc.Milestones[0].UtcDate = doc.Milestones[0].UtcDate.AddDays(-40); // today lies inside the timeline
+
+            new RendererV2(slide, doc).RenderTimeline();
+            var first = ShapeNames(slide);
+
+            var map = doc.RenderingMap;
+            var milestone = map.Milestones.Single();
+            var task = map.Tasks.Single();
+            var expected = map.Timeband.SegmentShapesNames.Concat(new[] { milestone.MarkerShapeName, milestone.TitleShapeName, task.SegmentShapeName, task.TitleShapeName });
+            if (doc.Style.TimelineSettings.TodayMarkerIsVisible)
+                expected = expected.Concat(new[] { map.Timeband.TodayMarkerShapeName, map.Timeband.TodayMarkerTextShapeName });
+            if (doc.Style.TimelineSettings.ElapsedTimeStyle != ElapsedTimeStyle.Hide)
+                expected = expected.Concat(new[] { map.Timeband.ElapsedTimeShapeName });
+
+            Assert.NotEmpty(map.Timeband.SegmentShapesNames);
+            Assert.All(expected, name => Assert.Contains(name, first));
+            Assert.All(slide.Shapes.Cast<Shape>(), shape => Assert.Equal("OTL", shape.Tags["OtlMarkerShape"]));
+            Assert.Equal("Launch", slide.Shapes[milestone.TitleShapeName].TextFrame2.TextRange.Text);
+            Assert.Equal("Build", slide.Shapes[task.TitleShapeName].TextFrame2.TextRange.Text);
+
+            new RendererV2(slide, doc).RenderTimeline();
+            var second = ShapeNames(slide);
+
+            Assert.Equal(first.Count, second.Count);
+            Assert.Empty(first.Intersect(second));
+        }
+
+        [Fact]
+        public void CenteredTitlesAreDrawnOnceAndFarLeftTitlesAtTheSlideEdge()
+        {
+            foreach (var position in new[] { IntervalTextPosition.Center, IntervalTextPosition.FarLeft })
+            {
+                var slide = PptStreamTests.NewSlide();
+                var doc = DocumentModelTests.NewDocument(TimeLineType.Gantt);
+                doc.Style.DefaultTaskSettings.IntervalTextPosition = position;
+
+                new RendererV2(slide, doc).RenderTimeline();
+
+                var titles = slide.Shapes.Cast<Shape>().Where(s => s.HasTextFrame == MsoTriState.msoTrue && s.TextFrame2.TextRange.Text == "Build").ToList();
+                var segment = slide.Shapes[doc.RenderingMap.Tasks.Single().SegmentShapeName];
+                Assert.Single(titles);
+                Assert.Equal(position == IntervalTextPosition.FarLeft ? 16f : segment.Left, titles[0].Left);
+            }
+        }
+
+        private static List<string> ShapeNames(Slide slide) => slide.Shapes.Cast<Shape>().Select(s => s.Name).ToList();
+    }
+}
