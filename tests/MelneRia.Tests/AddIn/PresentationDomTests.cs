@@ -14,11 +14,13 @@ namespace MelneRia.Tests.AddIn
         public void DocumentIsKeptInTheSlideTagsAndReadBackWhileAnEmptySlideHasNone()
         {
             var slide = PptStreamTests.NewSlide();
+            var presentationName = ((Presentation)slide.Parent).FullName;
+            PresentationDom.Cache.RemovePresentationCache(presentationName); // other tests' stand-in presentations share the name
             Assert.False(PresentationDom.SlideHasTimeline(slide));
 
             var doc = DocumentModelTests.NewDocument(TimeLineType.Modern, isPlusEdition: true);
             PresentationDom.SaveDocumentToSlide(slide, doc);
-            PresentationDom.Cache.RemovePresentationCache(((Presentation)slide.Parent).FullName);
+            PresentationDom.Cache.RemovePresentationCache(presentationName);
 
             var back = PresentationDom.GetTimelineDomFromSlide(slide);
             Assert.NotSame(doc, back);
