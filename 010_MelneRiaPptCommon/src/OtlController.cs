@@ -332,6 +332,13 @@ namespace MelneRia.Controller
 
         private static void SlideSelectionChanged_2_1_Version_Updates(Slide activeSlide, OtlDocument doc)
         {
+            Apply_2_1_Version_Updates(doc);
+            PresentationDom.SaveDocumentToSlideAndSetCurrentSlide(activeSlide, doc);
+            RedrawCurrentSlide();
+        }
+
+        private static void Apply_2_1_Version_Updates(OtlDocument doc)
+        {
             doc.Style.DefaultTaskSettings.IncludeNonWorkingDaysInDuration = true;
             doc.Style.DefaultTaskSettings.WorkingDays = OtlUserSettings.GetWorkingDays();
             doc.Style.DefaultTaskSettings.PercentageCompletedFontSettings = OtlDocument.CreateDefaultPercentageFontSettings();
@@ -374,9 +381,6 @@ namespace MelneRia.Controller
             {
                 doc.OriginalAssemblyVersion = Utils.GetNotKnownAssemblyVersionString();
             }
-
-            PresentationDom.SaveDocumentToSlideAndSetCurrentSlide(activeSlide, doc);
-            RedrawCurrentSlide();
         }
 
         private static void SlideSelectionChanged_2_2_Version_Updates(Slide activeSlide, OtlDocument doc)
@@ -699,40 +703,7 @@ namespace MelneRia.Controller
                 doc.TimebandVerticalPosition.PreviousAbsolutePosition = doc.TimebandVerticalPosition.AbsolutePosition;
             }
 
-            doc.Style.DefaultTaskSettings.IncludeNonWorkingDaysInDuration = true;
-            doc.Style.DefaultTaskSettings.WorkingDays = OtlUserSettings.GetWorkingDays();
-            doc.Style.DefaultTaskSettings.PercentageCompletedFontSettings = OtlDocument.CreateDefaultPercentageFontSettings();
-
-            foreach (Milestone m in doc.Milestones)
-            {
-                if (m.TitleWidth != null)
-                {
-                    // Add horizontal margins to the width of milestones when title shows over it
-                    m.TitleWidth -= 14;
-                }
-
-                if (doc.Style.TimelineSettings.IsThick && m.TitleTop != null)
-                {
-                    // When thick timeline, in 2.0 shapes sticks to the timeband with margins, in 2.1 does not.
-                    m.TitleTop += m.AboveTimeband ? 10 : -10;
-                }
-            }
-
-            foreach (Task t in doc.Tasks)
-            {
-                t.CustomSettings.IncludeNonWorkingDaysInDuration = doc.Style.DefaultTaskSettings.IncludeNonWorkingDaysInDuration;
-                t.CustomSettings.WorkingDays = doc.Style.DefaultTaskSettings.WorkingDays;
-                t.DurationValue = LanlaRo.Task.GetDurationValueByEndDateAndDurationFormat(t.DurationFormat, t.UtcStartDate,
-                    t.UtcEndDate, t.CustomSettings.IncludeNonWorkingDaysInDuration, t.CustomSettings.WorkingDays);
-                t.CustomSettings.PercentageCompletedFontSettings = ObjectCopier.DeepClone(doc.Style.DefaultTaskSettings.PercentageCompletedFontSettings);
-            }
-
-            doc.Version = doc.MasterVersion;
-            if (string.IsNullOrEmpty(doc.OriginalAssemblyVersion))
-            {
-                doc.OriginalAssemblyVersion = Utils.GetNotKnownAssemblyVersionString();
-            }
-
+            Apply_2_1_Version_Updates(doc);
             PresentationDom.SaveDocumentToSlide(slide, doc);
             return true;
         }

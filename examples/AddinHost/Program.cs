@@ -11,11 +11,7 @@ using Microsoft.VisualStudio.Tools.Applications.Runtime;
 
 namespace AddinHost
 {
-    /// <summary>
-    /// Does PowerPoint's part for the add-in and no more: makes the application and the VSTO factory, constructs
-    /// ThisAddIn, runs its start-up, asks for its ribbon XML and its COM automation service, and has that service
-    /// make a presentation from a JSON timeline file.
-    /// </summary>
+    // Does PowerPoint's part for the add-in: starts it, reads its ribbon XML and has its automation service render a JSON timeline.
     internal static class Program
     {
         private static int Main(string[] args)

@@ -31,8 +31,7 @@ namespace CommandLine
 
     public class CommandLineParser
     {
-        /// <summary>Sets the [Option] properties of options from args; false on an unknown option,
-        /// a missing value or a missing Required option.</summary>
+        // Sets the [Option] properties of options from args; false on an unknown option, a missing value or a missing Required option.
         public bool ParseArguments(string[] args, object options)
         {
             var props = options.GetType().GetProperties()

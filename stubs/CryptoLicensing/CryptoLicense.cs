@@ -31,10 +31,10 @@ namespace LogicNP.CryptoLicensing
 
         public string LicenseCode { get; set; }
 
-        /// <summary>NotValidated without a licence code; any code fails the signature check here.</summary>
+        // NotValidated without a licence code; any code fails the signature check here.
         public LicenseStatus Status => string.IsNullOrEmpty(LicenseCode) ? LicenseStatus.NotValidated : LicenseStatus.InvalidSignature;
 
-        /// <summary>Reads the licence code from the licence file; false when there is none.</summary>
+        // Reads the licence code from the licence file; false when there is none.
         public bool Load()
         {
             LicenseCode = File.Exists(_path) ? File.ReadAllText(_path) : null;
@@ -46,10 +46,10 @@ namespace LogicNP.CryptoLicensing
             File.WriteAllText(_path, LicenseCode);
         }
 
-        /// <summary>Features are read from a validated licence only, and none validates here.</summary>
+        // Features are read from a validated licence only, and none validates here.
         public bool IsFeaturePresent(int feature) => false;
 
-        /// <summary>Asks the licence service to activate LicenseCode: the stand-in service always refuses.</summary>
+        // Asks the licence service to activate LicenseCode: the stand-in service always refuses.
         public bool Activate(out string error)
         {
             error = "The licence service at " + LicenseServiceURL + " refused the activation.";

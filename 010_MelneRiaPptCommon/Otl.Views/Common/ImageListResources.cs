@@ -5,24 +5,7 @@ using LanlaRo;
 
 namespace Otl.Views.Common
 {
-    /// <summary>
-    /// The ribbon's ids for converting a timeline to another style (Ribbon.ConvertStyle_Click).
-    /// </summary>
-    public enum TimelineConversionStyle
-    {
-        Chronology,
-        FlatOrGel,
-        Metro,
-        Gantt,
-        Phases,
-        Intervals,
-        Modern,
-        Leaf
-    }
-
-    /// <summary>
-    /// A gallery item; its image is this assembly's resource named after Value.
-    /// </summary>
+    /// <summary>A gallery item; its image is this assembly's resource named after Value.</summary>
     public class ImageListItem<T>
     {
         public T Value { get; set; }
@@ -30,10 +13,7 @@ namespace Otl.Views.Common
         public bool IsPlusEditionOnly { get; set; }
     }
 
-    /// <summary>
-    /// The shapes and styles the ribbon galleries and the wizard offer, and which of them the free edition may use.
-    /// No WPF here: the renderer reads FreeMilestoneStyles (RendererUtils.IsPlusOnly).
-    /// </summary>
+    /// <summary>The shapes and styles the ribbon galleries and the wizard offer, and which the free edition may use (no WPF here).</summary>
     public static class ImageListResources
     {
         public static readonly List<MilestoneStyle> FreeMilestoneStyles = new List<MilestoneStyle> { MilestoneStyle.Triangle, MilestoneStyle.Diamond, MilestoneStyle.Flag };

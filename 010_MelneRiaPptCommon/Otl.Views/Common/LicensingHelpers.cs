@@ -9,19 +9,13 @@ using OtlLicenseManagement;
 
 namespace Brabetro.Views.Common
 {
-    /// <summary>
-    /// The upgrade, purchase and activation dialogs. Purchase opens the product's purchase page; a bought key is
-    /// activated through LicenseManager.DoActivate only, so the edition changes only when the licence service accepts it.
-    /// </summary>
+    /// <summary>The upgrade, purchase and activation dialogs; a bought key is activated through LicenseManager.DoActivate only.</summary>
     public static class LicensingHelpers
     {
-        public static ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private const string PlusOnlyTitle = "Plus only feature";
 
-        /// <summary>
-        /// Tells that a feature belongs to MelneRia Plus and offers to upgrade (purchase, then activation).
-        /// </summary>
         public static void ShowWhyUpgradeDialog(string title, string feature, IntPtr parentHwnd = default(IntPtr))
         {
             Logger.InfoFormat("Plus only feature requested: {0}", feature);
@@ -46,9 +40,6 @@ namespace Brabetro.Views.Common
             Win32Window.ShowWpfDialog(new ActivationWindow(true));
         }
 
-        /// <summary>
-        /// Welcomes the user to the edition the licence gives.
-        /// </summary>
         public static void ShowPostActivationWelcomeScreen()
         {
             string text;
@@ -67,10 +58,7 @@ namespace Brabetro.Views.Common
             Win32Window.ShowWpfDialog(new InfoWindow("Welcome to MelneRia", text, "OK", null));
         }
 
-        /// <summary>
-        /// Asks whether to go to the purchase page; if so opens it, then the activation dialog for the bought key.
-        /// Returns whether the user chose to purchase.
-        /// </summary>
+        /// <summary>Asks whether to go to the purchase page; if so opens it, then the activation dialog. Returns whether the user chose to.</summary>
         public static bool ShowPurchaseDialogWithUserConfirmation(string activationTrigger, string additionalInfo)
         {
             var answer = MessageBox.Show("The MelneRia Plus purchase page will open in your browser. Once you have your licence key, enter it in the activation window.\n\nDo you want to continue?",
@@ -84,10 +72,7 @@ namespace Brabetro.Views.Common
             return true;
         }
 
-        /// <summary>
-        /// Whether a Plus feature may be used: in the free edition offers the upgrade first and answers whether the
-        /// edition is Plus afterwards (the pattern of the ribbon's Plus checks).
-        /// </summary>
+        /// <summary>Whether a Plus feature may be used; the free edition is offered the upgrade first.</summary>
         internal static bool CheckPlusFeature(string feature)
         {
             if (LicenseManager.IsPlusEdition())

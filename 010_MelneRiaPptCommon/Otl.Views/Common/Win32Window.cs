@@ -7,9 +7,7 @@ using System.Windows.Interop;
 
 namespace Otl.Views.Common
 {
-    /// <summary>
-    /// A native window handle usable as a WinForms owner, and the Win32 calls the views make on PowerPoint's windows.
-    /// </summary>
+    /// <summary>A native window handle usable as a WinForms owner, and the Win32 calls the views make on PowerPoint's windows.</summary>
     public class Win32Window : System.Windows.Forms.IWin32Window
     {
         private const uint GA_ROOT = 2;
@@ -21,17 +19,10 @@ namespace Otl.Views.Common
 
         public IntPtr Handle { get; private set; }
 
-        /// <summary>
-        /// The top-level window that holds the given (document) window.
-        /// </summary>
+        /// <summary>The top-level window that holds the given (document) window.</summary>
         public static IntPtr GetMainWindow(IntPtr hwnd)
         {
             return GetAncestor(hwnd, GA_ROOT);
-        }
-
-        public static void EnableWindow(IntPtr hwnd, bool enable)
-        {
-            NativeEnableWindow(hwnd, enable);
         }
 
         public static Rectangle GetWindowRect(IntPtr hwnd)
@@ -41,10 +32,7 @@ namespace Otl.Views.Common
             return Rectangle.FromLTRB(rect.Left, rect.Top, rect.Right, rect.Bottom);
         }
 
-        /// <summary>
-        /// Shows a WPF dialog owned by the given window (PowerPoint's main window when none is given),
-        /// keeping the owner disabled while the dialog is open.
-        /// </summary>
+        /// <summary>Shows a WPF dialog owned by the given window (by default PowerPoint's main one), disabling the owner meanwhile.</summary>
         public static bool? ShowWpfDialog(Window dialog, IntPtr owner = default(IntPtr))
         {
             if (owner == IntPtr.Zero)
@@ -52,15 +40,15 @@ namespace Otl.Views.Common
                 owner = Process.GetCurrentProcess().MainWindowHandle;
             }
 
-            var interopHelper = new WindowInteropHelper(dialog) { Owner = owner };
-            EnableWindow(interopHelper.Owner, false);
+            new WindowInteropHelper(dialog) { Owner = owner };
+            EnableWindow(owner, false);
             try
             {
                 return dialog.ShowDialog();
             }
             finally
             {
-                EnableWindow(interopHelper.Owner, true);
+                EnableWindow(owner, true);
             }
         }
 
@@ -76,12 +64,10 @@ namespace Otl.Views.Common
         [DllImport("user32.dll")]
         private static extern IntPtr GetAncestor(IntPtr hwnd, uint flags);
 
-        [DllImport("user32.dll", EntryPoint = "EnableWindow")]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool NativeEnableWindow(IntPtr hwnd, [MarshalAs(UnmanagedType.Bool)] bool enable);
+        [DllImport("user32.dll")]
+        public static extern bool EnableWindow(IntPtr hwnd, bool enable);
 
         [DllImport("user32.dll", EntryPoint = "GetWindowRect")]
-        [return: MarshalAs(UnmanagedType.Bool)]
         private static extern bool NativeGetWindowRect(IntPtr hwnd, out RECT rect);
     }
 }

@@ -4,10 +4,7 @@ using System.Windows.Media;
 
 namespace Otl.Views.CustomControls
 {
-    /// <summary>
-    /// A button filled with SelectedColor; clicking it opens the colour dialog to pick another colour.
-    /// SelectedColor binds two-way by default.
-    /// </summary>
+    /// <summary>A button filled with SelectedColor (two-way by default); clicking it opens the colour dialog.</summary>
     public class ColorPicker : Button
     {
         public static readonly DependencyProperty SelectedColorProperty = DependencyProperty.Register(

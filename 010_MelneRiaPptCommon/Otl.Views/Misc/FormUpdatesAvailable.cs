@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 using MelneRia;
 using Otl.Views.Common;
@@ -6,10 +5,7 @@ using Otl.Views.MISC.ViewModels;
 
 namespace Otl.Views.MISC
 {
-    /// <summary>
-    /// Tells that a newer version is available and opens its download page; on the automatic check the user can
-    /// turn the automatic check off.
-    /// </summary>
+    /// <summary>Tells that a newer version is available and opens its download page.</summary>
     public class FormUpdatesAvailable : InfoWindow
     {
         private readonly FormUpdatesAvailableViewModel _model;
@@ -22,8 +18,10 @@ namespace Otl.Views.MISC
                    "Download", "Later")
         {
             _model = model;
-            _dontShow.Visibility = model.IsDontShowCheckboxVisible ? Visibility.Visible : Visibility.Collapsed;
-            Body.Children.Add(_dontShow);
+            if (model.IsDontShowCheckboxVisible)
+            {
+                Body.Children.Add(_dontShow);
+            }
             Closed += (sender, e) =>
             {
                 if (_dontShow.IsChecked == true)

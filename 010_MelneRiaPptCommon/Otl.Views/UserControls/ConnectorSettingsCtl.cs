@@ -7,10 +7,7 @@ using Otl.Views.CustomControls;
 
 namespace Otl.Views.UserControls
 {
-    /// <summary>
-    /// Edits a task connector: bound to a data context with Color, IsHidden and Thickness
-    /// (the task pane gives it TaskUIWrapper.VerticalConnector or HorizontalConnector).
-    /// </summary>
+    /// <summary>Edits a task connector: a data context with Color, IsHidden and Thickness.</summary>
     public class ConnectorSettingsCtl : UserControl
     {
         public static readonly DependencyProperty IsVerticalConnectorProperty = DependencyProperty.Register(

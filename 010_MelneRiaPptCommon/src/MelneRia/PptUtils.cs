@@ -12,15 +12,12 @@ namespace MelneRia
     using Microsoft.Office.Interop.PowerPoint;
     using Shape = Microsoft.Office.Interop.PowerPoint.Shape;
 
-    /// <summary>
-    /// PowerPoint object model helpers. Members given a Slide or Shape work on it alone; the others work on
-    /// PowerPoint's active window, presentation and slide.
-    /// </summary>
+    // PowerPoint helpers: members given a Slide or Shape work on it alone, the others on the active window, presentation and slide.
     public static class PptUtils
     {
         private static readonly ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        // The host application; the only place that reaches Globals, so the "Safe" members below catch a host that is not there.
+        // The only place that reaches Globals, so the "Safe" members below catch a missing host.
         private static Microsoft.Office.Interop.PowerPoint.Application HostApplication
         {
             get { return Globals.ThisAddIn.Application; }
@@ -129,8 +126,7 @@ namespace MelneRia
         public static Color GetActiveSlideBackgroundColor()
         {
             var slide = GetActiveSlideSafe();
-            // Without a slide in view, PowerPoint's default (white) background.
-            return slide == null ? Color.White : GetSlideBackgroundColor(slide);
+            return slide == null ? Color.White : Utils.SwapRAndBAndSetAlphaChannel(slide.Background.Fill.ForeColor.RGB, 255);
         }
 
         public static float GetMasterSlideHeight()
@@ -234,12 +230,7 @@ namespace MelneRia
             }
         }
 
-        private static Color GetSlideBackgroundColor(Slide slide)
-        {
-            return Utils.SwapRAndBAndSetAlphaChannel(slide.Background.Fill.ForeColor.RGB, 255);
-        }
-
-        /// <summary>Exports the slide as an image file whose format is named by the file extension; twice the screen size when highResolution.</summary>
+        // The image format is named by the file extension; highResolution doubles the screen size.
         public static void ExportAsImage(Slide slide, string fileName, bool highResolution)
         {
             var slideSize = GetSlideSize(slide);
@@ -269,13 +260,11 @@ namespace MelneRia
             return shape.Top + shape.Height / 2;
         }
 
-        /// <summary>Centers the shape horizontally on the reference shape.</summary>
         public static void HCenter(this Shape shape, Shape reference)
         {
             HCenter(shape, reference.MiddleX());
         }
 
-        /// <summary>Centers the shape horizontally on x.</summary>
         public static void HCenter(this Shape shape, float middleX)
         {
             shape.Left = middleX - shape.Width / 2;
@@ -303,10 +292,7 @@ namespace MelneRia
 
         #region Text measuring
 
-        /// <summary>
-        /// A title width set by the user, scaled to the width its text takes in the new font (measured through a temporary
-        /// text box on the active slide); an automatic width (null), or no slide to measure on, leaves the width as it is.
-        /// </summary>
+        // A user-set title width scaled to the text's width in the new font; an automatic (null) width stays as it is.
         public static float? MeasureTextWidthOnChangingTemplate(string text, OtlFontSettings newFontSettings, OtlFontSettings oldFontSettings, float? width)
         {
             var slide = GetActiveSlideSafe();

@@ -47,29 +47,13 @@ namespace Otl.Analytics.Client
     using DataObjects.WebSite;
     using log4net;
     using Newtonsoft.Json;
-    using Otl.Analytics.Client.Analytics.Services;
 
-    /// <summary>Sends usage data to the data service (KnownUrls.OtlDataService); each Add tells whether it was accepted.</summary>
+    // Sends usage data (the types above) to KnownUrls.OtlDataService; Add tells whether it was accepted.
     public class ClientCounterManager
     {
         private static readonly ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        public bool Add(InstallationCounters installationCounters)
-        {
-            return Post(installationCounters);
-        }
-
-        public bool Add(PerformanceCounter performanceCounter)
-        {
-            return Post(performanceCounter);
-        }
-
-        public bool Add(ApplicationEvent applicationEvent)
-        {
-            return Post(applicationEvent);
-        }
-
-        private static bool Post(object data)
+        public bool Add(object data)
         {
             var kind = data.GetType().Name;
             try

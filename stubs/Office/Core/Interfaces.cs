@@ -5,7 +5,6 @@ namespace Microsoft.Office.Core
     {
         int RGB { get; set; }
         MsoThemeColorIndex ObjectThemeColor { get; set; }
-        int SchemeColor { get; set; }
     }
 
     public partial interface GradientStops
@@ -19,11 +18,6 @@ namespace Microsoft.Office.Core
     {
         ColorFormat ForeColor { get; }
         ColorFormat BackColor { get; }
-        MsoTriState Visible { get; set; }
-        float Transparency { get; set; }
-        GradientStops GradientStops { get; }
-        void Solid();
-        void TwoColorGradient(MsoGradientStyle Style, int Variant);
     }
 
     public partial interface ReflectionFormat
@@ -87,7 +81,7 @@ namespace Microsoft.Office.Core
 
     public partial interface ThemeFont
     {
-        string Name { get; set; }
+        string Name { get; }
     }
 
     public partial interface ThemeFonts
@@ -101,25 +95,13 @@ namespace Microsoft.Office.Core
         ThemeFonts MinorFont { get; }
     }
 
-    public partial interface ThemeColor
-    {
-        int RGB { get; set; }
-    }
-
-    public partial interface ThemeColorScheme
-    {
-        ThemeColor Colors(MsoThemeColorSchemeIndex Index);
-    }
-
     public partial interface OfficeTheme
     {
         ThemeFontScheme ThemeFontScheme { get; }
-        ThemeColorScheme ThemeColorScheme { get; }
     }
 
     public partial interface CommandBar
     {
-        string Name { get; }
     }
 
     public partial interface CommandBars

@@ -3,25 +3,17 @@ namespace Microsoft.Office.Interop.Outlook
 {
     public enum OlItemType
     {
-        olMailItem = 0,
-        olAppointmentItem = 1,
-        olContactItem = 2,
-        olTaskItem = 3
+        olMailItem = 0
     }
 
     public enum OlBodyFormat
     {
-        olFormatUnspecified = 0,
-        olFormatPlain = 1,
-        olFormatHTML = 2,
-        olFormatRichText = 3
+        olFormatHTML = 2
     }
 
     public enum OlAttachmentType
     {
         olByValue = 1,
-        olByReference = 4,
-        olEmbeddeditem = 5,
-        olOLE = 6
+        olEmbeddeditem = 5
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for Microsoft.Office.Interop.Outlook (Outlook is a host program; not rebuilt): the mail interfaces the code uses.
-using System.Collections;
-
 namespace Microsoft.Office.Interop.Outlook
 {
     public partial interface Application
@@ -18,23 +16,18 @@ namespace Microsoft.Office.Interop.Outlook
         void Display(object Modal = null);
     }
 
-    public partial interface Attachments : IEnumerable
+    public partial interface Attachments
     {
-        int Count { get; }
         Attachment Add(object Source, object Type = null, object Position = null, object DisplayName = null);
     }
 
     public partial interface Attachment
     {
-        string FileName { get; }
-        string DisplayName { get; }
-        OlAttachmentType Type { get; }
         PropertyAccessor PropertyAccessor { get; }
     }
 
     public partial interface PropertyAccessor
     {
         void SetProperty(string SchemaName, object Value);
-        object GetProperty(string SchemaName);
     }
 }

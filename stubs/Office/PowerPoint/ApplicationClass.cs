@@ -17,7 +17,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         private int _presentationCount;
         private int _nextHwnd = 0x20000;
         private List<MemorySlide> _copiedSlides = new List<MemorySlide>();
-        private List<MemoryShape> _copiedShapes = new List<MemoryShape>();
 
         public ApplicationClass()
         {
@@ -36,9 +35,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         public CommandBars CommandBars { get; }
         public string Name => "Microsoft PowerPoint";
         public string Version => "16.0";
-        public string Caption { get; set; } = "PowerPoint";
         public MsoTriState Visible { get; set; } = MsoTriState.msoTrue;
-        public int HWND { get; } = 0x10000;
 
         public Presentation ActivePresentation =>
             Active?.Pres ?? throw new COMException("Application.ActivePresentation : Invalid request.  There is no active presentation.");
@@ -50,10 +47,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
         }
 
-        public void RaiseWindowSelectionChange(Selection Sel) => WindowSelectionChange?.Invoke(Sel);
-        public void RaiseSlideSelectionChanged(SlideRange SldRange) => SlideSelectionChanged?.Invoke(SldRange);
-        public void RaisePresentationClose(Presentation Pres) => PresentationClose?.Invoke(Pres);
-        public void RaisePresentationSave(Presentation Pres) => PresentationSave?.Invoke(Pres);
+        internal void RaiseWindowSelectionChange(Selection Sel) => WindowSelectionChange?.Invoke(Sel);
+        internal void RaiseSlideSelectionChanged(SlideRange SldRange) => SlideSelectionChanged?.Invoke(SldRange);
+        internal void RaisePresentationSave(Presentation Pres) => PresentationSave?.Invoke(Pres);
 
         internal MemoryPresentation NewPresentation(bool withWindow)
         {
@@ -71,59 +67,23 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         internal void ClosePresentation(MemoryPresentation presentation)
         {
-            RaisePresentationClose(presentation);
+            PresentationClose?.Invoke(presentation);
             foreach (var window in presentation.WindowList) WindowList.Remove(window);
             presentation.WindowList.Clear();
             PresentationList.Remove(presentation);
             if (Active != null && Active.Pres == presentation) Active = WindowList.LastOrDefault();
         }
 
-        internal void CopyShapes(IEnumerable<MemoryShape> shapes)
-        {
-            _copiedShapes = shapes.Select(s => s.CloneTo(null)).ToList();
-            _copiedSlides = new List<MemorySlide>();
-        }
+        internal void CopySlides(IEnumerable<MemorySlide> slides) => _copiedSlides = slides.Select(s => s.CloneTo(null, 0)).ToList();
 
-        internal void CopySlides(IEnumerable<MemorySlide> slides)
-        {
-            _copiedSlides = slides.Select(s => s.CloneTo(null, 0)).ToList();
-            _copiedShapes = new List<MemoryShape>();
-        }
-
-        internal ShapeRange PasteShapes(MemorySlide slide)
-        {
-            if (_copiedShapes.Count == 0) return null;
-            var pasted = new List<MemoryShape>();
-            foreach (var shape in _copiedShapes)
-            {
-                var copy = shape.CloneTo(slide);
-                slide.Adopt(copy);
-                pasted.Add(copy);
-            }
-            return new MemoryShapeRange(pasted);
-        }
-
-        internal SlideRange PasteSlides(MemoryPresentation presentation, int index)
-        {
-            if (_copiedSlides.Count == 0) return null;
-            var pasted = new List<MemorySlide>();
-            index = Math.Min(Math.Max(1, index), presentation.SlideList.Count + 1);
-            foreach (var slide in _copiedSlides)
-            {
-                var copy = slide.CloneTo(presentation, presentation.NextSlideId++);
-                presentation.SlideList.Insert(index - 1 + pasted.Count, copy);
-                pasted.Add(copy);
-            }
-            return new MemorySlideRange(pasted);
-        }
-
-        // The "Paste" commands: slides go after the slide in view, shapes onto it.
+        // The "Paste" commands: the copied slides go after the slide in view.
         internal void Paste()
         {
-            if (Active == null) return;
-            var current = Active.CurrentSlide;
-            if (_copiedSlides.Count > 0) PasteSlides(Active.Pres, current == null ? 1 : current.SlideIndex + 1);
-            else if (current != null) PasteShapes(current);
+            if (Active == null || _copiedSlides.Count == 0) return;
+            var presentation = Active.Pres;
+            var index = (Active.CurrentSlide?.SlideIndex ?? 0) + 1;
+            foreach (var slide in _copiedSlides)
+                presentation.SlideList.Insert(index++ - 1, slide.CloneTo(presentation, presentation.NextSlideId++));
         }
     }
 
@@ -136,20 +96,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         public int Count => _app.PresentationList.Count;
         public IEnumerator GetEnumerator() => _app.PresentationList.ToList().GetEnumerator();
 
-        public Presentation this[object Index]
-        {
-            get
-            {
-                var list = _app.PresentationList;
-                if (Index is string name)
-                    return list.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase) || string.Equals(p.FullName, name, StringComparison.OrdinalIgnoreCase))
-                           ?? throw new ArgumentException("Item " + name + " not found in the Presentations collection.");
-                var i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new ArgumentException("The index into the specified collection is out of bounds.");
-                return list[i - 1];
-            }
-        }
-
         public Presentation Add(MsoTriState WithWindow = MsoTriState.msoTrue) => _app.NewPresentation(WithWindow != MsoTriState.msoFalse);
 
         // The file's content is not read (only this stand-in's own listing format exists here): the presentation opens empty.
@@ -157,31 +103,23 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             if (!File.Exists(FileName)) throw new COMException("Presentations.Open : PowerPoint couldn't open the file " + FileName + ".");
             var presentation = _app.NewPresentation(WithWindow != MsoTriState.msoFalse);
-            if (Untitled == MsoTriState.msoFalse) presentation.SetFile(FileName);
-            presentation.Saved = MsoTriState.msoTrue;
+            if (Untitled == MsoTriState.msoFalse) presentation.FullName = Path.GetFullPath(FileName);
             return presentation;
         }
     }
 
-    public sealed partial class MemoryCommandBars : CommandBars
+    // The command bars and the one bar the code asks for ("Ribbon"); only the paste commands do something.
+    public sealed partial class MemoryCommandBars : CommandBars, CommandBar
     {
         private readonly ApplicationClass _app;
 
         internal MemoryCommandBars(ApplicationClass app) => _app = app;
 
-        public CommandBar this[object Index] => new MemoryCommandBar(Convert.ToString(Index));
+        public CommandBar this[object Index] => this;
 
-        // Only the paste commands do something; dialogs and the rest are not there.
         public void ExecuteMso(string idMso)
         {
             if (idMso != null && idMso.StartsWith("Paste", StringComparison.Ordinal)) _app.Paste();
         }
-    }
-
-    public sealed partial class MemoryCommandBar : CommandBar
-    {
-        internal MemoryCommandBar(string name) => Name = name;
-
-        public string Name { get; }
     }
 }

@@ -11,7 +11,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public enum PpSlideSizeType
     {
-        ppSlideSizeOnScreen = 1,
         ppSlideSizeCustom = 7,
         ppSlideSizeOnScreen16x9 = 15,
         ppSlideSizeOnScreen16x10 = 16
@@ -19,15 +18,11 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public enum PpSaveAsFileType
     {
-        ppSaveAsPresentation = 1,
-        ppSaveAsDefault = 11,
-        ppSaveAsPNG = 18,
-        ppSaveAsOpenXMLPresentation = 24
+        ppSaveAsDefault = 11
     }
 
     public enum PpColorSchemeIndex
     {
-        ppSchemeColorMixed = -2,
         ppNotSchemeColor = 0,
         ppBackground = 1,
         ppForeground = 2,
@@ -41,25 +36,16 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public enum PpAutoSize
     {
-        ppAutoSizeMixed = -2,
-        ppAutoSizeNone = 0,
         ppAutoSizeShapeToFitText = 1
     }
 
     public enum PpSlideLayout
     {
-        ppLayoutMixed = -2,
-        ppLayoutTitle = 1,
-        ppLayoutText = 2,
-        ppLayoutTitleOnly = 11,
-        ppLayoutBlank = 12,
-        ppLayoutCustom = 32
+        ppLayoutBlank = 12
     }
 
     public enum PpViewType
     {
-        ppViewSlide = 1,
-        ppViewSlideSorter = 7,
         ppViewNormal = 9
     }
 }

@@ -24,121 +24,77 @@ namespace Microsoft.Office.Interop.PowerPoint
         DocumentWindow ActiveWindow { get; }
         DocumentWindows Windows { get; }
         CommandBars CommandBars { get; }
-        string Name { get; }
         string Version { get; }
-        string Caption { get; set; }
-        MsoTriState Visible { get; set; }
-        int HWND { get; }
         void StartNewUndoEntry();
     }
 
     public partial interface Presentations : IEnumerable
     {
         int Count { get; }
-        Presentation this[object Index] { get; }
         Presentation Add(MsoTriState WithWindow = MsoTriState.msoTrue);
         Presentation Open(string FileName, MsoTriState ReadOnly = MsoTriState.msoFalse, MsoTriState Untitled = MsoTriState.msoFalse, MsoTriState WithWindow = MsoTriState.msoTrue);
     }
 
     public partial interface Presentation
     {
-        Application Application { get; }
-        string Name { get; }
         string FullName { get; }
-        string Path { get; }
         Slides Slides { get; }
         PageSetup PageSetup { get; }
         Designs Designs { get; }
         Master SlideMaster { get; }
         DocumentWindows Windows { get; }
-        MsoTriState Saved { get; set; }
-        void Save();
-        void SaveAs(string FileName, PpSaveAsFileType FileFormat = PpSaveAsFileType.ppSaveAsDefault, MsoTriState EmbedTrueTypeFonts = MsoTriState.msoTriStateMixed);
-        void Export(string Path, string FilterName, int ScaleWidth = 0, int ScaleHeight = 0);
+        void SaveAs(string FileName, PpSaveAsFileType FileFormat = PpSaveAsFileType.ppSaveAsDefault, MsoTriState EmbedTrueTypeFonts = MsoTriState.msoFalse);
         void Close();
     }
 
     public partial interface PageSetup
     {
-        float SlideWidth { get; set; }
-        float SlideHeight { get; set; }
-        PpSlideSizeType SlideSize { get; set; }
+        float SlideWidth { get; }
+        float SlideHeight { get; }
+        PpSlideSizeType SlideSize { get; }
     }
 
-    public partial interface Designs : IEnumerable
+    public partial interface Designs
     {
-        int Count { get; }
         Design this[object Index] { get; }
     }
 
     public partial interface Design
     {
-        string Name { get; }
         Master SlideMaster { get; }
     }
 
     public partial interface Master
     {
-        string Name { get; }
-        float Width { get; }
         float Height { get; }
         OfficeTheme Theme { get; }
-        CustomLayouts CustomLayouts { get; }
-    }
-
-    public partial interface CustomLayouts : IEnumerable
-    {
-        int Count { get; }
-        CustomLayout this[object Index] { get; }
-    }
-
-    public partial interface CustomLayout
-    {
-        string Name { get; }
     }
 
     public partial interface Slides : IEnumerable
     {
         int Count { get; }
-        Slide this[object Index] { get; }
         Slide Add(int Index, PpSlideLayout Layout);
-        Slide AddSlide(int Index, CustomLayout pCustomLayout);
         Slide FindBySlideID(int SlideID);
-        SlideRange Range(object Index = null);
-        SlideRange Paste(int Index = -1);
     }
 
     public partial interface Slide
     {
-        Application Application { get; }
         object Parent { get; }
         int SlideID { get; }
         int SlideIndex { get; }
-        int SlideNumber { get; }
-        string Name { get; set; }
         Shapes Shapes { get; }
         Tags Tags { get; }
-        PpSlideLayout Layout { get; set; }
-        CustomLayout CustomLayout { get; set; }
-        Design Design { get; }
-        Master Master { get; }
         ShapeRange Background { get; }
-        MsoTriState FollowMasterBackground { get; set; }
         SlideRange Duplicate();
         void Delete();
         void Select();
         void Copy();
-        void Export(string FileName, string FilterName, int ScaleWidth = 0, int ScaleHeight = 0);
+        void Export(string FileName, string FilterName, int ScaleWidth, int ScaleHeight);
     }
 
-    public partial interface SlideRange : IEnumerable
+    public partial interface SlideRange
     {
-        int Count { get; }
         Slide this[object Index] { get; }
-        int SlideID { get; }
-        int SlideIndex { get; }
-        void Select();
-        void Delete();
     }
 
     public partial interface Shapes : IEnumerable
@@ -151,16 +107,12 @@ namespace Microsoft.Office.Interop.PowerPoint
         Shape AddTextbox(MsoTextOrientation Orientation, float Left, float Top, float Width, float Height);
         Shape AddLine(float BeginX, float BeginY, float EndX, float EndY);
         Shape AddTable(int NumRows, int NumColumns, float Left = -1, float Top = -1, float Width = -1, float Height = -1);
-        Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1);
-        ShapeRange Range(object Index = null);
-        ShapeRange Paste();
+        ShapeRange Range(object Index);
     }
 
     public partial interface Shape
     {
-        object Parent { get; }
         string Name { get; set; }
-        int Id { get; }
         MsoShapeType Type { get; }
         MsoAutoShapeType AutoShapeType { get; set; }
         float Left { get; set; }
@@ -169,11 +121,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         float Height { get; set; }
         float Rotation { get; set; }
         MsoTriState Visible { get; set; }
-        MsoTriState HorizontalFlip { get; }
-        MsoTriState VerticalFlip { get; }
         MsoTriState HasTextFrame { get; }
-        MsoTriState HasTable { get; }
-        int ZOrderPosition { get; }
         Tags Tags { get; }
         FillFormat Fill { get; }
         LineFormat Line { get; }
@@ -185,18 +133,14 @@ namespace Microsoft.Office.Interop.PowerPoint
         TextFrame2 TextFrame2 { get; }
         Adjustments Adjustments { get; }
         Table Table { get; }
-        GroupShapes GroupItems { get; }
         void Delete();
-        void Select(MsoTriState Replace = MsoTriState.msoTrue);
+        void Select();
         void ZOrder(MsoZOrderCmd ZOrderCmd);
         void Flip(MsoFlipCmd FlipCmd);
         void ScaleWidth(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft);
-        void ScaleHeight(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft);
-        void Copy();
-        ShapeRange Ungroup();
     }
 
-    public partial interface ShapeRange : IEnumerable
+    public partial interface ShapeRange
     {
         int Count { get; }
         Shape this[object Index] { get; }
@@ -204,14 +148,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         Shape Group();
         ShapeRange Ungroup();
         void Copy();
-        void Delete();
-        void Select(MsoTriState Replace = MsoTriState.msoTrue);
-    }
-
-    public partial interface GroupShapes : IEnumerable
-    {
-        int Count { get; }
-        Shape this[object Index] { get; }
     }
 
     public partial interface Tags
@@ -228,10 +164,9 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         object Parent { get; }
         TextRange TextRange { get; }
-        PpAutoSize AutoSize { get; set; }
+        PpAutoSize AutoSize { set; }
         MsoTriState WordWrap { get; set; }
         MsoVerticalAnchor VerticalAnchor { get; set; }
-        MsoHorizontalAnchor HorizontalAnchor { get; set; }
         float MarginLeft { get; set; }
         float MarginRight { get; set; }
         float MarginTop { get; set; }
@@ -242,25 +177,12 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         object Parent { get; }
         string Text { get; set; }
-        int Start { get; }
-        int Length { get; }
         Font Font { get; }
-        float BoundLeft { get; }
-        float BoundTop { get; }
-        float BoundWidth { get; }
-        float BoundHeight { get; }
-        TextRange Paragraphs(int Start = -1, int Length = -1);
-        TextRange Characters(int Start = -1, int Length = -1);
-        void Select();
     }
 
     public partial interface Font
     {
-        string Name { get; set; }
         float Size { get; set; }
-        MsoTriState Bold { get; set; }
-        MsoTriState Italic { get; set; }
-        MsoTriState Underline { get; set; }
         ColorFormat Color { get; }
     }
 
@@ -279,7 +201,6 @@ namespace Microsoft.Office.Interop.PowerPoint
     public partial interface FillFormat
     {
         ColorFormat ForeColor { get; }
-        ColorFormat BackColor { get; }
         MsoTriState Visible { get; set; }
         float Transparency { get; set; }
         GradientStops GradientStops { get; }
@@ -336,13 +257,11 @@ namespace Microsoft.Office.Interop.PowerPoint
     public partial interface Table
     {
         Columns Columns { get; }
-        Rows Rows { get; }
         Cell Cell(int Row, int Column);
     }
 
-    public partial interface Columns : IEnumerable
+    public partial interface Columns
     {
-        int Count { get; }
         Column this[int Index] { get; }
     }
 
@@ -351,24 +270,13 @@ namespace Microsoft.Office.Interop.PowerPoint
         float Width { get; set; }
     }
 
-    public partial interface Rows : IEnumerable
-    {
-        int Count { get; }
-        Row this[int Index] { get; }
-    }
-
-    public partial interface Row
-    {
-        float Height { get; set; }
-    }
-
     public partial interface Cell
     {
         Shape Shape { get; }
         void Merge(Cell MergeTo);
     }
 
-    public partial interface DocumentWindows : IEnumerable
+    public partial interface DocumentWindows
     {
         int Count { get; }
         DocumentWindow this[int Index] { get; }
@@ -379,16 +287,13 @@ namespace Microsoft.Office.Interop.PowerPoint
         Presentation Presentation { get; }
         Selection Selection { get; }
         View View { get; }
-        PpViewType ViewType { get; set; }
-        string Caption { get; }
+        PpViewType ViewType { get; }
         int HWND { get; }
-        void Activate();
     }
 
     public partial interface View
     {
-        object Slide { get; set; }
-        PpViewType Type { get; }
+        object Slide { get; }
         void GotoSlide(int Index);
     }
 
@@ -396,8 +301,6 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         PpSelectionType Type { get; }
         ShapeRange ShapeRange { get; }
-        SlideRange SlideRange { get; }
         TextRange TextRange { get; }
-        void Unselect();
     }
 }

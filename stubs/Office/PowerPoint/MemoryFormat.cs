@@ -6,11 +6,11 @@ using Microsoft.Office.Core;
 namespace Microsoft.Office.Interop.PowerPoint
 {
     // The default "Office Theme" palette and fonts; RGB ints in Office's order (red in the lowest byte).
-    public sealed partial class MemoryTheme : OfficeTheme, ThemeFontScheme, ThemeColorScheme
+    public sealed partial class MemoryTheme : OfficeTheme, ThemeFontScheme
     {
         internal static readonly MemoryTheme Default = new MemoryTheme();
 
-        internal readonly int[] Palette =
+        private static readonly int[] Palette =
         {
             0, ToRgb(0, 0, 0), ToRgb(255, 255, 255), ToRgb(31, 73, 125), ToRgb(238, 236, 225),
             ToRgb(79, 129, 189), ToRgb(192, 80, 77), ToRgb(155, 187, 89), ToRgb(128, 100, 162),
@@ -18,13 +18,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         };
 
         public ThemeFontScheme ThemeFontScheme => this;
-        public ThemeColorScheme ThemeColorScheme => this;
-        public ThemeFonts MajorFont { get; } = new MemoryThemeFonts("Cambria");
-        public ThemeFonts MinorFont { get; } = new MemoryThemeFonts("Calibri");
+        public ThemeFonts MajorFont { get; } = new MemoryThemeFont("Cambria");
+        public ThemeFonts MinorFont { get; } = new MemoryThemeFont("Calibri");
 
-        public ThemeColor Colors(MsoThemeColorSchemeIndex Index) => new MemoryThemeColor(Palette, (int)Index);
-
-        internal static int ToRgb(int r, int g, int b) => r | (g << 8) | (b << 16);
+        private static int ToRgb(int r, int g, int b) => r | (g << 8) | (b << 16);
 
         internal int Rgb(MsoThemeColorIndex index)
         {
@@ -41,57 +38,29 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
     }
 
-    public sealed partial class MemoryThemeFonts : ThemeFonts
+    // A theme's font list, holding its Latin font only.
+    public sealed partial class MemoryThemeFont : ThemeFonts, ThemeFont
     {
-        private readonly MemoryThemeFont[] _fonts = new MemoryThemeFont[4];
+        internal MemoryThemeFont(string name) => Name = name;
 
-        internal MemoryThemeFonts(string latin)
-        {
-            for (var i = 1; i < _fonts.Length; i++) _fonts[i] = new MemoryThemeFont { Name = i == 1 ? latin : "" };
-        }
-
-        public ThemeFont Item(MsoFontLanguageIndex Index) => _fonts[(int)Index];
-    }
-
-    public sealed partial class MemoryThemeFont : ThemeFont
-    {
-        public string Name { get; set; }
-    }
-
-    public sealed partial class MemoryThemeColor : ThemeColor
-    {
-        private readonly int[] _palette;
-        private readonly int _index;
-
-        internal MemoryThemeColor(int[] palette, int index)
-        {
-            if (index < 1 || index > 12) throw new ArgumentException("The index into the specified collection is out of bounds.");
-            _palette = palette;
-            _index = index;
-        }
-
-        public int RGB { get => _palette[_index]; set => _palette[_index] = value; }
+        public string Name { get; }
+        public ThemeFont Item(MsoFontLanguageIndex Index) => this;
     }
 
     public sealed partial class MemoryColor : ColorFormat, Core.ColorFormat
     {
-        private readonly Func<MemoryTheme> _theme;
         private int _rgb;
         private MsoThemeColorIndex _themeColor;
         private PpColorSchemeIndex _schemeColor;
 
-        internal MemoryColor(Func<MemoryTheme> theme, MsoThemeColorIndex themeColor)
-        {
-            _theme = theme;
-            _themeColor = themeColor;
-        }
+        internal MemoryColor(MsoThemeColorIndex themeColor) => _themeColor = themeColor;
 
         public int RGB
         {
             get
             {
-                if (_themeColor != MsoThemeColorIndex.msoNotThemeColor) return _theme().Rgb(_themeColor);
-                if (_schemeColor != PpColorSchemeIndex.ppNotSchemeColor) return _theme().Rgb(SchemeToTheme(_schemeColor));
+                if (_themeColor != MsoThemeColorIndex.msoNotThemeColor) return MemoryTheme.Default.Rgb(_themeColor);
+                if (_schemeColor != PpColorSchemeIndex.ppNotSchemeColor) return MemoryTheme.Default.Rgb(SchemeToTheme(_schemeColor));
                 return _rgb;
             }
             set
@@ -123,8 +92,6 @@ namespace Microsoft.Office.Interop.PowerPoint
                 _themeColor = MsoThemeColorIndex.msoNotThemeColor;
             }
         }
-
-        int Core.ColorFormat.SchemeColor { get => (int)SchemeColor; set => SchemeColor = (PpColorSchemeIndex)value; }
 
         internal void CopyFrom(MemoryColor other)
         {
@@ -177,32 +144,28 @@ namespace Microsoft.Office.Interop.PowerPoint
         private readonly MemoryColor _back;
         private readonly MemoryGradientStops _stops = new MemoryGradientStops();
 
-        internal MemoryFill(Func<MemoryTheme> theme, MsoThemeColorIndex foreColor, bool visible)
+        internal MemoryFill(MsoThemeColorIndex foreColor, bool visible)
         {
-            _fore = new MemoryColor(theme, foreColor);
-            _back = new MemoryColor(theme, MsoThemeColorIndex.msoThemeColorBackground1);
+            _fore = new MemoryColor(foreColor);
+            _back = new MemoryColor(MsoThemeColorIndex.msoThemeColorBackground1);
             Visible = visible ? MsoTriState.msoTrue : MsoTriState.msoFalse;
         }
 
         public ColorFormat ForeColor => _fore;
-        public ColorFormat BackColor => _back;
         Core.ColorFormat Core.FillFormat.ForeColor => _fore;
         Core.ColorFormat Core.FillFormat.BackColor => _back;
         public MsoTriState Visible { get; set; }
         public float Transparency { get; set; }
         public GradientStops GradientStops => _stops;
-        internal MsoGradientStyle GradientStyle { get; private set; } = MsoGradientStyle.msoGradientMixed;
 
         public void Solid()
         {
-            GradientStyle = MsoGradientStyle.msoGradientMixed;
             _stops.Stops.Clear();
             Visible = MsoTriState.msoTrue;
         }
 
         public void TwoColorGradient(MsoGradientStyle Style, int Variant)
         {
-            GradientStyle = Style;
             _stops.Stops.Clear();
             _stops.Stops.Add((_fore.RGB, 0f, 0f));
             _stops.Stops.Add((_back.RGB, 1f, 0f));
@@ -215,7 +178,6 @@ namespace Microsoft.Office.Interop.PowerPoint
             _back.CopyFrom(other._back);
             Visible = other.Visible;
             Transparency = other.Transparency;
-            GradientStyle = other.GradientStyle;
             _stops.Stops.Clear();
             _stops.Stops.AddRange(other._stops.Stops);
         }
@@ -226,10 +188,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         private readonly MemoryColor _fore;
         private readonly MemoryColor _back;
 
-        internal MemoryLine(Func<MemoryTheme> theme, bool visible)
+        internal MemoryLine(bool visible)
         {
-            _fore = new MemoryColor(theme, MsoThemeColorIndex.msoThemeColorAccent1);
-            _back = new MemoryColor(theme, MsoThemeColorIndex.msoThemeColorBackground1);
+            _fore = new MemoryColor(MsoThemeColorIndex.msoThemeColorAccent1);
+            _back = new MemoryColor(MsoThemeColorIndex.msoThemeColorBackground1);
             Visible = visible ? MsoTriState.msoTrue : MsoTriState.msoFalse;
         }
 

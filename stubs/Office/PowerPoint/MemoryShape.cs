@@ -27,22 +27,20 @@ namespace Microsoft.Office.Interop.PowerPoint
         private MsoAutoShapeType _autoShapeType;
         private float _left, _top, _width, _height, _rotation;
 
-        internal MemoryShape(MemorySlide slide, MsoShapeType type, MsoAutoShapeType autoShapeType, string name, int id,
+        internal MemoryShape(MemorySlide slide, MsoShapeType type, MsoAutoShapeType autoShapeType, string name,
             float left, float top, float width, float height)
         {
             Slide = slide;
             Type = type;
             _autoShapeType = autoShapeType;
             Name = name;
-            Id = id;
             _left = left;
             _top = top;
             _width = width;
             _height = height;
-            var isText = type == MsoShapeType.msoTextBox || type == MsoShapeType.msoPlaceholder;
             var isAutoShape = type == MsoShapeType.msoAutoShape;
-            _fill = new MemoryFill(() => Theme, isAutoShape ? MsoThemeColorIndex.msoThemeColorAccent1 : MsoThemeColorIndex.msoThemeColorBackground1, isAutoShape);
-            _line = new MemoryLine(() => Theme, isAutoShape || type == MsoShapeType.msoLine);
+            _fill = new MemoryFill(isAutoShape ? MsoThemeColorIndex.msoThemeColorAccent1 : MsoThemeColorIndex.msoThemeColorBackground1, isAutoShape);
+            _line = new MemoryLine(isAutoShape || type == MsoShapeType.msoLine);
             _adjustments = new MemoryAdjustments(autoShapeType);
             _text2 = new MemoryTextFrame2(this, isAutoShape ? MsoThemeColorIndex.msoThemeColorBackground1 : MsoThemeColorIndex.msoThemeColorText1);
             _text = new MemoryTextFrame(_text2);
@@ -54,16 +52,13 @@ namespace Microsoft.Office.Interop.PowerPoint
             if (type == MsoShapeType.msoTextBox) _text2.AutoSize = MsoAutoSize.msoAutoSizeShapeToFitText;
         }
 
-        internal MemoryTheme Theme => Slide?.Presentation?.Theme ?? MemoryTheme.Default;
         internal List<MemoryShape> Siblings => Group != null ? Group.Children : Slide?.Items;
         internal float RawWidth => _width;
         internal string Text => _text2.Text;
         internal bool IsGroup => Type == MsoShapeType.msoGroup;
         private bool FitsText => _text2.AutoSize == MsoAutoSize.msoAutoSizeShapeToFitText && HasTextFrame == MsoTriState.msoTrue;
 
-        public object Parent => Slide;
         public string Name { get; set; }
-        public int Id { get; internal set; }
         public MsoShapeType Type { get; }
 
         public MsoAutoShapeType AutoShapeType
@@ -157,15 +152,9 @@ namespace Microsoft.Office.Interop.PowerPoint
             set => _visible = value == MsoTriState.msoFalse ? MsoTriState.msoFalse : MsoTriState.msoTrue;
         }
 
-        public MsoTriState HorizontalFlip { get; private set; } = MsoTriState.msoFalse;
-        public MsoTriState VerticalFlip { get; private set; } = MsoTriState.msoFalse;
-
         public MsoTriState HasTextFrame =>
-            Type == MsoShapeType.msoAutoShape || Type == MsoShapeType.msoTextBox || Type == MsoShapeType.msoPlaceholder
-                ? MsoTriState.msoTrue : MsoTriState.msoFalse;
+            Type == MsoShapeType.msoAutoShape || Type == MsoShapeType.msoTextBox ? MsoTriState.msoTrue : MsoTriState.msoFalse;
 
-        public MsoTriState HasTable => TableData != null ? MsoTriState.msoTrue : MsoTriState.msoFalse;
-        public int ZOrderPosition => (Siblings?.IndexOf(this) ?? -1) + 1;
         public Tags Tags => _tags;
         public FillFormat Fill => _fill;
         public LineFormat Line => _line;
@@ -177,7 +166,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         public TextFrame2 TextFrame2 => _text2;
         public Adjustments Adjustments => _adjustments;
         public Table Table => TableData ?? throw new InvalidOperationException("This member can only be accessed for a table.");
-        public GroupShapes GroupItems => IsGroup ? new MemoryShapeRange(Children) : throw new InvalidOperationException("This member can only be accessed for a group.");
 
         internal void FreezeSize()
         {
@@ -197,55 +185,25 @@ namespace Microsoft.Office.Interop.PowerPoint
             Children.ForEach(c => c.MarkDeleted());
         }
 
-        public void Select(MsoTriState Replace = MsoTriState.msoTrue) =>
-            Slide?.Presentation?.FirstWindow?.SelectShapes(new[] { this }, Replace != MsoTriState.msoFalse);
+        public void Select() => Slide?.Presentation?.FirstWindow?.Select(Slide, null, this);
 
         public void ZOrder(MsoZOrderCmd ZOrderCmd)
         {
             var list = Siblings;
-            if (list == null) return;
-            var index = list.IndexOf(this);
-            if (index < 0) return;
-            list.RemoveAt(index);
-            switch (ZOrderCmd)
-            {
-                case MsoZOrderCmd.msoBringToFront: index = list.Count; break;
-                case MsoZOrderCmd.msoSendToBack: index = 0; break;
-                case MsoZOrderCmd.msoBringForward: index = Math.Min(list.Count, index + 1); break;
-                case MsoZOrderCmd.msoSendBackward: index = Math.Max(0, index - 1); break;
-            }
-            list.Insert(index, this);
+            if (list == null || !list.Remove(this)) return;
+            list.Insert(ZOrderCmd == MsoZOrderCmd.msoSendToBack ? 0 : list.Count, this);
         }
 
+        // Appearance only: nothing here reads a flip.
         public void Flip(MsoFlipCmd FlipCmd)
         {
-            if (FlipCmd == MsoFlipCmd.msoFlipHorizontal)
-                HorizontalFlip = HorizontalFlip == MsoTriState.msoTrue ? MsoTriState.msoFalse : MsoTriState.msoTrue;
-            else
-                VerticalFlip = VerticalFlip == MsoTriState.msoTrue ? MsoTriState.msoFalse : MsoTriState.msoTrue;
         }
 
-        public void ScaleWidth(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft)
-        {
-            var old = Width;
-            Width = old * Factor;
-            if (fScale == MsoScaleFrom.msoScaleFromMiddle) Left -= (Width - old) / 2;
-            else if (fScale == MsoScaleFrom.msoScaleFromBottomRight) Left -= Width - old;
-        }
+        public void ScaleWidth(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft) => Width *= Factor;
 
-        public void ScaleHeight(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft)
+        // Puts the children in the group's place; the group is gone.
+        internal List<MemoryShape> Ungroup()
         {
-            var old = Height;
-            Height = old * Factor;
-            if (fScale == MsoScaleFrom.msoScaleFromMiddle) Top -= (Height - old) / 2;
-            else if (fScale == MsoScaleFrom.msoScaleFromBottomRight) Top -= Height - old;
-        }
-
-        public void Copy() => Slide?.Presentation?.App.CopyShapes(new[] { this });
-
-        public ShapeRange Ungroup()
-        {
-            if (!IsGroup) throw new InvalidOperationException("This member can only be accessed for a group.");
             var list = Siblings;
             var index = list.IndexOf(this);
             var children = Children.ToList();
@@ -254,17 +212,15 @@ namespace Microsoft.Office.Interop.PowerPoint
             foreach (var c in children) c.Group = Group;
             Children.Clear();
             Deleted = true;
-            return new MemoryShapeRange(children);
+            return children;
         }
 
         // Deep copy of this shape onto `slide` (not inserted in any list).
         internal MemoryShape CloneTo(MemorySlide slide)
         {
-            var copy = new MemoryShape(slide, Type, _autoShapeType, Name, Id, _left, _top, _width, _height);
+            var copy = new MemoryShape(slide, Type, _autoShapeType, Name, _left, _top, _width, _height);
             copy._rotation = _rotation;
             copy._visible = _visible;
-            copy.HorizontalFlip = HorizontalFlip;
-            copy.VerticalFlip = VerticalFlip;
             copy._fill.CopyFrom(_fill);
             copy._line.CopyFrom(_line);
             copy._shadow = _shadow.Clone();
@@ -336,28 +292,35 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
     }
 
-    public sealed partial class MemoryTable : Table
+    // Also its column collection; the rows keep the height the table was made with.
+    public sealed partial class MemoryTable : Table, Columns
     {
         private readonly MemoryShape _shape;
-        private readonly MemoryTableLines _columns;
-        private readonly MemoryTableLines _rows;
+        private readonly List<MemoryColumn> _columns = new List<MemoryColumn>();
         private readonly MemoryCell[,] _cells;
 
         internal MemoryTable(MemoryShape shape, int rows, int columns)
         {
             _shape = shape;
-            _columns = new MemoryTableLines(this, columns, shape.RawWidth / columns);
-            _rows = new MemoryTableLines(this, rows, shape.Height / rows);
+            for (var c = 0; c < columns; c++) _columns.Add(new MemoryColumn(this, shape.RawWidth / columns));
             _cells = new MemoryCell[rows, columns];
             for (var r = 0; r < rows; r++)
             for (var c = 0; c < columns; c++)
-                _cells[r, c] = new MemoryCell(new MemoryShape(shape.Slide, MsoShapeType.msoAutoShape, MsoAutoShapeType.msoShapeRectangle, "Cell", 0, 0, 0, 0, 0));
+                _cells[r, c] = new MemoryCell(new MemoryShape(shape.Slide, MsoShapeType.msoAutoShape, MsoAutoShapeType.msoShapeRectangle, "Cell", 0, 0, 0, 0));
         }
 
-        public Columns Columns => _columns;
-        public Rows Rows => _rows;
-        internal int RowCount => _rows.Lines.Count;
-        internal int ColumnCount => _columns.Lines.Count;
+        public Columns Columns => this;
+        internal int RowCount => _cells.GetLength(0);
+        internal int ColumnCount => _columns.Count;
+
+        Column Columns.this[int Index]
+        {
+            get
+            {
+                if (Index < 1 || Index > ColumnCount) throw new ArgumentException("The index into the specified collection is out of bounds.");
+                return _columns[Index - 1];
+            }
+        }
 
         public Cell Cell(int Row, int Column)
         {
@@ -366,71 +329,44 @@ namespace Microsoft.Office.Interop.PowerPoint
             return _cells[Row - 1, Column - 1];
         }
 
-        internal void Resized()
-        {
-            _shape.Width = _columns.Lines.Sum(c => c.Size);
-            _shape.Height = _rows.Lines.Sum(r => r.Size);
-        }
+        internal void Resized() => _shape.Width = _columns.Sum(c => c.Width);
 
         internal MemoryTable CloneTo(MemoryShape shape)
         {
             var copy = new MemoryTable(shape, RowCount, ColumnCount);
-            for (var c = 0; c < ColumnCount; c++) copy._columns.Lines[c].Size = _columns.Lines[c].Size;
+            for (var c = 0; c < ColumnCount; c++) copy._columns[c].Size = _columns[c].Size;
             for (var r = 0; r < RowCount; r++)
-            {
-                copy._rows.Lines[r].Size = _rows.Lines[r].Size;
-                for (var c = 0; c < ColumnCount; c++)
-                    copy._cells[r, c] = new MemoryCell(_cells[r, c].CellShape.CloneTo(shape.Slide));
-            }
+            for (var c = 0; c < ColumnCount; c++)
+                copy._cells[r, c] = new MemoryCell(_cells[r, c].CellShape.CloneTo(shape.Slide));
             return copy;
         }
     }
 
-    // The rows or the columns of a table.
-    public sealed partial class MemoryTableLines : Columns, Rows
-    {
-        internal readonly List<MemoryTableLine> Lines = new List<MemoryTableLine>();
-
-        internal MemoryTableLines(MemoryTable table, int count, float size)
-        {
-            for (var i = 0; i < count; i++) Lines.Add(new MemoryTableLine(table, size));
-        }
-
-        public int Count => Lines.Count;
-        Column Columns.this[int Index] => At(Index);
-        Row Rows.this[int Index] => At(Index);
-        public System.Collections.IEnumerator GetEnumerator() => Lines.GetEnumerator();
-
-        private MemoryTableLine At(int index)
-        {
-            if (index < 1 || index > Lines.Count) throw new ArgumentException("The index into the specified collection is out of bounds.");
-            return Lines[index - 1];
-        }
-    }
-
-    public sealed partial class MemoryTableLine : Column, Row
+    public sealed partial class MemoryColumn : Column
     {
         private readonly MemoryTable _table;
         internal float Size;
 
-        internal MemoryTableLine(MemoryTable table, float size)
+        internal MemoryColumn(MemoryTable table, float size)
         {
             _table = table;
             Size = size;
         }
 
         public float Width { get => Size; set { Size = value; _table.Resized(); } }
-        public float Height { get => Size; set { Size = value; _table.Resized(); } }
     }
 
+    // Merging is appearance only here: each cell keeps its own text.
     public sealed partial class MemoryCell : Cell
     {
         internal readonly MemoryShape CellShape;
-        internal MemoryCell MergedWith;
 
         internal MemoryCell(MemoryShape shape) => CellShape = shape;
 
         public Shape Shape => CellShape;
-        public void Merge(Cell MergeTo) => MergedWith = (MemoryCell)MergeTo;
+
+        public void Merge(Cell MergeTo)
+        {
+        }
     }
 }

@@ -17,58 +17,40 @@ namespace Microsoft.Office.Interop.PowerPoint
         public int Count => _slide.Items.Count;
         public Shape this[object Index] => MemoryShapeRange.Find(_slide.Items, Index);
         public IEnumerator GetEnumerator() => _slide.Items.ToList().GetEnumerator();
-        private MemoryShape TitleShape => _slide.Items.FirstOrDefault(s => s.Type == MsoShapeType.msoPlaceholder);
-        public MsoTriState HasTitle => TitleShape != null ? MsoTriState.msoTrue : MsoTriState.msoFalse;
-        public Shape Title => TitleShape ?? throw new ArgumentException("Shapes.Title : Invalid request.  This slide has no title.");
+
+        // Blank-layout slides have no title placeholder.
+        public MsoTriState HasTitle => MsoTriState.msoFalse;
+        public Shape Title => throw new ArgumentException("Shapes.Title : Invalid request.  This slide has no title.");
 
         public Shape AddShape(MsoAutoShapeType Type, float Left, float Top, float Width, float Height) =>
-            _slide.Add(MsoShapeType.msoAutoShape, Type, Label(Type), Left, Top, Width, Height);
+            _slide.Add(MsoShapeType.msoAutoShape, Type, Regex.Replace(Type.ToString().Replace("msoShape", ""), "(?<=[a-z0-9])(?=[A-Z])", " "), Left, Top, Width, Height);
 
         public Shape AddTextbox(MsoTextOrientation Orientation, float Left, float Top, float Width, float Height) =>
             _slide.Add(MsoShapeType.msoTextBox, MsoAutoShapeType.msoShapeRectangle, "TextBox", Left, Top, Width, Height);
 
-        public Shape AddLine(float BeginX, float BeginY, float EndX, float EndY)
-        {
-            var shape = _slide.Add(MsoShapeType.msoLine, MsoAutoShapeType.msoShapeMixed, "Straight Connector",
+        public Shape AddLine(float BeginX, float BeginY, float EndX, float EndY) =>
+            _slide.Add(MsoShapeType.msoLine, MsoAutoShapeType.msoShapeMixed, "Straight Connector",
                 Math.Min(BeginX, EndX), Math.Min(BeginY, EndY), Math.Abs(EndX - BeginX), Math.Abs(EndY - BeginY));
-            if (EndX < BeginX) shape.Flip(MsoFlipCmd.msoFlipHorizontal);
-            if (EndY < BeginY) shape.Flip(MsoFlipCmd.msoFlipVertical);
-            return shape;
-        }
 
         public Shape AddTable(int NumRows, int NumColumns, float Left = -1, float Top = -1, float Width = -1, float Height = -1)
         {
             if (NumRows < 1 || NumColumns < 1) throw new ArgumentException("The specified value is out of range.");
-            var page = _slide.Presentation?.PageSetup;
+            var presentation = _slide.Presentation;
             if (Width < 0) Width = 100f * NumColumns;
             if (Height < 0) Height = 20f * NumRows;
-            if (Left < 0) Left = ((page?.SlideWidth ?? Width) - Width) / 2;
-            if (Top < 0) Top = ((page?.SlideHeight ?? Height) - Height) / 2;
+            if (Left < 0) Left = ((presentation?.SlideWidth ?? Width) - Width) / 2;
+            if (Top < 0) Top = ((presentation?.SlideHeight ?? Height) - Height) / 2;
             var shape = _slide.Add(MsoShapeType.msoTable, MsoAutoShapeType.msoShapeNotPrimitive, "Table", Left, Top, Width, Height);
             shape.TableData = new MemoryTable(shape, NumRows, NumColumns);
             return shape;
         }
 
-        public Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
-        {
-            using (var image = System.Drawing.Image.FromFile(FileName))
-            {
-                if (Width < 0) Width = image.Width * 72f / 96f;
-                if (Height < 0) Height = image.Height * 72f / 96f;
-            }
-            return _slide.Add(MsoShapeType.msoPicture, MsoAutoShapeType.msoShapeRectangle, "Picture", Left, Top, Width, Height);
-        }
-
-        public ShapeRange Range(object Index = null) => MemoryShapeRange.Pick(_slide.Items, Index);
-
-        public ShapeRange Paste() => _slide.App?.PasteShapes(_slide) ?? throw new InvalidOperationException("Shapes.Paste : Invalid request.  Clipboard is empty or contains data which may not be pasted here.");
-
-        // "msoShapeRoundedRectangle" -> "Rounded Rectangle".
-        internal static string Label(MsoAutoShapeType type) =>
-            Regex.Replace(type.ToString().Replace("msoShape", ""), "(?<=[a-z0-9])(?=[A-Z])", " ");
+        // Index: an array of shape names or positions.
+        public ShapeRange Range(object Index) =>
+            new MemoryShapeRange(((Array)Index).Cast<object>().Select(i => MemoryShapeRange.Find(_slide.Items, i)).ToList());
     }
 
-    public sealed partial class MemoryShapeRange : ShapeRange, GroupShapes
+    public sealed partial class MemoryShapeRange : ShapeRange
     {
         internal readonly IList<MemoryShape> Shapes;
 
@@ -76,7 +58,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public int Count => Shapes.Count;
         public Shape this[object Index] => Find(Shapes, Index);
-        public IEnumerator GetEnumerator() => Shapes.ToList().GetEnumerator();
         public FillFormat Fill => Find(Shapes, 1).Fill;
 
         public Shape Group()
@@ -102,18 +83,12 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             var groups = Shapes.Select(s => s.IsGroup ? s : s.Group).Distinct().ToList();
             if (groups.Any(g => g == null)) throw new InvalidOperationException("ShapeRange.Ungroup : This member can only be accessed for a group.");
-            var result = new List<MemoryShape>();
-            foreach (var group in groups.Where(g => !g.Deleted))
-                result.AddRange(((MemoryShapeRange)group.Ungroup()).Shapes);
-            return new MemoryShapeRange(result);
+            return new MemoryShapeRange(groups.Where(g => !g.Deleted).SelectMany(g => g.Ungroup()).ToList());
         }
 
-        public void Copy() => Shapes.FirstOrDefault()?.Slide?.App?.CopyShapes(Shapes);
-        public void Delete() => Shapes.ToList().ForEach(s => s.Delete());
-
-        public void Select(MsoTriState Replace = MsoTriState.msoTrue)
+        // The clipboard picture is not drawn here (nothing draws pixels), and no code pastes copied shapes.
+        public void Copy()
         {
-            if (Shapes.Count > 0) Shapes[0].Slide?.Presentation?.FirstWindow?.SelectShapes(Shapes, Replace != MsoTriState.msoFalse);
         }
 
         internal static MemoryShape Find(IList<MemoryShape> list, object index)
@@ -124,13 +99,6 @@ namespace Microsoft.Office.Interop.PowerPoint
             var i = Convert.ToInt32(index);
             if (i < 1 || i > list.Count) throw new ArgumentException("The index into the specified collection is out of bounds.");
             return list[i - 1];
-        }
-
-        internal static MemoryShapeRange Pick(IList<MemoryShape> list, object index)
-        {
-            if (index == null || index is System.Reflection.Missing) return new MemoryShapeRange(list.ToList());
-            if (index is Array items) return new MemoryShapeRange(items.Cast<object>().Select(i => Find(list, i)).ToList());
-            return new MemoryShapeRange(new List<MemoryShape> { Find(list, index) });
         }
     }
 }

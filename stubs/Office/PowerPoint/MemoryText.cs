@@ -8,27 +8,16 @@ namespace Microsoft.Office.Interop.PowerPoint
     // Character and paragraph formatting of a text range (one style for the whole text, one per sub-range asked for).
     public sealed partial class MemoryTextStyle : Font, Font2, ParagraphFormat2, BulletFormat2
     {
-        private readonly Func<MemoryTheme> _theme;
         private readonly MemoryFill _fill;
         private string _name = "+mn-lt";
 
-        internal MemoryTextStyle(Func<MemoryTheme> theme, MsoThemeColorIndex color)
-        {
-            _theme = theme;
-            _fill = new MemoryFill(theme, color, true);
-        }
+        internal MemoryTextStyle(MsoThemeColorIndex color) => _fill = new MemoryFill(color, true);
 
-        public string Name { get => _theme().ResolveFont(_name); set => _name = value; }
+        public string Name { get => MemoryTheme.Default.ResolveFont(_name); set => _name = value; }
         public float Size { get; set; } = 18f;
         public MsoTriState Bold { get; set; } = MsoTriState.msoFalse;
         public MsoTriState Italic { get; set; } = MsoTriState.msoFalse;
         public MsoTextUnderlineType UnderlineStyle { get; set; } = MsoTextUnderlineType.msoNoUnderline;
-
-        public MsoTriState Underline
-        {
-            get => UnderlineStyle == MsoTextUnderlineType.msoNoUnderline ? MsoTriState.msoFalse : MsoTriState.msoTrue;
-            set => UnderlineStyle = value == MsoTriState.msoFalse ? MsoTextUnderlineType.msoNoUnderline : MsoTextUnderlineType.msoUnderlineSingleLine;
-        }
 
         public ColorFormat Color => _fill.ForeColor;
         public Core.FillFormat Fill => _fill;
@@ -64,7 +53,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         internal MemoryTextFrame2(MemoryShape shape, MsoThemeColorIndex color)
         {
             Shape = shape;
-            Style = new MemoryTextStyle(() => shape.Theme, color);
+            Style = new MemoryTextStyle(color);
         }
 
         public TextRange2 TextRange => new MemoryTextRange2(this, 1, -1);
@@ -107,7 +96,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             RangeStyles.Clear();
             foreach (var pair in other.RangeStyles)
             {
-                var style = new MemoryTextStyle(() => Shape.Theme, MsoThemeColorIndex.msoThemeColorText1);
+                var style = new MemoryTextStyle(MsoThemeColorIndex.msoThemeColorText1);
                 style.CopyFrom(pair.Value);
                 RangeStyles[pair.Key] = style;
             }
@@ -146,7 +135,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             if (start == 1 && length < 0) return Style;
             if (!RangeStyles.TryGetValue((start, length), out var style))
             {
-                style = new MemoryTextStyle(() => Shape.Theme, MsoThemeColorIndex.msoThemeColorText1);
+                style = new MemoryTextStyle(MsoThemeColorIndex.msoThemeColorText1);
                 style.CopyFrom(Style);
                 RangeStyles[(start, length)] = style;
             }
@@ -225,8 +214,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             switch (VerticalAnchor)
             {
                 case MsoVerticalAnchor.msoAnchorMiddle: return Shape.Top + free / 2;
-                case MsoVerticalAnchor.msoAnchorBottom:
-                case MsoVerticalAnchor.msoAnchorBottomBaseLine: return Shape.Top + free;
+                case MsoVerticalAnchor.msoAnchorBottom: return Shape.Top + free;
                 default: return Shape.Top;
             }
         }
@@ -282,80 +270,30 @@ namespace Microsoft.Office.Interop.PowerPoint
         internal MemoryTextFrame(MemoryTextFrame2 frame) => _frame = frame;
 
         public object Parent => _frame.Shape;
-        public TextRange TextRange => new MemoryTextRange(this, _frame, 1, -1);
-
-        public PpAutoSize AutoSize
-        {
-            get
-            {
-                switch (_frame.AutoSize)
-                {
-                    case MsoAutoSize.msoAutoSizeNone: return PpAutoSize.ppAutoSizeNone;
-                    case MsoAutoSize.msoAutoSizeShapeToFitText: return PpAutoSize.ppAutoSizeShapeToFitText;
-                    default: return PpAutoSize.ppAutoSizeMixed;
-                }
-            }
-            set => _frame.AutoSize = value == PpAutoSize.ppAutoSizeShapeToFitText ? MsoAutoSize.msoAutoSizeShapeToFitText : MsoAutoSize.msoAutoSizeNone;
-        }
-
+        public TextRange TextRange => new MemoryTextRange(this, _frame);
+        public PpAutoSize AutoSize { set => _frame.AutoSize = value == PpAutoSize.ppAutoSizeShapeToFitText ? MsoAutoSize.msoAutoSizeShapeToFitText : MsoAutoSize.msoAutoSizeNone; }
         public MsoTriState WordWrap { get => _frame.WordWrap; set => _frame.WordWrap = value; }
         public MsoVerticalAnchor VerticalAnchor { get => _frame.VerticalAnchor; set => _frame.VerticalAnchor = value; }
-        public MsoHorizontalAnchor HorizontalAnchor { get => _frame.HorizontalAnchor; set => _frame.HorizontalAnchor = value; }
         public float MarginLeft { get => _frame.MarginLeft; set => _frame.MarginLeft = value; }
         public float MarginRight { get => _frame.MarginRight; set => _frame.MarginRight = value; }
         public float MarginTop { get => _frame.MarginTop; set => _frame.MarginTop = value; }
         public float MarginBottom { get => _frame.MarginBottom; set => _frame.MarginBottom = value; }
     }
 
+    // The whole text of a frame (the only range the code asks TextFrame for).
     public sealed partial class MemoryTextRange : TextRange
     {
         private readonly MemoryTextFrame _parent;
         private readonly MemoryTextFrame2 _frame;
-        private readonly int _start;
-        private int _length;
 
-        internal MemoryTextRange(MemoryTextFrame parent, MemoryTextFrame2 frame, int start, int length)
+        internal MemoryTextRange(MemoryTextFrame parent, MemoryTextFrame2 frame)
         {
             _parent = parent;
             _frame = frame;
-            _start = start;
-            _length = length;
         }
 
-        internal MemoryShape Shape => _frame.Shape;
         public object Parent => _parent;
-
-        public string Text
-        {
-            get => _frame.GetText(_start, _length);
-            set
-            {
-                _frame.SetText(_start, _length, value);
-                if (_length >= 0) _length = (value ?? "").Length;
-            }
-        }
-
-        public int Start => _frame.Clamp(_start, _length).Start + 1;
-        public int Length => _frame.Clamp(_start, _length).Length;
-        public Font Font => _frame.StyleFor(_start, _length);
-        private MemoryTextStyle Style => _frame.StyleFor(_start, _length);
-        public float BoundLeft => _frame.BoundLeft(Text, Style);
-        public float BoundTop => _frame.BoundTop(_frame.Text, _frame.Style.Size);
-        public float BoundWidth => _frame.BoundWidth(Text, Style.Size);
-        public float BoundHeight => _frame.BoundHeight(Text, Style.Size);
-
-        public TextRange Paragraphs(int Start = -1, int Length = -1)
-        {
-            var (s, l) = _frame.Paragraph(_start, _length, Start, Length);
-            return new MemoryTextRange(_parent, _frame, s, l);
-        }
-
-        public TextRange Characters(int Start = -1, int Length = -1)
-        {
-            if (Start <= 0) return new MemoryTextRange(_parent, _frame, _start, _length);
-            return new MemoryTextRange(_parent, _frame, this.Start + Start - 1, Length <= 0 ? 1 : Length);
-        }
-
-        public void Select() => Shape.Slide?.Presentation?.FirstWindow?.SelectText(this);
+        public string Text { get => _frame.Text; set => _frame.Text = value ?? ""; }
+        public Font Font => _frame.Style;
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Microsoft.Office.Tools.AddInBase (the VSTO runtime; not rebuilt): the add-in's base class; the host drives it through IEntryPoint and IAddInExtension.
 using System;
-using System.ComponentModel;
 using Microsoft.Office.Core;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
 
@@ -13,36 +12,22 @@ namespace Microsoft.Office.Tools
         object RequestComAddInAutomationService();
     }
 
-    public abstract partial class AddInBase : IEntryPoint, IAddInExtension, ISupportInitialize
+    public abstract partial class AddInBase : IEntryPoint, IAddInExtension
     {
         private readonly IServiceProvider _hostContext;
 
-        protected AddInBase(Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
-        {
-            Factory = factory;
-            _hostContext = serviceProvider;
-            PrimaryCookie = primaryCookie;
-            Identifier = identifier;
-        }
+        protected AddInBase(Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier) => _hostContext = serviceProvider;
 
         public event EventHandler Startup;
         public event EventHandler Shutdown;
 
-        public Factory Factory { get; }
-        public string PrimaryCookie { get; }
-        public string Identifier { get; }
-        public bool IsInitializing { get; private set; }
         protected ICachedDataProvider DataHost { get; private set; }
 
         protected virtual void Initialize() => DataHost = (ICachedDataProvider)_hostContext.GetService(typeof(ICachedDataProvider));
 
-        protected virtual void InitializeDataBindings()
-        {
-            BeginInit();
-            EndInit();
-        }
+        protected abstract void InitializeDataBindings();
 
-        protected virtual void FinishInitialization() => OnStartup();
+        protected abstract void FinishInitialization();
 
         protected virtual void OnStartup() => Startup?.Invoke(this, EventArgs.Empty);
 
@@ -55,9 +40,14 @@ namespace Microsoft.Office.Tools
         // The host's object for the host item (for an add-in: its Application), as the host offers it.
         protected T GetHostItem<T>(Type primaryType, string primaryCookie) => (T)_hostContext.GetService(primaryType);
 
-        public void BeginInit() => IsInitializing = true;
+        // Nothing here is initialized in batches.
+        public void BeginInit()
+        {
+        }
 
-        public void EndInit() => IsInitializing = false;
+        public void EndInit()
+        {
+        }
 
         void IEntryPoint.Initialize() => Initialize();
         void IEntryPoint.InitializeDataBindings() => InitializeDataBindings();

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Office.Tools.CustomTaskPane and CustomTaskPaneCollection (the VSTO runtime; not rebuilt): panes that hold their control, title, window, visibility and dock position; nothing is drawn.
+// Stand-in for Microsoft.Office.Tools.CustomTaskPane and CustomTaskPaneCollection (the VSTO runtime; not rebuilt): panes that hold their control, visibility and dock position; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -30,19 +30,12 @@ namespace Microsoft.Office.Tools
         private bool _visible;
         private MsoCTPDockPosition _dockPosition = MsoCTPDockPosition.msoCTPDockPositionRight;
 
-        internal MemoryCustomTaskPane(UserControl control, string title, object window)
-        {
-            Control = control;
-            Title = title;
-            Window = window;
-        }
+        internal MemoryCustomTaskPane(UserControl control) => Control = control;
 
         public event EventHandler VisibleChanged;
         public event EventHandler DockPositionChanged;
 
         public UserControl Control { get; }
-        public string Title { get; }
-        public object Window { get; }
 
         public bool Visible
         {
@@ -84,11 +77,9 @@ namespace Microsoft.Office.Tools
     {
         private readonly List<CustomTaskPane> _panes = new List<CustomTaskPane>();
 
-        public bool IsInitializing { get; private set; }
-
         public CustomTaskPane Add(UserControl control, string title, object window)
         {
-            var pane = new MemoryCustomTaskPane(control, title, window);
+            var pane = new MemoryCustomTaskPane(control);
             _panes.Add(pane);
             return pane;
         }
@@ -101,9 +92,13 @@ namespace Microsoft.Office.Tools
             return true;
         }
 
-        public void BeginInit() => IsInitializing = true;
+        public void BeginInit()
+        {
+        }
 
-        public void EndInit() => IsInitializing = false;
+        public void EndInit()
+        {
+        }
 
         public void Dispose()
         {

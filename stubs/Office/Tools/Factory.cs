@@ -10,13 +10,12 @@ namespace Microsoft.Office.Tools
         RibbonFactory GetRibbonFactory();
     }
 
-    public sealed partial class MemoryFactory : Factory
+    // Also the ribbon factory: the add-in's ribbon is XML, so nothing is made through it.
+    public sealed partial class MemoryFactory : Factory, RibbonFactory
     {
-        private readonly RibbonFactory _ribbonFactory = new MemoryRibbonFactory();
-
         public CustomTaskPaneCollection CreateCustomTaskPaneCollection(IServiceProvider serviceProvider, object hostItemProvider, string primaryCookie, string identifier, object containerComponent) =>
             new MemoryCustomTaskPaneCollection();
 
-        public RibbonFactory GetRibbonFactory() => _ribbonFactory;
+        public RibbonFactory GetRibbonFactory() => this;
     }
 }

@@ -5,14 +5,10 @@ namespace Microsoft.Office.Tools.Ribbon
     {
     }
 
-    public sealed partial class MemoryRibbonFactory : RibbonFactory
-    {
-    }
-
     public abstract partial class RibbonCollectionBase
     {
-        protected RibbonCollectionBase(RibbonFactory factory) => Factory = factory;
-
-        protected RibbonFactory Factory { get; }
+        protected RibbonCollectionBase(RibbonFactory factory)
+        {
+        }
     }
 }

@@ -6,9 +6,9 @@ namespace Microsoft.VisualStudio.Tools.Applications.Runtime
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class StartupObjectAttribute : Attribute
     {
-        public StartupObjectAttribute(int order) => Order = order;
-
-        public int Order { get; }
+        public StartupObjectAttribute(int order)
+        {
+        }
     }
 
     // The host's side of an add-in's life: it calls these in this order after constructing it, and OnShutdown when it unloads it.

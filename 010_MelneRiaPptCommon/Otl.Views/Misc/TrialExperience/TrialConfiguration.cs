@@ -5,10 +5,7 @@ using MelneRia;
 
 namespace Otl.Views.Misc.TrialExperience
 {
-    /// <summary>
-    /// Whether the user was told that the trial started / finished: values under the add-in's settings key
-    /// (HKCU\Software\MelneRia) holding the date they were set.
-    /// </summary>
+    /// <summary>Whether the user was told that the trial started / finished: dated values under the add-in's settings key.</summary>
     public static class TrialConfiguration
     {
         private const string TrialStarted = "TrialStarted";

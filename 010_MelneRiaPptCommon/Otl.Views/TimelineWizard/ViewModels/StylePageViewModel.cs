@@ -8,10 +8,7 @@ using MelneRia;
 
 namespace Otl.Views.TimelineWizard.ViewModels
 {
-    /// <summary>
-    /// The wizard's style page (the fourth): tab 0 the timeline type, tab 1 the milestones' shape, tab 2 the tasks' shape
-    /// and the task elements' positions. Choices are applied to the document on Finish; Plus-only ones pass the Plus check first.
-    /// </summary>
+    /// <summary>The wizard's style page: tabs timeline type, milestone shape, task shape and positions; applied on Finish.</summary>
     public class StylePageViewModel : ViewModelBase
     {
         public static readonly List<KeyValuePair<string, TimeLineType>> TimelineTypes = new List<KeyValuePair<string, TimeLineType>>

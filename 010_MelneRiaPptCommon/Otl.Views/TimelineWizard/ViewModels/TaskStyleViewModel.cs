@@ -5,10 +5,7 @@ using LanlaRo;
 
 namespace Otl.Views.TimelineWizard.ViewModels
 {
-    /// <summary>
-    /// The wizard's task style tab: where the selected task element (durations, percentage complete) is shown.
-    /// A position the user picks is applied to the document's default task settings on Finish.
-    /// </summary>
+    /// <summary>The wizard's task style tab: where the selected task element is shown; applied on Finish.</summary>
     public class TaskStyleViewModel : ViewModelBase
     {
         private static readonly List<KeyValuePair<string, object>> DurationPositions = new List<KeyValuePair<string, object>>

@@ -9,22 +9,17 @@ using OtlLicenseManagement;
 
 namespace Otl.Views.TimelineWizard.ViewModels
 {
-    /// <summary>
-    /// The timeline wizard: page 0 picks a template (or none), page 1 holds the milestones, page 2 the tasks and page 3
-    /// the style (FourthPage). Milestones and tasks are edited in the document the wizard was given; Finish applies the
-    /// style choices. With a template picked, the caller builds the timeline from TemplateData instead of Document.
-    /// </summary>
+    /// <summary>The timeline wizard: pages template, milestones, tasks and style (FourthPage), over the document it was given.</summary>
     public class WizardViewModel : ViewModelBase
     {
         private readonly BrabetroDocumentBuilder _builder = new BrabetroDocumentBuilder();
-        private readonly OtlDocument _document;
         private readonly int[,] _themeColors;
         private int _selectedPageIndex;
         private TemplateDataObject _templateData;
 
         public WizardViewModel(OtlDocument document, int[,] themeColors)
         {
-            _document = document;
+            Document = document;
             _themeColors = themeColors;
             _builder.Initialize(document);
             Milestones = new ObservableCollection<Milestone>(document.Milestones);
@@ -33,10 +28,7 @@ namespace Otl.Views.TimelineWizard.ViewModels
             FourthPage = new StylePageViewModel(document);
         }
 
-        public OtlDocument Document
-        {
-            get { return _document; }
-        }
+        public OtlDocument Document { get; private set; }
 
         public float SlideHeight { get; set; }
 

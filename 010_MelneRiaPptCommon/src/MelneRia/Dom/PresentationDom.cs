@@ -11,10 +11,7 @@ namespace MelneRia.Dom
     using OtlLicenseManagement;
     using RenviRo;
 
-    /// <summary>
-    /// The timeline documents of the slides: each slide keeps its document as JSON in its tags (through a PptStream);
-    /// loaded documents are cached per presentation (full name) and slide id; the current slide and its document are tracked.
-    /// </summary>
+    // Each slide keeps its timeline document as JSON in its tags (a PptStream); documents are cached per presentation and slide id.
     public static class PresentationDom
     {
         private static readonly ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
@@ -24,12 +21,7 @@ namespace MelneRia.Dom
             ContractResolver = new IgnoreDataMemberContractResolver()
         };
 
-        private static readonly PresentationDomCache _cache = new PresentationDomCache();
-
-        public static PresentationDomCache Cache
-        {
-            get { return _cache; }
-        }
+        public static PresentationDomCache Cache { get; } = new PresentationDomCache();
 
         /// <summary>The document of the current slide, null when it has no timeline.</summary>
         public static OtlDocument CurrentDocument { get; private set; }
@@ -37,7 +29,6 @@ namespace MelneRia.Dom
         /// <summary>SlideID of the current slide, 0 when none.</summary>
         public static int CurrentSlideId { get; private set; }
 
-        /// <summary>Creates a document from its JSON text.</summary>
         public static OtlDocument Load(string json)
         {
             return JsonConvert.DeserializeObject<OtlDocument>(json, SerializerSettings);

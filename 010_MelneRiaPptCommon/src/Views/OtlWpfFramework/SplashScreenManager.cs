@@ -2,27 +2,18 @@ namespace MelneRia
 {
     using System;
     using System.Drawing;
-    using System.Reflection;
     using System.Threading;
     using System.Windows.Forms;
-    using log4net;
     using Otl.Views.Common;
 
-    /// <summary>
-    /// A small "loading" window shown while PowerPoint's thread is busy (add-in start, opening the wizard). It runs on its
-    /// own thread so that it paints meanwhile; nothing is created before the first Show.
-    /// </summary>
+    /// <summary>A "loading" window on its own thread, shown while PowerPoint's thread is busy.</summary>
     public class SplashScreenManager
     {
-        public static ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-
         private readonly object _syncLock = new object();
         private Form _form;
         private Label _message;
 
-        /// <summary>
-        /// Shows the message centred on PowerPoint's main window, or on the desktop while PowerPoint has none.
-        /// </summary>
+        /// <summary>Shows the message centred on PowerPoint's main window, or on the desktop while it has none.</summary>
         public void Show(IntPtr desktopWindowHwnd, IntPtr mainWindowHwnd, string message)
         {
             lock (_syncLock)

@@ -74,30 +74,27 @@ namespace MelneRia
             SetShapeBackColor(shape, backColor, themeIndex, transparency);
         }
 
-        // The colour is matched to the slide's theme colours unless forceNotThemeFill; RGB in PowerPoint's order needs withSwapRAndB.
         public static void SetShapeColor(Slide slide, Shape shape, Color color, bool withSwapRAndB = true, bool forceNotThemeFill = false)
         {
-            var themeIndex = forceNotThemeFill ? MsoThemeColorIndex.msoNotThemeColor : PptThemeUtils.GetObjectThemeColorIndex(slide, color.ToArgb());
-            if (themeIndex == MsoThemeColorIndex.msoNotThemeColor)
-            {
-                shape.Fill.ForeColor.RGB = color.GetRgb(withSwapRAndB);
-            }
-            else
-            {
-                shape.Fill.ForeColor.ObjectThemeColor = themeIndex;
-            }
+            SetColor(slide, shape.Fill.ForeColor, color, withSwapRAndB, forceNotThemeFill);
         }
 
         public static void SetShapeLineColor(Slide slide, Shape shape, Color color, bool withSwapRAndB = true, bool forceNotThemeFill = false)
         {
+            SetColor(slide, shape.Line.ForeColor, color, withSwapRAndB, forceNotThemeFill);
+        }
+
+        // The colour is matched to the slide's theme colours unless forceNotThemeFill; RGB in PowerPoint's order needs withSwapRAndB.
+        static void SetColor(Slide slide, Microsoft.Office.Interop.PowerPoint.ColorFormat colorFormat, Color color, bool withSwapRAndB, bool forceNotThemeFill)
+        {
             var themeIndex = forceNotThemeFill ? MsoThemeColorIndex.msoNotThemeColor : PptThemeUtils.GetObjectThemeColorIndex(slide, color.ToArgb());
             if (themeIndex == MsoThemeColorIndex.msoNotThemeColor)
             {
-                shape.Line.ForeColor.RGB = color.GetRgb(withSwapRAndB);
+                colorFormat.RGB = color.GetRgb(withSwapRAndB);
             }
             else
             {
-                shape.Line.ForeColor.ObjectThemeColor = themeIndex;
+                colorFormat.ObjectThemeColor = themeIndex;
             }
         }
 

@@ -1,4 +1,3 @@
-#pragma warning disable 414
 namespace MelneRia
 {
     public sealed partial class ThisAddIn
@@ -36,19 +35,19 @@ namespace MelneRia
         [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
         private void SubscribeToPowerPointEvents()
         {
-            this.Application.WindowSelectionChange += new Microsoft.Office.Interop.PowerPoint.EApplication_WindowSelectionChangeEventHandler(HandleWindowSelectionChanged);
-            this.Application.SlideSelectionChanged += new Microsoft.Office.Interop.PowerPoint.EApplication_SlideSelectionChangedEventHandler(appt_SlideSelectionChanged);
-            this.Application.PresentationClose += new Microsoft.Office.Interop.PowerPoint.EApplication_PresentationCloseEventHandler(appt_PresentationClose);
-            this.Application.PresentationSave += new Microsoft.Office.Interop.PowerPoint.EApplication_PresentationSaveEventHandler(appt_PresentationSave);
+            this.Application.WindowSelectionChange += HandleWindowSelectionChanged;
+            this.Application.SlideSelectionChanged += appt_SlideSelectionChanged;
+            this.Application.PresentationClose += appt_PresentationClose;
+            this.Application.PresentationSave += appt_PresentationSave;
         }
 
         [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
         private void UnsubscribeFromPowerPointEvents()
         {
-            this.Application.WindowSelectionChange -= new Microsoft.Office.Interop.PowerPoint.EApplication_WindowSelectionChangeEventHandler(HandleWindowSelectionChanged);
-            this.Application.SlideSelectionChanged -= new Microsoft.Office.Interop.PowerPoint.EApplication_SlideSelectionChangedEventHandler(appt_SlideSelectionChanged);
-            this.Application.PresentationClose -= new Microsoft.Office.Interop.PowerPoint.EApplication_PresentationCloseEventHandler(appt_PresentationClose);
-            this.Application.PresentationSave -= new Microsoft.Office.Interop.PowerPoint.EApplication_PresentationSaveEventHandler(appt_PresentationSave);
+            this.Application.WindowSelectionChange -= HandleWindowSelectionChanged;
+            this.Application.SlideSelectionChanged -= appt_SlideSelectionChanged;
+            this.Application.PresentationClose -= appt_PresentationClose;
+            this.Application.PresentationSave -= appt_PresentationSave;
         }
     }
 }

@@ -8,10 +8,7 @@ namespace MelneRia
 {
     public sealed partial class ThisAddIn
     {
-        /// <summary>
-        /// Shows the pane TP in the task pane of the active presentation, bound to a TW view model of a copy
-        /// of data (the pane's handlers write each change to the document's own element by its id).
-        /// </summary>
+        /// <summary>Shows the pane TP bound to a TW view model of a copy of data (the pane's handlers write changes back by id).</summary>
         private void SetTaskPaneData<TP, TW, TD>(TD data, TimelineElementSection activeSection)
             where TP : UserControl, new()
             where TD : class

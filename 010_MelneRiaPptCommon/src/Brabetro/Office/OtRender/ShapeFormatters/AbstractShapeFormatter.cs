@@ -43,7 +43,7 @@ namespace MelneRia.ShapeFormatters
             SetColor(Slide, shape, color, withSwapRAndB);
         }
 
-        public static void SetColor(Slide slide, Shape shape, Color color, bool withSwapRAndB = false)
+        private static void SetColor(Slide slide, Shape shape, Color color, bool withSwapRAndB)
         {
             RendererV2.SetShapeColor(slide, shape, color, withSwapRAndB);
         }

@@ -3,10 +3,7 @@ using System.Windows.Forms.Integration;
 
 namespace MelneRia.TaskPanes
 {
-    /// <summary>
-    /// The WinForms control that each PowerPoint custom task pane holds (ThisAddIn.CreateTaskPane);
-    /// the WPF pane shown in it is ContentHost.Child.
-    /// </summary>
+    /// <summary>The WinForms control each custom task pane holds; the WPF pane is ContentHost.Child.</summary>
     public class CustomTaskPaneHost : UserControl
     {
         public CustomTaskPaneHost()

@@ -6,29 +6,29 @@ namespace Otl.ViewModels
     /// <summary>A task's vertical or horizontal connector settings, as the connector control of the task pane edits them.</summary>
     public class ConnectorSettingsUIWrapper : UIWrapperBase
     {
+        private readonly ConnectorSettings _data;
+
         public ConnectorSettingsUIWrapper(ConnectorSettings data)
         {
-            Data = data;
+            _data = data;
         }
-
-        public ConnectorSettings Data { get; private set; }
 
         public Color Color
         {
-            get { return Data.Color; }
-            set { SetProperty(Color, value, v => Data.Color = v); }
+            get { return _data.Color; }
+            set { SetProperty(Color, value, v => _data.Color = v); }
         }
 
         public bool IsHidden
         {
-            get { return !Data.IsVisible; }
-            set { SetProperty(IsHidden, value, v => Data.IsVisible = !v); }
+            get { return !_data.IsVisible; }
+            set { SetProperty(IsHidden, value, v => _data.IsVisible = !v); }
         }
 
         public TaskConnectorThickness Thickness
         {
-            get { return Data.GetConnectorThickness(); }
-            set { SetProperty(Thickness, value, v => Data.SetConnectorThickness(v)); }
+            get { return _data.GetConnectorThickness(); }
+            set { SetProperty(Thickness, value, v => _data.SetConnectorThickness(v)); }
         }
     }
 }

@@ -111,10 +111,7 @@ namespace Otl.ViewModels
             set { SetProperty(ShapeSize, value, v => Data.QuickShapeSize = v); }
         }
 
-        /// <summary>
-        /// The milestone colour. The connector takes the milestone colour too (the renderer syncs them
-        /// in ApplyMilestoneShapeColorChange), so ConnectorColor is raised as an internal-rule change.
-        /// </summary>
+        /// <summary>The connector takes the milestone colour too, raised as an internal-rule change.</summary>
         public Color Color
         {
             get { return Data.Color; }

@@ -1,4 +1,4 @@
-using System.ComponentModel;
+using System;
 using System.Drawing;
 using DataObjects.Model;
 using LanlaRo;
@@ -14,10 +14,10 @@ namespace Otl.ViewModels
             DateFormat = new DateFormatUIWrapper(data.DateFormat);
             DateFormat.PropertyChanged += (sender, e) => OnPropertyChanged(nameof(DateFormat));
 
-            VerticalConnector = new ConnectorSettingsUIWrapper(data.CustomSettings.VerticalConnectorSettings);
-            VerticalConnector.PropertyChanged += HandleVerticalConnectorPropertyChanged;
-            HorizontalConnector = new ConnectorSettingsUIWrapper(data.CustomSettings.HorizontalConnectorSettings);
-            HorizontalConnector.PropertyChanged += HandleHorizontalConnectorPropertyChanged;
+            VerticalConnector = ForwardChanges(new ConnectorSettingsUIWrapper(data.CustomSettings.VerticalConnectorSettings),
+                nameof(VerticalConnectorColor), nameof(HideVerticalConnector), nameof(VerticalConnectorThickness));
+            HorizontalConnector = ForwardChanges(new ConnectorSettingsUIWrapper(data.CustomSettings.HorizontalConnectorSettings),
+                nameof(HorizontalConnectorColor), nameof(HideHorizontalConnector), nameof(HorizontalConnectorThickness));
         }
 
         public Task Data { get; private set; }
@@ -145,82 +145,46 @@ namespace Otl.ViewModels
         public Color DateForegroundColor
         {
             get { return Data.CustomSettings.StartDateFontSettings.ForegroundColor; }
-            set
-            {
-                SetProperty(DateForegroundColor, value, v =>
-                {
-                    Data.CustomSettings.StartDateFontSettings.ForegroundColor = v;
-                    Data.CustomSettings.EndDateFontSettings.ForegroundColor = v;
-                });
-            }
+            set { SetProperty(DateForegroundColor, value, v => SetDateFonts(f => f.ForegroundColor = v)); }
         }
 
         public string DateFontName
         {
             get { return Data.CustomSettings.StartDateFontSettings.FontName; }
-            set
-            {
-                SetProperty(DateFontName, value, v =>
-                {
-                    Data.CustomSettings.StartDateFontSettings.FontName = v;
-                    Data.CustomSettings.EndDateFontSettings.FontName = v;
-                });
-            }
+            set { SetProperty(DateFontName, value, v => SetDateFonts(f => f.FontName = v)); }
         }
 
         public int DateFontSize
         {
             get { return Data.CustomSettings.StartDateFontSettings.FontSize; }
-            set
-            {
-                SetProperty(DateFontSize, value, v =>
-                {
-                    Data.CustomSettings.StartDateFontSettings.FontSize = v;
-                    Data.CustomSettings.EndDateFontSettings.FontSize = v;
-                });
-            }
+            set { SetProperty(DateFontSize, value, v => SetDateFonts(f => f.FontSize = v)); }
         }
 
         public bool DateFontIsBold
         {
             get { return Data.CustomSettings.StartDateFontSettings.IsBold; }
-            set
-            {
-                SetProperty(DateFontIsBold, value, v =>
-                {
-                    Data.CustomSettings.StartDateFontSettings.IsBold = v;
-                    Data.CustomSettings.EndDateFontSettings.IsBold = v;
-                });
-            }
+            set { SetProperty(DateFontIsBold, value, v => SetDateFonts(f => f.IsBold = v)); }
         }
 
         public bool DateFontIsItalic
         {
             get { return Data.CustomSettings.StartDateFontSettings.IsItalic; }
-            set
-            {
-                SetProperty(DateFontIsItalic, value, v =>
-                {
-                    Data.CustomSettings.StartDateFontSettings.IsItalic = v;
-                    Data.CustomSettings.EndDateFontSettings.IsItalic = v;
-                });
-            }
+            set { SetProperty(DateFontIsItalic, value, v => SetDateFonts(f => f.IsItalic = v)); }
         }
 
         public bool DateFontIsUnderlined
         {
             get { return Data.CustomSettings.StartDateFontSettings.IsUnderlined; }
-            set
-            {
-                SetProperty(DateFontIsUnderlined, value, v =>
-                {
-                    Data.CustomSettings.StartDateFontSettings.IsUnderlined = v;
-                    Data.CustomSettings.EndDateFontSettings.IsUnderlined = v;
-                });
-            }
+            set { SetProperty(DateFontIsUnderlined, value, v => SetDateFonts(f => f.IsUnderlined = v)); }
         }
 
         public DateFormatUIWrapper DateFormat { get; private set; }
+
+        private void SetDateFonts(Action<OtlFontSettings> set)
+        {
+            set(Data.CustomSettings.StartDateFontSettings);
+            set(Data.CustomSettings.EndDateFontSettings);
+        }
 
         #endregion
 
@@ -255,10 +219,7 @@ namespace Otl.ViewModels
             set { SetProperty(TaskSpacing, value, v => Data.SetTasksSpacing(v)); }
         }
 
-        /// <summary>
-        /// The shape border colour. A border with no line gets the 1.5 pt line with its colour, as
-        /// OtlDocument.UpdateTaskShapeBorderColor does; that thickness change is an internal-rule change.
-        /// </summary>
+        /// <summary>A border with no line gets the 1.5 pt line, raised as an internal-rule change.</summary>
         public Color ShapeBorderColor
         {
             get { return Data.CustomSettings.TaskShapeBorderSettings.Color; }
@@ -296,69 +257,39 @@ namespace Otl.ViewModels
         public Color VerticalConnectorColor
         {
             get { return VerticalConnector.Color; }
-            set { VerticalConnector.Color = value; }
         }
 
         public bool HideVerticalConnector
         {
             get { return VerticalConnector.IsHidden; }
-            set { VerticalConnector.IsHidden = value; }
         }
 
         public TaskConnectorThickness VerticalConnectorThickness
         {
             get { return VerticalConnector.Thickness; }
-            set { VerticalConnector.Thickness = value; }
         }
 
         public Color HorizontalConnectorColor
         {
             get { return HorizontalConnector.Color; }
-            set { HorizontalConnector.Color = value; }
         }
 
         public bool HideHorizontalConnector
         {
             get { return HorizontalConnector.IsHidden; }
-            set { HorizontalConnector.IsHidden = value; }
         }
 
         public TaskConnectorThickness HorizontalConnectorThickness
         {
             get { return HorizontalConnector.Thickness; }
-            set { HorizontalConnector.Thickness = value; }
         }
 
-        private void HandleVerticalConnectorPropertyChanged(object sender, PropertyChangedEventArgs e)
+        /// <summary>Raises a connector's Color, IsHidden and Thickness changes under this task's names for them.</summary>
+        private ConnectorSettingsUIWrapper ForwardChanges(ConnectorSettingsUIWrapper connector, string color, string isHidden, string thickness)
         {
-            switch (e.PropertyName)
-            {
-                case nameof(ConnectorSettingsUIWrapper.Color):
-                    OnPropertyChanged(nameof(VerticalConnectorColor));
-                    break;
-                case nameof(ConnectorSettingsUIWrapper.IsHidden):
-                    OnPropertyChanged(nameof(HideVerticalConnector));
-                    break;
-                case nameof(ConnectorSettingsUIWrapper.Thickness):
-                    OnPropertyChanged(nameof(VerticalConnectorThickness));
-                    break;
-            }
-        }
-
-        private void HandleHorizontalConnectorPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            switch (e.PropertyName)
-            {
-                case nameof(ConnectorSettingsUIWrapper.Color):
-                    OnPropertyChanged(nameof(HorizontalConnectorColor));
-                    break;
-                case nameof(ConnectorSettingsUIWrapper.IsHidden):
-                    OnPropertyChanged(nameof(HideHorizontalConnector));
-                    break;
-                case nameof(ConnectorSettingsUIWrapper.Thickness):
-                    OnPropertyChanged(nameof(HorizontalConnectorThickness));
-                    break;
-            }
+            connector.PropertyChanged += (sender, e) => OnPropertyChanged(
+                e.PropertyName == nameof(connector.Color) ? color : e.PropertyName == nameof(connector.IsHidden) ? isHidden : thickness);
+            return connector;
         }
 
         #endregion

@@ -5,10 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace Otl.ViewModels
 {
-    /// <summary>
-    /// Base of the task pane view models: each property reads and writes the wrapped document object
-    /// and raises PropertyChanged under its own name, which the panes' handlers switch on.
-    /// </summary>
+    /// <summary>Base of the task pane view models: each property raises PropertyChanged under its own name.</summary>
     public abstract class UIWrapperBase : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
