@@ -65,7 +65,7 @@ namespace MelneRia
             if (!result.Success)
             {
                 Logger.Error("Cannot create the presentation " + documentFilePath, result.Error);
-                throw result.Error;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(result.Error).Throw();
             }
         }
 
