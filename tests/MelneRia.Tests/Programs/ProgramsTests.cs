@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -82,6 +83,29 @@ namespace MelneRia.Tests.Programs
             File.WriteAllText(licFile, "not a licence");
             Run("PptLauncher", "PptLauncher.Program", "EnsureLicenseExists");
             Assert.Equal(trial, File.ReadAllBytes(licFile));
+        }
+
+        [Fact]
+        public void PptLauncher_StartsThePowerPointTheInstallerReports_AndFindsNoneForAGuidNotInItsTable()
+        {
+            // The launcher takes its Task Scheduler path (Windows only) for an administrator, as Mono counts root: run it as nobody.
+            string table = Path.Combine(Path.GetTempPath(), "MelneRia.components.txt"), exe = Assembly.Load("PptLauncher").Location;
+            string powerPoint = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(exe), "../../../../../stubs/powerpnt/POWERPNT.EXE"));
+            File.WriteAllText(table, "{8C1B8825-A280-4657-A7B8-8172C553A4C4} " + powerPoint + "\n");
+            Utils.GetOtlDataFolderName(); // the installer's data folder, which nobody could not create
+            bool root = Environment.UserName == "root";
+            var start = new ProcessStartInfo(root ? "runuser" : "mono", (root ? "-u nobody -- mono " : "") + "\"" + exe + "\" -I")
+                { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["MSI_COMPONENT_TABLE"] = table;
+            using (Process launcher = Process.Start(start))
+            {
+                Assert.Contains("PowerPoint stand-in started", launcher.StandardOutput.ReadToEnd());
+                launcher.WaitForExit();
+            }
+
+            Environment.SetEnvironmentVariable("MSI_COMPONENT_TABLE", table);
+            Assert.Equal("", Run("PptLauncher", "PptLauncher.Program", "GetComponentInstallationFolder", "{E72E0D20-0D63-438B-BC71-92AB9F9E8B54}"));
+            Environment.SetEnvironmentVariable("MSI_COMPONENT_TABLE", null);
         }
     }
 }
