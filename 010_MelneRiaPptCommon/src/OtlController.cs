@@ -305,7 +305,7 @@ namespace MelneRia.Controller
                 {
                     SlideSelectionChanged_2_2_Version_Updates(activeSlide, doc);
                 }
-                else if (doc != null && PresentationDom.PlusIsOpenedInFreeEdition(doc.Edition) &&
+                else if (doc != null && LicenseManager.IsActivated() && PresentationDom.PlusIsOpenedInFreeEdition(doc.Edition) &&
                          activeSlide.Tags[TagsNames.TagAutomaticDowngradeProcessRun] != "True")
                 {
                     DowngradeSlideToFreeEdition_WithBackup(activeSlide);
@@ -664,7 +664,7 @@ namespace MelneRia.Controller
             return true;
         }
 
-        private static bool DowngradeSlideToFreeEdition_NoRender(Slide slide, OtlDocument doc)
+        internal static bool DowngradeSlideToFreeEdition_NoRender(Slide slide, OtlDocument doc)
         {
             if (slide == null || doc == null)
             {

@@ -64,9 +64,17 @@ namespace AddinHost
             var service = (IPresentationManager)extension.RequestComAddInAutomationService();
             var documentFilePath = Path.Combine(outputFolder, "timeline.pptx");
             var imageFilePath = Path.Combine(outputFolder, "timeline.png");
-            service.CreatePresentation(json, documentFilePath, imageFilePath);
-            Console.WriteLine("Presentation: " + documentFilePath);
-            Console.WriteLine("Slide image: " + imageFilePath);
+            try
+            {
+                service.CreatePresentation(json, documentFilePath, imageFilePath);
+                Console.WriteLine("Presentation: " + documentFilePath);
+                Console.WriteLine("Slide image: " + imageFilePath);
+            }
+            catch (InvalidOperationException refused)
+            {
+                // The service makes timelines only for an activated add-in; the licence stand-in activates none.
+                Console.WriteLine("Automation service refused: " + refused.Message);
+            }
 
             entryPoint.OnShutdown();
             Console.WriteLine("Add-in shut down");

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using DataObjects.WebSite;
 using log4net;
 using LogicNP.CryptoLicensing;
 using MelneRia;
@@ -23,6 +24,7 @@ namespace OtlLicenseManagement
         CurrentlyRegisteredToTrial,
         TrialExpired,
         CurrentlyRegisteredToPro,
+        CurrentlyRegisteredToFree,
         ContainsCurrentFeatures,
         ContainsOldFeatures,
         ContainsNoFeatures
@@ -37,7 +39,6 @@ namespace OtlLicenseManagement
         public static ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private const string ValidationKey = "YOUR_LICENSE_VALIDATION_KEY";
-        private const string LicenseServiceUrl = "https://activation.example/Service.asmx";
 
         // Licence features: current licences carry Plus and/or Trial; licences of older versions carry OldEdition.
         private const int OldEditionFeature = 1;
@@ -95,7 +96,11 @@ namespace OtlLicenseManagement
             switch (lic.Status)
             {
                 case LicenseStatus.Valid:
-                    return lic.IsFeaturePresent(TrialFeature) ? OtlLicenseStatus.CurrentlyRegisteredToTrial : OtlLicenseStatus.CurrentlyRegisteredToPro;
+                    if (lic.IsFeaturePresent(TrialFeature))
+                    {
+                        return OtlLicenseStatus.CurrentlyRegisteredToTrial;
+                    }
+                    return lic.IsFeaturePresent(PlusFeature) ? OtlLicenseStatus.CurrentlyRegisteredToPro : OtlLicenseStatus.CurrentlyRegisteredToFree;
                 case LicenseStatus.UniqueUsageDaysExceeded:
                     return OtlLicenseStatus.TrialExpired;
                 default:
@@ -150,7 +155,7 @@ namespace OtlLicenseManagement
         {
             return new CryptoLicense(LicenseStorageMode.ToFile, Utils.GetLicenseFilePath(), ValidationKey)
             {
-                LicenseServiceURL = LicenseServiceUrl
+                LicenseServiceURL = KnownUrls.OtlLicenseService
             };
         }
     }

@@ -16,9 +16,8 @@ namespace Brabetro.Views.Common
 
         public ActivationWindow(bool isFirstRun)
             : base("Activate MelneRia",
-                   isFirstRun ? "Enter your MelneRia licence key to activate MelneRia Plus, or continue with the free edition."
-                              : "Enter your MelneRia licence key to activate MelneRia Plus.",
-                   "Activate", isFirstRun ? "Continue with the free edition" : "Close")
+                   "Enter your MelneRia licence key to activate MelneRia. Until it is activated, MelneRia makes and edits no timelines.",
+                   "Activate", isFirstRun ? "Not now" : "Close")
         {
             Body.Children.Add(new Label { Content = "Licence key:", Padding = new Thickness(0) });
             Body.Children.Add(_licenseKey);

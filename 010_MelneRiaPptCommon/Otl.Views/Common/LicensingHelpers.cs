@@ -51,8 +51,11 @@ namespace Brabetro.Views.Common
                 case OtlLicenseStatus.CurrentlyRegisteredToTrial:
                     text = "Welcome to your MelneRia Plus trial! All MelneRia features are available until the trial ends.";
                     break;
-                default:
+                case OtlLicenseStatus.CurrentlyRegisteredToFree:
                     text = "Welcome to MelneRia! You are using the free edition. You can upgrade to MelneRia Plus at any time from the MelneRia tab.";
+                    break;
+                default:
+                    text = "Welcome to MelneRia! MelneRia is not activated: activate it with your licence key from the MelneRia tab to make and edit timelines.";
                     break;
             }
             Win32Window.ShowWpfDialog(new InfoWindow("Welcome to MelneRia", text, "OK", null));

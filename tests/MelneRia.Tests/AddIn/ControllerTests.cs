@@ -1,11 +1,14 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using DataObjects;
 using DataObjects.Model;
 using LanlaRo;
 using MelneRia.Controller;
+using MelneRia.Dom;
 using MelneRia.Tests.Libraries;
+using Otl.Views.Common;
 using Xunit;
 
 namespace MelneRia.Tests.AddIn
@@ -51,6 +54,23 @@ namespace MelneRia.Tests.AddIn
 
             Assert.Equal("Build and test", doc.Tasks.Single().Title);
             Assert.Equal(storedTimebandTop, doc.TimebandVerticalPosition.AbsolutePosition);
+        }
+
+        [Fact]
+        public void APlusDocumentIsDowngradedToTheFreeEditionWhenPlusIsNotLicensed()
+        {
+            var slide = PptStreamTests.NewSlide();
+            var doc = DocumentModelTests.NewDocument(TimeLineType.Standard, isPlusEdition: true);
+            doc.Tasks.Single().Shape = TaskShape.Chevron;
+            doc.Milestones.Single().Style = MilestoneStyle.Heart;
+            var check = typeof(OtlController).GetMethod("CheckDowngradeSlideToFreeEdition_NoRender", BindingFlags.NonPublic | BindingFlags.Static);
+
+            Assert.True((bool)check.Invoke(null, new object[] { slide, doc }));
+
+            Assert.Equal(BrabetroEdition.Free, doc.Edition);
+            Assert.Contains(doc.Tasks.Single().Shape, ImageListResources.FreeTaskShapes);
+            Assert.Contains(doc.Milestones.Single().Style, ImageListResources.FreeMilestoneStyles);
+            Assert.Equal(BrabetroEdition.Free, PresentationDom.GetTimelineDomFromSlide(slide).Edition);
         }
 
         [Fact]

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Xml.Linq;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
-using Newtonsoft.Json.Linq;
 using Templates;
 using Xunit;
 
@@ -114,27 +113,21 @@ namespace MelneRia.Tests.AddIn
     public class AutomationServiceTests
     {
         [Fact]
-        public void CreatePresentationSavesTheRenderedTimelineAndItsImage()
+        public void CreatePresentationIsRefusedWhileTheAddInIsNotActivated()
         {
             var folder = Path.Combine(Path.GetTempPath(), "MelneRia.Tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
             var documentFilePath = Path.Combine(folder, "timeline.pptx");
-            var imageFilePath = Path.Combine(folder, "timeline.png");
             var json = TemplateDataManager.ExtractJsonTemplate("ProjectPlan", true);
             var application = new ApplicationClass();
 
             using (var manager = new QueuedPresentationsManager(application))
-                manager.CreatePresentation(json, documentFilePath, imageFilePath);
+            {
+                var error = Assert.Throws<InvalidOperationException>(() => manager.CreatePresentation(json, documentFilePath, Path.Combine(folder, "timeline.png")));
+                Assert.Contains("not activated", error.Message);
+            }
 
-            var listing = File.ReadAllText(documentFilePath);
-            Assert.StartsWith("Presentation " + documentFilePath, listing);
-            Assert.Contains("Tag OTLMARKERSHAPE=OTL", listing);
-            foreach (var milestone in JObject.Parse(json)["Milestones"])
-                Assert.Contains((string)milestone["Title"], listing);
-            using (var image = new Bitmap(imageFilePath))
-                Assert.True(image.Width > image.Height);
+            Assert.False(File.Exists(documentFilePath));
             Assert.Equal(0, application.Presentations.Count);
-            Directory.Delete(folder, true);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Otl.Views.Misc.TrialExperience
     public class TrialEnd : InfoWindow
     {
         public TrialEnd()
-            : base("MelneRia Plus Trial", "Your MelneRia Plus trial has ended; MelneRia now runs as the free edition.\n\nDo you want to upgrade to MelneRia Plus?", "Upgrade", "Not now")
+            : base("MelneRia Plus Trial", "Your MelneRia Plus trial has ended. MelneRia makes and edits timelines again once you activate it with a licence key.\n\nDo you want to upgrade to MelneRia Plus?", "Upgrade", "Not now")
         {
         }
     }

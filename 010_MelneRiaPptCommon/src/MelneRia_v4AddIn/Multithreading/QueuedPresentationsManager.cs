@@ -7,13 +7,16 @@ namespace MelneRia
     using Brabetro.AddinInterop;
     using log4net;
     using MelneRia.Dom;
+    using MelneRia.Controller;
     using MelneRia.Multithreading;
     using Microsoft.Office.Core;
     using Microsoft.Office.Interop.PowerPoint;
+    using OtlLicenseManagement;
 
     /// <summary>
     /// The add-in's COM automation service. Each request is queued to one STA thread, which makes the presentations
-    /// one at a time; the caller waits for its own request (a Send) and gets its error back.
+    /// one at a time; the caller waits for its own request (a Send) and gets its error back. As the ribbon, it makes
+    /// timelines only when the add-in is activated, and the free edition gets a Plus document downgraded first.
     /// </summary>
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
@@ -72,6 +75,11 @@ namespace MelneRia
         // A new presentation, or a copy of sourceDocument, with the timeline rendered on a new last slide; saved with its slide image.
         private void RenderPresentation(CreatePresentationResult result, string json, string sourceDocument)
         {
+            if (!LicenseManager.IsActivated())
+            {
+                throw new InvalidOperationException("MelneRia is not activated: the timeline was not made.");
+            }
+
             var presentation = sourceDocument == null
                 ? _application.Presentations.Add(MsoTriState.msoFalse)
                 : _application.Presentations.Open(sourceDocument, MsoTriState.msoTrue, MsoTriState.msoTrue, MsoTriState.msoFalse);
@@ -81,6 +89,10 @@ namespace MelneRia
                 var slide = presentation.Slides.Add(presentation.Slides.Count + 1, PpSlideLayout.ppLayoutBlank);
 
                 var dom = PresentationDom.Load(json);
+                if (PresentationDom.PlusIsOpenedInFreeEdition(dom.Edition))
+                {
+                    OtlController.DowngradeSlideToFreeEdition_NoRender(slide, dom);
+                }
 
                 var renderer = new RendererV2(slide, dom);
                 renderer.RenderTimeline();

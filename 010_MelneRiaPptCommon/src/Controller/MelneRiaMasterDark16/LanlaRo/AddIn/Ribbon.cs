@@ -1143,6 +1143,7 @@ namespace MelneRia
       switch (licenseStatus)
       {
         case OtlLicenseStatus.CurrentlyRegisteredToPro:
+        case OtlLicenseStatus.CurrentlyRegisteredToFree:
         case OtlLicenseStatus.TrialExpired:
         case OtlLicenseStatus.NotActivated:
           MelneRia.Controller.OtlController.DoOpenTutorial();
