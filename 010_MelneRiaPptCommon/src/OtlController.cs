@@ -315,7 +315,7 @@ namespace MelneRia.Controller
             Globals.ThisAddIn.SetTaskPaneVisibility();
         }
 
-        private static TimelineUpgradeType GetTimelineUpgradeType(Slide slide, OtlDocument doc)
+        internal static TimelineUpgradeType GetTimelineUpgradeType(Slide slide, OtlDocument doc)
         {
             if (doc == null)
             {

@@ -5,7 +5,8 @@ namespace LanlaRo
 	// Ribbon.cs builds gallery ids, image names and usage counters from TaskShape.ToString(), and
 	// ToString() of a value with several names returns the one its binary search meets first: the
 	// aliases declared before Ellipse and Pentagon (with those members' unchanged numbers written
-	// out) keep ToString() returning the original names. Keep that layout.
+	// out) keep ToString() returning the original names. Keep that layout (adding or removing an alias moves
+	// the search: check ToString() of every member afterwards).
 	public enum TaskShape
 	{
 		Rectangle,
@@ -13,14 +14,12 @@ namespace LanlaRo
 		RoundedRectangle,
 		Circle = RoundedRectangle,
 		RoundedCornerSquare = 2,
-		Star = 2,
 		Ellipse = 2,
-		RoundedCorners = 3,
+		Star = Ellipse,
+		Triangle = 3,
 		Pentagon = 3,
-		Triangle = Pentagon,
-		Chevron,
-		Hexagon = Chevron,
-		ArrowReverse = Chevron,
+		ArrowReverse = 4,
+		Chevron = 4,
 		ChevronRight = Chevron,
 		RightArrow,
 		Parallelogram = RightArrow,
@@ -30,7 +29,6 @@ namespace LanlaRo
 		ChevronLeft = DoubleArrow,
 		Arrow_Left = DoubleArrow,
 		SnipDiagonalCornerRectangle,
-		ArrowUpDown = SnipDiagonalCornerRectangle,
 		Trapezoid = SnipDiagonalCornerRectangle,
 		Square = SnipDiagonalCornerRectangle,
 		RoundDiagonalCornerRectangle,

@@ -67,6 +67,36 @@ namespace MelneRia.Tests.AddIn
             }
         }
 
+        [Fact]
+        public void EachTaskShapeIsDrawnAsItsPowerPointShape()
+        {
+            var expected = new Dictionary<TaskShape, MsoAutoShapeType>
+            {
+                { TaskShape.Rectangle, MsoAutoShapeType.msoShapeRectangle },
+                { TaskShape.RoundedRectangle, MsoAutoShapeType.msoShapeRoundedRectangle },
+                { TaskShape.Ellipse, MsoAutoShapeType.msoShapeRoundedRectangle }, // a pill: fully rounded corners
+                { TaskShape.Pentagon, MsoAutoShapeType.msoShapePentagon },
+                { TaskShape.Chevron, MsoAutoShapeType.msoShapeChevron },
+                { TaskShape.RightArrow, MsoAutoShapeType.msoShapeRightArrow },
+                { TaskShape.DoubleArrow, MsoAutoShapeType.msoShapeLeftRightArrow },
+                { TaskShape.SnipDiagonalCornerRectangle, MsoAutoShapeType.msoShapeSnip2DiagRectangle },
+                { TaskShape.RoundDiagonalCornerRectangle, MsoAutoShapeType.msoShapeRound2DiagRectangle }
+            };
+            foreach (var taskShape in expected)
+            {
+                var slide = PptStreamTests.NewSlide();
+                var doc = DocumentModelTests.NewDocument(TimeLineType.Standard, isPlusEdition: true);
+                doc.Tasks.Single().Shape = taskShape.Key;
+
+                new RendererV2(slide, doc).RenderTimeline();
+
+                var segment = slide.Shapes[doc.RenderingMap.Tasks.Single().SegmentShapeName];
+                Assert.Equal(taskShape.Value, segment.AutoShapeType);
+                if (taskShape.Value == MsoAutoShapeType.msoShapeRoundedRectangle)
+                    Assert.Equal(taskShape.Key == TaskShape.Ellipse, segment.Adjustments[1] == 1f);
+            }
+        }
+
         private static List<string> ShapeNames(Slide slide) => slide.Shapes.Cast<Shape>().Select(s => s.Name).ToList();
     }
 }

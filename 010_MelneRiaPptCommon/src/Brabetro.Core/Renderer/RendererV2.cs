@@ -280,29 +280,29 @@ namespace MelneRia
                 case TaskShape.Rectangle:
                     shapeType = MsoAutoShapeType.msoShapeRectangle;
                     return;
-                case TaskShape.RoundedCorners:
+                case TaskShape.RightArrow:
                     shapeType = MsoAutoShapeType.msoShapeRightArrow;
+                    return;
+                case TaskShape.RoundedRectangle:
+                    shapeType = MsoAutoShapeType.msoShapeRoundedRectangle;
                     return;
                 case TaskShape.Ellipse:
                     shapeType = MsoAutoShapeType.msoShapeRoundedRectangle;
-                    return;
-                case TaskShape.Circle:
-                    shapeType = MsoAutoShapeType.msoShapeRoundedRectangle;
                     isEllipse = true;
                     return;
-                case TaskShape.Parallelogram:
+                case TaskShape.Pentagon:
                     shapeType = MsoAutoShapeType.msoShapePentagon;
                     return;
-                case TaskShape.Hexagon:
+                case TaskShape.DoubleArrow:
                     shapeType = MsoAutoShapeType.msoShapeLeftRightArrow;
                     return;
-                case TaskShape.Diamond:
+                case TaskShape.Chevron:
                     shapeType = MsoAutoShapeType.msoShapeChevron;
                     return;
-                case TaskShape.Arrow:
+                case TaskShape.RoundDiagonalCornerRectangle:
                     shapeType = MsoAutoShapeType.msoShapeRound2DiagRectangle;
                     return;
-                case TaskShape.ArrowUpDown:
+                case TaskShape.SnipDiagonalCornerRectangle:
                     shapeType = MsoAutoShapeType.msoShapeSnip2DiagRectangle;
                     return;
 

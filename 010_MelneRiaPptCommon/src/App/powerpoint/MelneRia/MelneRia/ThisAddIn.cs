@@ -432,7 +432,7 @@ namespace MelneRia
                 case TimelineElementSection.RightDate:
                     activeShapeName = map.RightDateShapeName;
                     break;
-                case TimelineElementSection.Title:
+                case TimelineElementSection.TaskTitle:
                     activeShapeName = map.TitleShapeName;
                     break;
                 case TimelineElementSection.PercentageOutside:

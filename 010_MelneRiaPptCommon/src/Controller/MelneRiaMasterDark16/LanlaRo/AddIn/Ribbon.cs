@@ -2443,6 +2443,18 @@ namespace MelneRia
       return enabled;
     }
 
+    /// <summary>Enabled where HandleBtnUpgradeTimelineToNewerFormat has work: a tags-based or older timeline on the active slide.</summary>
+    [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
+    public bool GetUpgradeTimelineEnabled(IRibbonControl control)
+    {
+      var slide = PptUtils.IsNormalViewModeSelected() && LicenseManager.IsActivated() ? PptUtils.GetActiveSlideSafe() : null;
+      if (slide == null)
+        return false;
+
+      var upgradeType = MelneRia.Controller.OtlController.GetTimelineUpgradeType(slide, PresentationDom.GetTimelineDomFromSlide(slide));
+      return upgradeType == MelneRia.Controller.TimelineUpgradeType.TagsBasedTimelineToDom || upgradeType == MelneRia.Controller.TimelineUpgradeType.DomBasedTimelineToNewerDom;
+    }
+
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     public bool GetAboutButtonEnabled(IRibbonControl control)
     {
