@@ -35,7 +35,7 @@ namespace MelneRia.TaskPanes {
             if (value == null) {
                 return false;
             }
-            return (ScaleInterval)(value) == ScaleInterval.Quarter;
+            return (ScaleInterval)(value) == ScaleInterval.Months;
         }
         
         /// <summary>

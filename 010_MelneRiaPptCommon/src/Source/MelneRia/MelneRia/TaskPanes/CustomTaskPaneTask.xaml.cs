@@ -98,9 +98,9 @@ namespace MelneRia.TaskPanes
             //date
             { Nameof<TaskUIWrapper>.Property(i=>i.DateFontName), d=>UpdateTaskDateFontName(d.Data, d.DateFontName) },
             { Nameof<TaskUIWrapper>.Property(i=>i.DateFontSize), d=>UpdateTaskDateFontSize(d.Data.InternalId, d.DateFontSize) },
-            { Nameof<TaskUIWrapper>.Property( i => i.DateFontIsBold) , data =>ApplyPartialUpdate(data.Data.InternalId, i=>i.CustomSettings.StartDateFontSettings.IsBold = data.DateFontIsBold, ()=>RendererV2.ApplyTaskDateFontChange(data.Data.InternalId, (m, f)=>f.Bold = m.CustomSettings.StartDateFontSettings.IsBold.ToMsoTriState())) },
-            { Nameof<TaskUIWrapper>.Property(i=>i.DateFontIsItalic) , data => ApplyPartialUpdate(data.Data.InternalId, i=>i.CustomSettings.StartDateFontSettings.IsItalic = data.DateFontIsItalic, ()=>RendererV2.ApplyTaskDateFontChange(data.Data.InternalId, (m, f)=>f.Italic = m.CustomSettings.StartDateFontSettings.IsItalic.ToMsoTriState())) },
-            { Nameof<TaskUIWrapper>.Property(i=>i.DateFontIsUnderlined) , data => ApplyPartialUpdate(data.Data.InternalId, i=>i.CustomSettings.StartDateFontSettings.IsUnderlined = data.DateFontIsUnderlined, ()=>RendererV2.ApplyTaskDateFontChange(data.Data.InternalId, (m, f)=>f.UnderlineStyle = PptUtils.ToUnderlineStyle(m.CustomSettings.StartDateFontSettings.IsUnderlined))) },
+            { Nameof<TaskUIWrapper>.Property( i => i.DateFontIsBold) , data =>ApplyPartialUpdate(data.Data.InternalId, i=>i.CustomSettings.StartDateFontSettings.IsBold = i.CustomSettings.EndDateFontSettings.IsBold = data.DateFontIsBold, ()=>RendererV2.ApplyTaskDateFontChange(data.Data.InternalId, (m, f)=>f.Bold = m.CustomSettings.StartDateFontSettings.IsBold.ToMsoTriState())) },
+            { Nameof<TaskUIWrapper>.Property(i=>i.DateFontIsItalic) , data => ApplyPartialUpdate(data.Data.InternalId, i=>i.CustomSettings.StartDateFontSettings.IsItalic = i.CustomSettings.EndDateFontSettings.IsItalic = data.DateFontIsItalic, ()=>RendererV2.ApplyTaskDateFontChange(data.Data.InternalId, (m, f)=>f.Italic = m.CustomSettings.StartDateFontSettings.IsItalic.ToMsoTriState())) },
+            { Nameof<TaskUIWrapper>.Property(i=>i.DateFontIsUnderlined) , data => ApplyPartialUpdate(data.Data.InternalId, i=>i.CustomSettings.StartDateFontSettings.IsUnderlined = i.CustomSettings.EndDateFontSettings.IsUnderlined = data.DateFontIsUnderlined, ()=>RendererV2.ApplyTaskDateFontChange(data.Data.InternalId, (m, f)=>f.UnderlineStyle = PptUtils.ToUnderlineStyle(m.CustomSettings.StartDateFontSettings.IsUnderlined))) },
             { Nameof<TaskUIWrapper>.Property(i=>i.DateFormat), data => ApplyPartialUpdate(data.Data.InternalId, i=>i.DateFormat = data.DateFormat.Data, ()=>RendererV2.ApplyTaskDateFormatChange(PresentationDom.CurrentDocument, data.Data)) },
             { Nameof<TaskUIWrapper>.Property(i=>i.DateForegroundColor), d=>ChangeDateForegroundColor(d.Data.InternalId, d.DateForegroundColor, d.IsDateJoined()) },
 
@@ -299,6 +299,7 @@ namespace MelneRia.TaskPanes
             task.CustomSettings.EndDateFontSettings.FontName = dateFontName;
 
             RendererV2.ApplyTaskDateFontChange(PresentationDom.CurrentDocument, task, PptUtils.GetActivePresentationSafe());
+            MelneRia.Dom.PresentationDom.SaveCurrentDocument();
         }
 
         private static void ChangeTaskShape(Guid internalId, LanlaRo.TaskShape newTaskShape)

@@ -87,7 +87,26 @@ namespace Otl.ViewModels
         public ScaleInterval TimescaleScaleInterval
         {
             get { return _scaleSettings.IntervalType; }
-            set { SetProperty(TimescaleScaleInterval, value, v => _scaleSettings.IntervalType = v); }
+            set
+            {
+                if (SetProperty(TimescaleScaleInterval, value, v => _scaleSettings.IntervalType = v))
+                {
+                    OnPropertyChangedByInternalRules(nameof(TimescaleScaleIntervalName));
+                }
+            }
+        }
+
+        /// <summary>The scale interval by name, as ScaleIntervalToBooleanConverter's radio buttons give it back (null from the one unchecked).</summary>
+        public string TimescaleScaleIntervalName
+        {
+            get { return TimescaleScaleInterval.ToString(); }
+            set
+            {
+                if (value != null)
+                {
+                    TimescaleScaleInterval = (ScaleInterval)Enum.Parse(typeof(ScaleInterval), value);
+                }
+            }
         }
 
         #endregion
