@@ -9,6 +9,7 @@ using MelneRia.Controller;
 using MelneRia.Dom;
 using MelneRia.Tests.Libraries;
 using Otl.Views.Common;
+using Otl.Views.TimelineWizard.ViewModels;
 using Xunit;
 
 namespace MelneRia.Tests.AddIn
@@ -74,30 +75,39 @@ namespace MelneRia.Tests.AddIn
         }
 
         [Fact]
-        public void TitleRulesAcceptPlainTitlesAndRejectLongOrSemicolonTitles()
+        public void TheWizardRefusesRowsThatBreakTheTitleAndDateRules()
         {
-            string longTitle = new string('a', 201);
+            var wizard = new WizardViewModel(OtlDocument.Create(TimeLineType.Standard, "Calibri", null, false, false), null);
+            wizard.AddMilestone();
+            wizard.AddMilestone();
+            wizard.AddTask();
+            wizard.Milestones[0].Title = "Launch";
+            wizard.Tasks[0].Title = "Build";
+            Assert.Null(wizard.GetInvalidRowMessage()); // the untitled milestone is dropped on Finish
 
-            Assert.Equal("OK", TimelineDatesValidation.IntervalsValidationTitle("Build"));
-            Assert.NotEqual("OK", TimelineDatesValidation.IntervalsValidationTitle(longTitle));
-            Assert.NotEqual("OK", TimelineDatesValidation.IntervalsValidationTitle("Build;test"));
+            foreach (var title in new[] { "   ", "Launch;v2", new string('a', 201) })
+            {
+                wizard.Milestones[1].Title = title;
+                Assert.StartsWith("Milestone 2:", wizard.GetInvalidRowMessage());
+            }
+            wizard.Milestones[1].Title = "Go live";
+            foreach (var title in new[] { "Build;test", new string('a', 201) })
+            {
+                wizard.Tasks[0].Title = title;
+                Assert.Equal("Task 1: Please enter a valid Title.", wizard.GetInvalidRowMessage());
+            }
 
-            Assert.True(TimelineDatesValidation.MilestoneTitleIsValid("Launch"));
-            Assert.False(TimelineDatesValidation.MilestoneTitleIsValid("   "));
-            Assert.False(TimelineDatesValidation.MilestoneTitleIsValid(longTitle));
-            Assert.False(TimelineDatesValidation.MilestoneTitleIsValid("Launch;v2"));
+            var original = new DateTime(2024, 3, 15);
+            var us = new CultureInfo("en-US");
+            Assert.True(WizardViewModel.DateTextIsValid("3/15/2024", original, us));
+            Assert.True(WizardViewModel.DateTextIsValid("4/1/2025", original, us));
+            Assert.False(WizardViewModel.DateTextIsValid("next week", original, us));
+            Assert.False(WizardViewModel.DateTextIsValid("1/1/2099", original, us));
         }
 
         [Fact]
-        public void DateRulesAcceptDatesInTheFormatAndRejectOthers()
+        public void DateRulesReadEditedDatesBack()
         {
-            var original = new DateTime(2024, 3, 15);
-
-            Assert.True(TimelineDatesValidation.DateStringIsValid("3/15/2024", original, "M/d/yyyy", new CultureInfo("en-US"), '/'));
-            Assert.True(TimelineDatesValidation.DateStringIsValid("4/1/2025", original, "M/d/yyyy", new CultureInfo("en-US"), '/'));
-            Assert.False(TimelineDatesValidation.DateStringIsValid("next week", original, "M/d/yyyy", new CultureInfo("en-US"), '/'));
-            Assert.False(TimelineDatesValidation.DateStringIsValid("1/1/2099", original, "M/d/yyyy", new CultureInfo("en-US"), '/'));
-
             var tagDate = new DateTime(2024, 3, 15, 10, 30, 0);
             Assert.Equal(tagDate, TimelineDatesValidation.GetDateTimeFromInputString("3/15/2024", tagDate, "M/d/yyyy", new CultureInfo("en-US"), '/'));
             Assert.Equal(new DateTime(2025, 4, 1), TimelineDatesValidation.GetDateTimeFromInputString("4/1/2025", tagDate, "M/d/yyyy", new CultureInfo("en-US"), '/'));

@@ -45,14 +45,21 @@ namespace MelneRia.Tests.AddIn
             wizard.Milestones[0].Title = "Kick-off";
             wizard.AddMilestone();
             wizard.AddTask();
+            wizard.AddTask();
+            wizard.RemoveTask(wizard.Tasks[0]);
             wizard.Tasks[0].Title = "Design";
             wizard.FourthPage.SelectedTimelineType = TimeLineType.Gantt;
+            wizard.FourthPage.SelectedMilestoneStyle = MilestoneStyle.Diamond;
+            wizard.FourthPage.TaskStyle.Position = TaskDurationPosition.Above;
             wizard.Finish();
 
             Assert.False(wizard.IsTemplateSelected);
             Assert.Same(document, wizard.Document);
             Assert.Equal(new[] { "Kick-off" }, document.Milestones.ConvertAll(m => m.Title));
             Assert.Equal(new[] { "Design" }, document.Tasks.ConvertAll(t => t.Title));
+            Assert.Equal(1, document.Tasks[0].Index);
+            Assert.Equal(MilestoneStyle.Diamond, document.Milestones[0].Style);
+            Assert.Equal(TaskDurationPosition.Above, document.Style.DefaultTaskSettings.DurationPosition);
             Assert.Equal(TimeLineType.Gantt, document.TimeLineType);
             Assert.Equal(2, OtlUserSettings.GetLastUsedStyleDialogTabIndex());
         }

@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using Brabetro.Views.Common;
 using LanlaRo;
 using MelneRia;
+using MelneRia.Controller;
 using OtlLicenseManagement;
 
 namespace Otl.Views.TimelineWizard.ViewModels
@@ -98,8 +101,39 @@ namespace Otl.Views.TimelineWizard.ViewModels
 
         public void RemoveTask(Task task)
         {
-            _builder.RemoveTask(task);
+            _builder.RemoveTaskAt(Document.Tasks.IndexOf(task));
             Tasks.Remove(task);
+        }
+
+        /// <summary>
+        /// The message for the first milestone or task row whose title breaks the timeline's title rules, or null when
+        /// all pass; Finish waits until there is none. Untitled rows pass: Finish drops them.
+        /// </summary>
+        public string GetInvalidRowMessage()
+        {
+            var milestone = Milestones.FirstOrDefault(m => !string.IsNullOrEmpty(m.Title) && !TimelineDatesValidation.MilestoneTitleIsValid(m.Title));
+            if (milestone != null)
+            {
+                return string.Format("Milestone {0}: please enter a title of at most 200 characters, without ';'.", Milestones.IndexOf(milestone) + 1);
+            }
+
+            foreach (var task in Tasks.Where(t => !string.IsNullOrEmpty(t.Title)))
+            {
+                var message = TimelineDatesValidation.IntervalsValidationTitle(task.Title);
+                if (message != "OK")
+                {
+                    return string.Format("Task {0}: {1}", Tasks.IndexOf(task) + 1, message);
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>Whether a date cell's text passes the timeline's date rule in the culture's short date format.</summary>
+        public static bool DateTextIsValid(string text, DateTime originalDate, CultureInfo culture)
+        {
+            var format = culture.DateTimeFormat;
+            return TimelineDatesValidation.DateStringIsValid(text, originalDate, format.ShortDatePattern, culture, format.DateSeparator[0]);
         }
 
         /// <summary>

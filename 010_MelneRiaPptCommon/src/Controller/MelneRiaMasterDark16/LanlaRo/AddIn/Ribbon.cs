@@ -189,7 +189,7 @@ namespace MelneRia
         using (new WaitCursorManager())
         {
           var themeColors = PptThemeUtils.GetThemeColorsForColorPickerControl(PptUtils.GetActiveSlideSafe());
-          wizardForm = new Brabetro.Views.TimelineWizard.TransparentWindow(document, themeColors);
+          wizardForm = new Brabetro.Views.TimelineWizard.TransparentWindow(document, themeColors, isNewTimeline: false);
           wizardForm.SlideHeight = PptUtils.GetMasterSlideHeight();
           wizardForm.ThemeDefaultFont = GetThemeFontName();
           pageSelector.Apply(wizardForm.ViewModel);
