@@ -3,11 +3,11 @@ using System;
 
 namespace Microsoft.VisualBasic
 {
-    public enum DateInterval { Quarter = 2 }
+    public enum DateInterval { Quarter }
 
-    public enum FirstDayOfWeek { System = 0 }
+    public enum FirstDayOfWeek { System }
 
-    public enum FirstWeekOfYear { System = 0 }
+    public enum FirstWeekOfYear { System }
 
     public static class Information
     {

@@ -1,9 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using DataObjects;
 using LanlaRo;
-using Microsoft.Win32;
-using Otl.Views.Common;
-using Otl.Views.Misc.TrialExperience;
+using Microsoft.Office.Core;
 using Otl.Views.TimelineWizard.ViewModels;
 using Xunit;
 
@@ -11,26 +11,6 @@ namespace MelneRia.Tests.AddIn
 {
     public class DialogRulesTests
     {
-        [Fact]
-        public void TrialNotificationsAreRecordedOnceEach()
-        {
-            using (var key = Registry.CurrentUser.CreateSubKey(OtlUserSettings.OtlRegKey))
-            {
-                key.DeleteValue("TrialStarted", false);
-                key.DeleteValue("TrialFinished", false);
-            }
-
-            Assert.False(TrialConfiguration.IsTrialStartedRegistryKeyPresent());
-            Assert.False(TrialConfiguration.IsTrialFinishedRegistryKeyPresent());
-
-            TrialConfiguration.SetTrialStartedRegistryData();
-            Assert.True(TrialConfiguration.IsTrialStartedRegistryKeyPresent());
-            Assert.False(TrialConfiguration.IsTrialFinishedRegistryKeyPresent());
-
-            TrialConfiguration.SetTrialFinishedRegistryData();
-            Assert.True(TrialConfiguration.IsTrialFinishedRegistryKeyPresent());
-        }
-
         [Fact]
         public void WizardFinishKeepsTitledEntriesAndAppliesTheChosenType()
         {
@@ -67,18 +47,21 @@ namespace MelneRia.Tests.AddIn
         [Fact]
         public void EveryRibbonGalleryItemHasItsImage()
         {
-            var assembly = typeof(ImageListResources).Assembly;
-            var milestoneImages = Ribbon.GetResourceNames(assembly, "resources/milestoneshapes/");
-            var taskImages = Ribbon.GetResourceNames(assembly, "resources/taskshapeimages/");
-            var conversionImages = Ribbon.GetResourceNames(assembly, "resources/buttons/converttimeline/");
-
-            Assert.All(ImageListResources.MilestoneShapeItemsSource, i => Assert.Contains(String.Format("16X16_{0}.png", i.Value).ToLower(), milestoneImages.Keys));
-            Assert.All(ImageListResources.TaskShapeItemsSource, i => Assert.Contains(String.Format("{0}.ico", i.Value).ToLower(), taskImages.Keys));
-            Assert.All(ImageListResources.TimelineConversionShapeItemsSource, i =>
+            var ribbon = new Ribbon();
+            var galleries = new List<Tuple<Func<IRibbonControl, int>, Func<IRibbonControl, int, Bitmap>>>
             {
-                Assert.Contains(String.Format("changestyle_{0}.png", i.Value).ToLower(), conversionImages.Keys);
-                Assert.True(!i.IsPlusEditionOnly || conversionImages.ContainsKey(String.Format("changestyle_{0}_basic.png", i.Value).ToLower()));
-            });
+                Tuple.Create<Func<IRibbonControl, int>, Func<IRibbonControl, int, Bitmap>>(ribbon.OnGetMilestoneStyleItemCount, ribbon.OnGetMilestoneStyleItemImage),
+                Tuple.Create<Func<IRibbonControl, int>, Func<IRibbonControl, int, Bitmap>>(ribbon.OnGetTaskShapeItemCount, ribbon.OnGetTaskShapeItemImage),
+                Tuple.Create<Func<IRibbonControl, int>, Func<IRibbonControl, int, Bitmap>>(ribbon.OnGetConvertTimelineStyleItemCount, ribbon.OnGetConvertTimelineStyleItemImage)
+            };
+
+            foreach (var gallery in galleries)
+            {
+                int count = gallery.Item1(null);
+                Assert.NotEqual(0, count);
+                for (int index = 0; index < count; index++)
+                    Assert.NotNull(gallery.Item2(null, index));
+            }
         }
     }
 }

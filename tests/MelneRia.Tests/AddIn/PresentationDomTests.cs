@@ -3,7 +3,6 @@ using DataObjects;
 using MelneRia.Dom;
 using MelneRia.Tests.Libraries;
 using Microsoft.Office.Interop.PowerPoint;
-using Templates;
 using Xunit;
 
 namespace MelneRia.Tests.AddIn
@@ -29,17 +28,6 @@ namespace MelneRia.Tests.AddIn
             Assert.Equal(doc.Milestones.Select(m => m.Title + m.UtcDate), back.Milestones.Select(m => m.Title + m.UtcDate));
             Assert.Equal(doc.Tasks.Select(t => t.Title + t.UtcStartDate + t.UtcEndDate + t.Shape), back.Tasks.Select(t => t.Title + t.UtcStartDate + t.UtcEndDate + t.Shape));
             Assert.Equal(doc.Style.DefaultTaskSettings.IntervalTextPosition, back.Style.DefaultTaskSettings.IntervalTextPosition);
-        }
-
-        [Fact]
-        public void TemplateDocumentsLoad()
-        {
-            foreach (var template in TemplatesManager.GetListOfTemplates())
-            {
-                var doc = PresentationDom.Load(TemplateDataManager.ExtractJsonTemplate(template.FolderName, true));
-                Assert.NotEmpty(doc.Milestones);
-                Assert.NotEmpty(doc.Tasks);
-            }
         }
     }
 }

@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
 using DataObjects;
-using Newtonsoft.Json.Linq;
+using LanlaRo;
+using MelneRia.Dom;
 using Templates;
 using Xunit;
 
@@ -22,17 +23,26 @@ namespace MelneRia.Tests.Libraries
         }
 
         [Fact]
-        public void UserSettingIsStoredAndReadBack()
+        public void ANewTimelineTakesTheWorkingDaysSetting()
         {
             OtlUserSettings.EnsureUserSettingsExist();
-            OtlUserSettings.SetShowOverlapWarning(false);
-            Assert.False(OtlUserSettings.GetShowOverlapWarning());
-            OtlUserSettings.SetShowOverlapWarning(true);
-            Assert.True(OtlUserSettings.GetShowOverlapWarning());
+            int saved = OtlUserSettings.GetWorkingDays();
+            var mondayToSaturday = (int)(WorkingDays.Monday | WorkingDays.Tuesday | WorkingDays.Wednesday | WorkingDays.Thursday | WorkingDays.Friday | WorkingDays.Saturday);
+            OtlUserSettings.SetWorkingDays(mondayToSaturday);
+            try
+            {
+                var doc = DocumentModelTests.NewDocument(TimeLineType.Gantt);
+                Assert.Equal(mondayToSaturday, doc.Style.DefaultTaskSettings.WorkingDays);
+                Assert.Equal(mondayToSaturday, doc.Tasks.Single().CustomSettings.WorkingDays);
+            }
+            finally
+            {
+                OtlUserSettings.SetWorkingDays(saved);
+            }
         }
 
         [Fact]
-        public void TemplatesAreListedAndTheirDocumentsExtracted()
+        public void TemplatesAreListedAndTheirDocumentsLoad()
         {
             var templates = TemplatesManager.GetListOfTemplates();
             Assert.NotEmpty(templates);
@@ -42,8 +52,9 @@ namespace MelneRia.Tests.Libraries
             {
                 foreach (var isWide in new[] { true, false })
                 {
-                    var json = JObject.Parse(TemplateDataManager.ExtractJsonTemplate(template.FolderName, isWide));
-                    Assert.NotEmpty((JArray)json["Milestones"]);
+                    var doc = PresentationDom.Load(TemplateDataManager.ExtractJsonTemplate(template.FolderName, isWide));
+                    Assert.NotEmpty(doc.Milestones);
+                    Assert.NotEmpty(doc.Tasks);
                 }
                 Assert.NotNull(TemplateDataManager.GetTemplatePreview(template.FolderName, true));
             }
