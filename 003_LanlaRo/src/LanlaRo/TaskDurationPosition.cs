@@ -4,7 +4,7 @@ namespace LanlaRo
     {
         Below,
         BelowShape = Below,
-        BelowTimeband = Below,
+        BelowTimeband = Above, // just below the timeband: above a task below it
         Top = Below,
         OutsideLeft = Below,
         Inside, Centered = Inside,
@@ -19,7 +19,7 @@ namespace LanlaRo
         None = Hide,
         Above,
         AboveCenter = Above,
-        AboveTimeband = Above,
+        AboveTimeband = Below, // just above the timeband: below a task above it (MainRendering's pass before the task shape)
         Bottom = Above,
         OutsideRight = Above,
         Center = Above,

@@ -23,12 +23,12 @@ namespace LanlaRo
 		Bottom_Left = Right,
 		Above,
 		AboveCenter = Above,
-		AboveTimeband = Above,
+		AboveTimeband = Below, // just above the timeband: below a task above it (MainRendering's pass before the task shape)
 		OutsideLeftBottom = Above,
 		Bottom_Right = Above,
 		Below,
 		BelowCenter = Below,
-		BelowTimeband = Below,
+		BelowTimeband = Above, // just below the timeband: above a task below it
 		OutsideRightBottom = Below,
 		Top_Right = Below,
 		// New: AddInPPT9/RendererV2.cs AdjustTaskShapesForTwoElementsInside has it beside all six positions.

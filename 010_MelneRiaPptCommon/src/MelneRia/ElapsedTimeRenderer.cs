@@ -104,7 +104,7 @@ namespace MelneRia
 
 			switch (_doc.TimeLineType)
 			{
-				case TimeLineType.Classic:
+				case TimeLineType.Plain:
 					autoShapeType = MsoAutoShapeType.msoShapeRectangle;
 					break;
 
@@ -112,11 +112,11 @@ namespace MelneRia
 					autoShapeType = MsoAutoShapeType.msoShapeRectangle;
 					break;
 
-				case TimeLineType.RoundedChevron16by9:
+				case TimeLineType.Intervals:
 					autoShapeType = MsoAutoShapeType.msoShapeRoundRectangle;
 					break;
 
-				case TimeLineType.Roadmap:
+				case TimeLineType.Phases:
 					autoShapeType = MsoAutoShapeType.msoShapeRectangle;
 					break;
 
@@ -140,7 +140,7 @@ namespace MelneRia
 			shp.MarkAsOtlShape();
 			shp.Fill.Visible = MsoTriState.msoTrue;
 			shp.Shadow.Visible = MsoTriState.msoFalse;
-			if (_doc.TimeLineType == TimeLineType.RoundedChevron16by9)
+			if (_doc.TimeLineType == TimeLineType.Intervals)
 			{
 				shp.Adjustments[1] = 0.3f;
 			}
@@ -177,7 +177,7 @@ namespace MelneRia
 
 			switch (_doc.TimeLineType)
 			{
-				case TimeLineType.Classic:
+				case TimeLineType.Plain:
 					autoShapeType = MsoAutoShapeType.msoShapeRectangle;
 					break;
 
@@ -185,11 +185,11 @@ namespace MelneRia
 					autoShapeType = MsoAutoShapeType.msoShapeRectangle;
 					break;
 
-				case TimeLineType.RoundedChevron16by9:
+				case TimeLineType.Intervals:
 					autoShapeType = MsoAutoShapeType.msoShapeRoundRectangle;
 					break;
 
-				case TimeLineType.Roadmap:
+				case TimeLineType.Phases:
 					autoShapeType = MsoAutoShapeType.msoShapeRectangle;
 					break;
 
@@ -253,7 +253,7 @@ namespace MelneRia
 
 			_map.Timeband.ElapsedTimeShapeName = shp.Name;
 
-			if (_doc.TimeLineType == TimeLineType.Roadmap)
+			if (_doc.TimeLineType == TimeLineType.Phases)
 			{
 				var elapsedRectangleHeight = _bandYposition - 100;
 				if (elapsedRectangleHeight <= 0)

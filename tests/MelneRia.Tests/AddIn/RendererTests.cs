@@ -97,6 +97,49 @@ namespace MelneRia.Tests.AddIn
             }
         }
 
+        [Fact]
+        public void TitlesAboveOrBelowATaskClearItsBarOnEitherSideOfTheTimeband()
+        {
+            foreach (var tasksAboveTimeband in new[] { false, true })
+                foreach (var position in new[] { IntervalTextPosition.Above, IntervalTextPosition.Below })
+                {
+                    var slide = PptStreamTests.NewSlide();
+                    var doc = DocumentModelTests.NewDocument(TimeLineType.Standard);
+                    doc.Style.DefaultTaskSettings.TasksAboveTimeband = tasksAboveTimeband;
+                    doc.Style.DefaultTaskSettings.IntervalTextPosition = position;
+
+                    new RendererV2(slide, doc).RenderTimeline();
+
+                    var bar = slide.Shapes[doc.RenderingMap.Tasks.Single().SegmentShapeName];
+                    var title = slide.Shapes[doc.RenderingMap.Tasks.Single().TitleShapeName];
+                    if (position == IntervalTextPosition.Above)
+                        Assert.Equal(bar.Top, title.Top + title.Height, 3);
+                    else
+                        Assert.Equal(bar.Top + bar.Height, title.Top, 3);
+                }
+        }
+
+        [Fact]
+        public void TheTaskPanesElapsedTimeRedrawMatchesTheFullRender()
+        {
+            foreach (var type in new[] { TimeLineType.Phases, TimeLineType.Intervals })
+            {
+                var slide = PptStreamTests.NewSlide();
+                var doc = DocumentModelTests.NewDocument(type);
+                doc.Milestones[0].UtcDate = doc.Milestones[0].UtcDate.AddDays(-40); // today lies inside the timeline
+                new RendererV2(slide, doc).RenderTimeline();
+                var timeband = doc.RenderingMap.Timeband;
+                var elapsedShapeType = slide.Shapes[timeband.ElapsedTimeShapeName].AutoShapeType;
+                var hasElapsedRectangle = timeband.ElapsedRectangleShapeName != null;
+
+                RendererV2.ApplyElapsedTimeStyleChange(slide, doc);
+
+                Assert.Equal(elapsedShapeType, slide.Shapes[timeband.ElapsedTimeShapeName].AutoShapeType);
+                Assert.Equal(hasElapsedRectangle, timeband.ElapsedRectangleShapeName != null);
+                Assert.Equal(type == TimeLineType.Phases, hasElapsedRectangle); // the Phases style's gradient area
+            }
+        }
+
         private static List<string> ShapeNames(Slide slide) => slide.Shapes.Cast<Shape>().Select(s => s.Name).ToList();
     }
 }

@@ -47,11 +47,11 @@ namespace DataObjects.Model
         CombinedDateCentered = Inside,
         Above,
         AboveStart = Above,
-        AboveTimeband = Above,
+        AboveTimeband = Below, // just above the timeband: below a task above it (MainRendering's pass before the task shape)
         CombinedDateBothSides = Above,
         Below,
         BelowStart = Below,
-        BelowTimeband = Below,
+        BelowTimeband = Above, // just below the timeband: above a task below it
         CombinedDateRightOutside = Below
     }
     public enum IntervalDurationFormat
@@ -95,11 +95,11 @@ namespace DataObjects.Model
         AboveTaskIntervalNoIndent = FarLeft,
         Above,
         AboveStart = Above,
-        AboveTimeband = Above,
+        AboveTimeband = Below, // just above the timeband: below a task above it (MainRendering's pass before the task shape)
         BelowShapeFromDate = Above,
         Below,
         BelowStart = Below,
-        BelowTimeband = Below,
+        BelowTimeband = Above, // just below the timeband: above a task below it
         BelowShape = Below,
         // New: no free slot left for the title (TaskElementsPositionManager.GetFirstFreeSlot).
         Hide = 6,

@@ -57,7 +57,6 @@ namespace DataObjects
         // New: each sits in a switch beside the names of all six types above
         // (OtlPluginSrc .../Rendering/RendererV2.cs, MelneRia/ElapsedTimeRenderer.cs, ShapeFormatterFactory.cs).
         Plain = 7,
-        RoundedChevron16by9 = 8,
         RelativeTimeline = 9
     }
 
