@@ -88,10 +88,14 @@ namespace MelneRia.Tests.Programs
         [Fact]
         public void PptLauncher_StartsThePowerPointTheInstallerReports_AndFindsNoneForAGuidNotInItsTable()
         {
-            // The launcher takes its Task Scheduler path (Windows only) for an administrator, as Mono counts root: run it as nobody.
-            string table = Path.Combine(Path.GetTempPath(), "MelneRia.components.txt"), exe = Assembly.Load("PptLauncher").Location;
-            string powerPoint = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(exe), "../../../../../stubs/powerpnt/POWERPNT.EXE"));
-            File.WriteAllText(table, "{8C1B8825-A280-4657-A7B8-8172C553A4C4} " + powerPoint + "\n");
+            // The launcher takes its Task Scheduler path (Windows only) for an administrator, as Mono counts root: run it as
+            // nobody, from a copy in the temp folder that nobody can read wherever the clone is.
+            string repository = Path.Combine(Path.GetDirectoryName(Assembly.Load("PptLauncher").Location), "../../../../..");
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "MelneRia.launcher")).FullName;
+            foreach (string file in Directory.GetFiles(Path.Combine(repository, "006_PptLauncher/bin/Debug/net48")).Append(Path.Combine(repository, "stubs/powerpnt/POWERPNT.EXE")))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
+            string table = Path.Combine(folder, "components.txt"), exe = Path.Combine(folder, "PptLauncher.exe");
+            File.WriteAllText(table, "{8C1B8825-A280-4657-A7B8-8172C553A4C4} " + Path.Combine(folder, "POWERPNT.EXE") + "\n");
             Utils.GetOtlDataFolderName(); // the installer's data folder, which nobody could not create
             bool root = Environment.UserName == "root";
             var start = new ProcessStartInfo(root ? "runuser" : "mono", (root ? "-u nobody -- mono " : "") + "\"" + exe + "\" -I")
