@@ -28,19 +28,19 @@ namespace MelneRia
             r.Top = _doc.Style.DefaultTaskSettings.TasksAboveTimeband ? _bandYposition: _bandYposition + _bandHeight;
             switch (otlTaskShape)
             {
-                case TaskShape.Circle:
+                case TaskShape.Rectangle:
                     r.Bottom = _doc.Style.DefaultTaskSettings.TasksAboveTimeband ? taskShape.Top + taskShape.Height : taskShape.Top;
                     break;
                 case TaskShape.Square:
                 case TaskShape.RoundedCornerSquare:
-                case TaskShape.Triangle:
-                case TaskShape.Rectangle:
+                case TaskShape.DoubleArrow:
+                case TaskShape.RoundedRectangle:
                 case TaskShape.Parallelogram:
                 case TaskShape.Arrow:
                 case TaskShape.ArrowReverse:
                     r.Bottom = taskShape.Top + taskShape.Height / 2f;
                     break;
-                case TaskShape.Diamond:
+                case TaskShape.Pentagon:
                     if (isLeftVerticalConnector)
                     {
                         r.Bottom = _doc.Style.DefaultTaskSettings.TasksAboveTimeband ? taskShape.Top + taskShape.Height : taskShape.Top;

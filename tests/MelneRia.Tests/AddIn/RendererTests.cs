@@ -94,6 +94,12 @@ namespace MelneRia.Tests.AddIn
                 Assert.Equal(taskShape.Value, segment.AutoShapeType);
                 if (taskShape.Value == MsoAutoShapeType.msoShapeRoundedRectangle)
                     Assert.Equal(taskShape.Key == TaskShape.Ellipse, segment.Adjustments[1] == 1f);
+                // the left connector ends at the box edge only where the shape's left side is full height, else at its middle
+                var connector = slide.Shapes[doc.RenderingMap.Tasks.Single().VerticalLeftConnectorShapeName];
+                var tasksAbove = doc.Style.DefaultTaskSettings.TasksAboveTimeband;
+                var straightLeft = taskShape.Key == TaskShape.Rectangle || taskShape.Key == TaskShape.Pentagon;
+                Assert.Equal(straightLeft ? (tasksAbove ? segment.Top + segment.Height : segment.Top) : segment.Top + segment.Height / 2,
+                    tasksAbove ? connector.Top : connector.Top + connector.Height, 3);
             }
         }
 

@@ -139,12 +139,13 @@ namespace MelneRia
                         vconn1.Top = vconn2.Top = bandTopBottomPos;
                     }
                     break;
-                case TaskShape.Pentagon:
+                case TaskShape.RightArrow:
                 case TaskShape.Diamond:
                 case TaskShape.Star:
                 case TaskShape.Circle:
                 case TaskShape.Chevron:
                 case TaskShape.Arrow:
+                case TaskShape.Trapezoid:
                     if (intervalAbove)
                     {
                         vconn1.Height = vconn2.Height = bandTopBottomPos - (segment.Top + segment.Height / 2);
@@ -157,8 +158,7 @@ namespace MelneRia
                     }
                     break;
 
-                case TaskShape.Parallelogram:
-                case TaskShape.Trapezoid:
+                case TaskShape.Pentagon:
                     if (intervalAbove)
                     {
                         vconn1.Height = bandTopBottomPos - segment.Bottom();
