@@ -108,6 +108,7 @@ namespace MelneRia.Tests.Programs
             }
 
             Environment.SetEnvironmentVariable("MSI_COMPONENT_TABLE", table);
+            Assert.Equal(Path.Combine(folder, "POWERPNT.EXE"), Run("PptLauncher", "PptLauncher.Program", "GetComponentInstallationFolder", "{8C1B8825-A280-4657-A7B8-8172C553A4C4}"));
             Assert.Equal("", Run("PptLauncher", "PptLauncher.Program", "GetComponentInstallationFolder", "{E72E0D20-0D63-438B-BC71-92AB9F9E8B54}"));
             Environment.SetEnvironmentVariable("MSI_COMPONENT_TABLE", null);
         }
