@@ -70,7 +70,7 @@ namespace AddinHost
                 Console.WriteLine("Presentation: " + documentFilePath);
                 Console.WriteLine("Slide image: " + imageFilePath);
             }
-            catch (InvalidOperationException refused)
+            catch (InvalidOperationException refused) when (!OtlLicenseManagement.LicenseManager.IsActivated())
             {
                 // The service makes timelines only for an activated add-in; the licence stand-in activates none.
                 Console.WriteLine("Automation service refused: " + refused.Message);
