@@ -114,7 +114,7 @@ namespace Otl.Views.TimelineWizard.ViewModels
             var milestone = Milestones.FirstOrDefault(m => !string.IsNullOrEmpty(m.Title) && !TimelineDatesValidation.MilestoneTitleIsValid(m.Title));
             if (milestone != null)
             {
-                return string.Format("Milestone {0}: please enter a title of at most 200 characters, without ';'.", Milestones.IndexOf(milestone) + 1);
+                return string.Format("Milestone {0}: please enter a title of at most 200 characters, without ';' and not only blanks.", Milestones.IndexOf(milestone) + 1);
             }
 
             foreach (var task in Tasks.Where(t => !string.IsNullOrEmpty(t.Title)))
