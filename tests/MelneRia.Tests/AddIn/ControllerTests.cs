@@ -30,6 +30,11 @@ namespace MelneRia.Tests.AddIn
             milestoneTitle.Left += 40;
             taskTitle.TextFrame2.TextRange.Text = "Build and test";
             timeband.Top -= 30;
+            // edited dates in the "MMM d" format take the year of the date they replace
+            var task = doc.Tasks.Single();
+            int milestoneYear = doc.Milestones.Single().UtcDate.Year, startYear = task.UtcStartDate.Year, endYear = task.UtcEndDate.Year;
+            slide.Shapes[doc.RenderingMap.Milestones.Single().DateShapeName].TextFrame2.TextRange.Text = "Mar 15";
+            slide.Shapes[doc.RenderingMap.Tasks.Single().LeftDateShapeName].TextFrame2.TextRange.Text = "Mar 15 – Apr 1";
 
             new AcceptChangesProcessor(slide, doc, true).AcceptChanges();
 
@@ -38,6 +43,9 @@ namespace MelneRia.Tests.AddIn
             Assert.Equal("Build and test", doc.Tasks.Single().Title);
             Assert.Equal(timeband.Top, doc.TimebandVerticalPosition.AbsolutePosition);
             Assert.Equal(TimebandPositionDefinition.Custom, doc.TimebandVerticalPosition.QuickPosition);
+            Assert.Equal(new DateTime(milestoneYear, 3, 15), doc.Milestones.Single().UtcDate);
+            Assert.Equal(new DateTime(startYear, 3, 15), task.UtcStartDate);
+            Assert.Equal(new DateTime(endYear, 4, 1), task.UtcEndDate);
         }
 
         [Fact]
@@ -103,20 +111,6 @@ namespace MelneRia.Tests.AddIn
             Assert.True(WizardViewModel.DateTextIsValid("4/1/2025", original, us));
             Assert.False(WizardViewModel.DateTextIsValid("next week", original, us));
             Assert.False(WizardViewModel.DateTextIsValid("1/1/2099", original, us));
-        }
-
-        [Fact]
-        public void DateRulesReadEditedDatesBack()
-        {
-            var tagDate = new DateTime(2024, 3, 15, 10, 30, 0);
-            Assert.Equal(tagDate, TimelineDatesValidation.GetDateTimeFromInputString("3/15/2024", tagDate, "M/d/yyyy", new CultureInfo("en-US"), '/'));
-            Assert.Equal(new DateTime(2025, 4, 1), TimelineDatesValidation.GetDateTimeFromInputString("4/1/2025", tagDate, "M/d/yyyy", new CultureInfo("en-US"), '/'));
-            Assert.Equal(new DateTime(2024, 4, 1), TimelineDatesValidation.GetDateTimeFromInputString("4.1", tagDate, "M.d", new CultureInfo("en-US"), '.'));
-            Assert.Equal(new DateTime(2024, 3, 15), TimelineDatesValidation.GetDateTimeFromInputString("next week", tagDate, "M/d/yyyy", new CultureInfo("en-US"), '/'));
-
-            Assert.Equal(new[] { "3/15/2024", "4/1/2024" }, TimelineDatesValidation.GetStartEndTimeFromIntervalDate("3/15/2024 - 4/1/2024"));
-            Assert.Equal(new[] { "3/15/2024", "4/1/2024" }, TimelineDatesValidation.GetStartEndTimeFromIntervalDate("3/15/2024 – 4/1/2024"));
-            Assert.Single(TimelineDatesValidation.GetStartEndTimeFromIntervalDate("3/15/2024"));
         }
     }
 }

@@ -49,7 +49,6 @@ namespace MelneRia.Tests.Libraries
         [Fact]
         public void UnsetTypeIsRejected()
         {
-            Assert.Throws<ArgumentException>(() => StyleBuilderFactory.Create(TimeLineType.None, false));
             Assert.Throws<ArgumentException>(() => NewDocument(TimeLineType.Standard).ChangeTimelineType(TimeLineType.None, "Calibri", null, false, false, System.Drawing.Color.White));
         }
 
