@@ -17,7 +17,7 @@ namespace Templates
         public static System.Drawing.Image GetTemplatePreview(string templateFolderName, bool isThumbnail)
         {
             var type = isThumbnail ? "thumbnail" : "standard";
-            var path = $"Templates.Content.{templateFolderName}.{type}.png";
+            var path = $"Templates.Content.{templateFolderName.Replace(' ', '_')}.{type}.png";
 
             var assembly = Assembly.GetExecutingAssembly();
 
@@ -28,7 +28,10 @@ namespace Templates
                     throw new System.ArgumentException("Resource not found");
                 }
 
-                return new System.Drawing.Bitmap(stream);
+                using (var source = new System.Drawing.Bitmap(stream))
+                {
+                    return new System.Drawing.Bitmap(source);
+                }
             }
         }
 
