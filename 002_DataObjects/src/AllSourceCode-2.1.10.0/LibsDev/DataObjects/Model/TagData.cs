@@ -267,7 +267,7 @@ namespace DataObjects.Model
             {
                 var items = tagValue.Split(';');
                 result.mileStoneColor = ColorTagSwapRAndB(items[0], tagVersionExists);
-                result.mileStoneDate = TryConvert(items[1], DateTime.Now);
+                result.mileStoneDate = TryConvertDate(items[1], DateTime.Now);
                 result.mileStoneName = items[2];
                 result.mileStoneHide = Convert.ToBoolean(items[3], System.Globalization.CultureInfo.InvariantCulture);
                 result.mileStoneHideDate = Convert.ToBoolean(items[4], System.Globalization.CultureInfo.InvariantCulture);
@@ -312,6 +312,15 @@ namespace DataObjects.Model
             }
 
             return result;
+        }
+
+        private static DateTime TryConvertDate(string input, DateTime defaultValue)
+        {
+            DateTime value;
+            if (DateTime.TryParse(input, System.Globalization.CultureInfo.InvariantCulture,
+                                  System.Globalization.DateTimeStyles.None, out value))
+                return value;
+            return TryConvert(input, defaultValue);
         }
 
         private static string ColorTagSwapRAndB(string colorTag, bool tagVersionExists)
@@ -380,8 +389,8 @@ namespace DataObjects.Model
 
                 var start = items[2];
                 var finish = items[3];
-                result.intervalStartDate = TryConvert(start, DateTime.Today);
-                result.intervalFinishDate = TryConvert(finish, DateTime.Today.AddMonths(1));
+                result.intervalStartDate = TryConvertDate(start, DateTime.Today);
+                result.intervalFinishDate = TryConvertDate(finish, DateTime.Today.AddMonths(1));
 
                 result.intervalName = items[4];
                 result.intervalShape = (IntShapes) Convert.ToInt32(items[5]);
