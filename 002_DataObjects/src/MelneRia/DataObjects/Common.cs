@@ -204,10 +204,19 @@ namespace MelneRia
         public static int[] GetScreenDPI()
         {
             int[] dpi = new int[2];
-            var graphics = Graphics.FromHwnd(IntPtr.Zero);
-            var desktop = graphics.GetHdc();
-            dpi[0] = GetDeviceCaps(desktop, (int)DeviceCap.LOGPIXELSX);
-            dpi[1] = GetDeviceCaps(desktop, (int)DeviceCap.LOGPIXELSY);
+            using (var graphics = Graphics.FromHwnd(IntPtr.Zero))
+            {
+                var desktop = graphics.GetHdc();
+                try
+                {
+                    dpi[0] = GetDeviceCaps(desktop, (int)DeviceCap.LOGPIXELSX);
+                    dpi[1] = GetDeviceCaps(desktop, (int)DeviceCap.LOGPIXELSY);
+                }
+                finally
+                {
+                    graphics.ReleaseHdc(desktop);
+                }
+            }
             return dpi;
         }
 
