@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace MelneRia
@@ -337,7 +338,9 @@ namespace MelneRia
 
         public static string FormatDate(DateTime dateTime, string fmt)
         {
-            var formattedDate = dateTime.ToString(fmt);
+            var dateTimeFormat = (DateTimeFormatInfo)CultureInfo.CurrentCulture.DateTimeFormat.Clone();
+            dateTimeFormat.DateSeparator = "/";
+            var formattedDate = dateTime.ToString(fmt, dateTimeFormat);
             return formattedDate;
         }
 
