@@ -593,7 +593,7 @@ namespace LanlaRo
             result = startDate.AddMonths(totalCalendarMonthsInt);
             double doubleDaysToAdd = Convert.ToDouble(monthDurationValue - Math.Truncate(monthDurationValue));
             var calendarDaysInMonth = DateTime.DaysInMonth(result.Year, result.Month);
-            result = result.AddDays(doubleDaysToAdd * calendarDaysInMonth);
+            result = result.AddDays(doubleDaysToAdd * calendarDaysInMonth - 1);
             //when durationValue is integer, the result should the same for both modes calalendrar or business days, so, with this method we can ensure that.
 
             return result;
@@ -707,7 +707,7 @@ namespace LanlaRo
         public static double GetMonthsDurationByStartDateAndEndDate(DateTime startDate, DateTime endDate)
         {
             var monthsDuration = (endDate.Year-startDate.Year)*12 + endDate.Month - startDate.Month;
-            var daysInTheCurrentMonth = (endDate.AddMonths(1) - endDate).Days;
+            var daysInTheCurrentMonth = DateTime.DaysInMonth(endDate.Year, endDate.Month);
             var totalCalendarMonths = monthsDuration + ((endDate.Day - startDate.Day + 1) / Convert.ToDouble(daysInTheCurrentMonth));
             return totalCalendarMonths;
         }
