@@ -473,15 +473,21 @@ namespace LanlaRo
         {
             if (titlePosition == IntervalTextPosition.Inside && datePosition == IntervalDatePosition.Inside)
             {
-                return durationPosition != TaskDurationPosition.Inside;
+                return durationPosition != TaskDurationPosition.Inside
+                    && percentagePosition != TaskPercentageCompletedPosition.Inside
+                    && !durationPosition.SemanticEquals(percentagePosition);
             }
             if (titlePosition == IntervalTextPosition.Inside && durationPosition == TaskDurationPosition.Inside)
             {
-                return datePosition != IntervalDatePosition.Inside;
+                return datePosition != IntervalDatePosition.Inside
+                    && percentagePosition != TaskPercentageCompletedPosition.Inside
+                    && !datePosition.SemanticEquals(percentagePosition);
             }
             if (durationPosition == TaskDurationPosition.Inside && datePosition == IntervalDatePosition.Inside)
             {
-                return titlePosition != IntervalTextPosition.Inside;
+                return titlePosition != IntervalTextPosition.Inside
+                    && percentagePosition != TaskPercentageCompletedPosition.Inside
+                    && !titlePosition.SemanticEquals(percentagePosition);
             }
             return !titlePosition.SemanticEquals(datePosition)
                 && !durationPosition.SemanticEquals(datePosition)
