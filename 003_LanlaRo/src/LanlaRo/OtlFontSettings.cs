@@ -50,6 +50,7 @@ namespace LanlaRo
             _fontName = source.FontName;
             _fontSize = source.FontSize;
             _foregroundColor = source.ForegroundColor;
+            _backColor = source.BackColor;
             _isBold = source.IsBold;
             _isItalic = source.IsItalic;
             _isUnderlined = source.IsUnderlined;
