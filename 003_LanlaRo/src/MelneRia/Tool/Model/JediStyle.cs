@@ -173,7 +173,7 @@ namespace LanlaRo
 
         void HandleChildPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            IsChanged = false;
+            IsChanged = true;
         }
 
         #endregion
