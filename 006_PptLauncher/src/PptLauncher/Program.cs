@@ -345,8 +345,8 @@ namespace PptLauncher
                 
                 var trigger = task.Triggers.Create(TaskScheduler._TASK_TRIGGER_TYPE2.TASK_TRIGGER_TIME);
                 trigger.Enabled = true;
-                trigger.StartBoundary = System.DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz");
-                trigger.EndBoundary = System.DateTime.Now.AddSeconds(30).ToString("yyyy-MM-ddTHH:mm:sszzz");
+                trigger.StartBoundary = System.DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz", System.Globalization.CultureInfo.InvariantCulture);
+                trigger.EndBoundary = System.DateTime.Now.AddSeconds(30).ToString("yyyy-MM-ddTHH:mm:sszzz", System.Globalization.CultureInfo.InvariantCulture);
 
                 TaskScheduler.ITaskFolder folder = scheduler.GetFolder("\\");
                 Guid taskName = Guid.NewGuid();
