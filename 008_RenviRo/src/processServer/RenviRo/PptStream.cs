@@ -79,6 +79,7 @@ namespace RenviRo {
             }
 
             ResetBaseStream();
+            _baseStreamInitialized = false;
         }
         #endregion
 
@@ -95,6 +96,7 @@ namespace RenviRo {
         }
 
         private void WriteContentToTags(string content) {
+            _bufferTagNames.Clear();
             if (content.Length <= MaxBufferTagLength) {
                 AddBufferTagToSlide(content, 0);
                 return;
