@@ -94,7 +94,9 @@ namespace MelneRia.Controller
             }
 
             DateTime newDate;
-            bool valid = DateTime.TryParseExact(newDateString, dateFormat, cultureInfo, DateTimeStyles.None, out newDate);
+            DateTimeFormatInfo dtFormatInfo = (DateTimeFormatInfo)cultureInfo.DateTimeFormat.Clone();
+            dtFormatInfo.DateSeparator = dateSeparator.ToString();
+            bool valid = DateTime.TryParseExact(newDateString, dateFormat, dtFormatInfo, DateTimeStyles.None, out newDate);
             if (!valid)
             {
                 return false;
