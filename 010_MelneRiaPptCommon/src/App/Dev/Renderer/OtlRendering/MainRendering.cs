@@ -247,15 +247,15 @@ namespace MelneRia
             {
                 doc.Style.DefaultTaskSettings.IntervalTextPosition = IntervalTextPosition.Inside;
             }
-            else if (task.TaskDurationIsWider)
+            if (task.TaskDurationIsWider)
             {
                 doc.Style.DefaultTaskSettings.DurationPosition = TaskDurationPosition.Inside;
             }
-            else if (task.TaskDateIsWider)
+            if (task.TaskDateIsWider)
             {
                 doc.Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.Inside;
             }
-            else if (task.TaskPercentageCompletedIsWider)
+            if (task.TaskPercentageCompletedIsWider)
             {
                 doc.Style.DefaultTaskSettings.PercentageCompletedPosition = TaskPercentageCompletedPosition.Inside;
             }
