@@ -1645,9 +1645,9 @@ namespace MelneRia.Controller
             {
                 string[] stringArrayShape = shapesNames.ToArray();
                 ShapeRange shapeRange = slide.Shapes.Range(stringArrayShape);
-                shapeRange.Group();
-                shapeRange.Copy();
-                shapeRange.Ungroup();
+                Shape groupShape = shapeRange.Group();
+                groupShape.Copy();
+                groupShape.Ungroup();
 
                 Image img = PptUtils.GetClipboardImage();
                 string temp = Path.GetTempFileName();

@@ -138,6 +138,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         void ZOrder(MsoZOrderCmd ZOrderCmd);
         void Flip(MsoFlipCmd FlipCmd);
         void ScaleWidth(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft);
+        void Copy();
+        ShapeRange Ungroup();
     }
 
     public partial interface ShapeRange
@@ -146,8 +148,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         Shape this[object Index] { get; }
         FillFormat Fill { get; }
         Shape Group();
-        ShapeRange Ungroup();
-        void Copy();
     }
 
     public partial interface Tags

@@ -201,6 +201,17 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public void ScaleWidth(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft) => Width *= Factor;
 
+        // The clipboard picture is not drawn here (nothing draws pixels), and no code pastes copied shapes.
+        public void Copy()
+        {
+        }
+
+        ShapeRange Shape.Ungroup()
+        {
+            if (!IsGroup) throw new InvalidOperationException("Shape.Ungroup : This member can only be accessed for a group.");
+            return new MemoryShapeRange(Ungroup());
+        }
+
         // Puts the children in the group's place; the group is gone.
         internal List<MemoryShape> Ungroup()
         {

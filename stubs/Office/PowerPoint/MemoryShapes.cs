@@ -79,18 +79,6 @@ namespace Microsoft.Office.Interop.PowerPoint
             return group;
         }
 
-        public ShapeRange Ungroup()
-        {
-            var groups = Shapes.Select(s => s.IsGroup ? s : s.Group).Distinct().ToList();
-            if (groups.Any(g => g == null)) throw new InvalidOperationException("ShapeRange.Ungroup : This member can only be accessed for a group.");
-            return new MemoryShapeRange(groups.Where(g => !g.Deleted).SelectMany(g => g.Ungroup()).ToList());
-        }
-
-        // The clipboard picture is not drawn here (nothing draws pixels), and no code pastes copied shapes.
-        public void Copy()
-        {
-        }
-
         internal static MemoryShape Find(IList<MemoryShape> list, object index)
         {
             if (index is string name)

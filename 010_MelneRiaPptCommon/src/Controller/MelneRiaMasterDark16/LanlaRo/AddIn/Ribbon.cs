@@ -1572,9 +1572,9 @@ namespace MelneRia
 
         var shapesRange = slide.Shapes.Range(buffer);
 
-        shapesRange.Group();
-        shapesRange.Copy();
-        shapesRange.Ungroup();
+        var groupShape = shapesRange.Group();
+        groupShape.Copy();
+        groupShape.Ungroup();
 
         CountersManager.IncrementCounter(eCounters.buttonCopyToClipboard, eCountersGroups.tab_share);
       }
