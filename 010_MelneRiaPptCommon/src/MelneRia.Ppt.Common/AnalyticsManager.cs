@@ -189,6 +189,9 @@ namespace MelneRia
                             if (currentDoc != null && currentDoc.Counters != null && currentDoc.Counters.Count > 0)
                             {
                                 var installationCounter = MapCountersDocumentToInstallationCounter(installationId, currentDoc);
+                                installationCounter.StartDate = counterCreationDate;
+                                var lastDayInCounterMonth = counterCreationDate.AddMonths(1).AddDays(-1);
+                                installationCounter.EndDate = lastDayInCounterMonth < DateTime.Today ? lastDayInCounterMonth : DateTime.Today;
                                 installationCounters.Add(counterCreationDate, installationCounter);
                             }
                         }
