@@ -26,7 +26,7 @@ namespace MelneRia
 		public bool Initialize()
 		{
 			_shape = _slide.GetShapeByNameSafe(_shapeName);
-			if (_shape.Type == MsoShapeType.msoTextBox)
+			if (_shape != null && _shape.Type == MsoShapeType.msoTextBox)
 			{
 				_initialShapeWidth = _shape.TextFrame2.TextRange.BoundWidth;
 				_initialShapeHeight = _shape.TextFrame2.TextRange.BoundHeight;
