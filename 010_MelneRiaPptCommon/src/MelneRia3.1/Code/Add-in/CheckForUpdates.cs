@@ -55,7 +55,14 @@ namespace MelneRia
                 var manotherthread = new Thread(
                 () =>
                 {
-                    CheckForUpdate(true);
+                    try
+                    {
+                        CheckForUpdate(true);
+                    }
+                    catch (Exception threadEx)
+                    {
+                        Logger.Error("Cannot check for updates.", threadEx);
+                    }
                 }
                 );
                 manotherthread.SetApartmentState(ApartmentState.STA);
