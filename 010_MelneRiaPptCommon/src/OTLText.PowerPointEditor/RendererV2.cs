@@ -114,6 +114,10 @@ namespace MelneRia
             }
             
             float connectorLeft = titleEnd + 5f;
+            if (connectorLeft >= taskShapeEnd - 10)
+            {
+                connectorShowText = true;
+            }
             shape.Left = connectorLeft;
             shape.Width = taskShapeEnd - connectorLeft;
 
@@ -338,6 +342,7 @@ namespace MelneRia
                     break;
                 case TaskPercentageCompletedPosition.OutsideLeftBottom:
                     outsideShape.Left = taskLeft;
+                    outsideShape.Height = outsideShape.TextFrame2.TextRange.BoundHeight;
                     if (doc.Style.DefaultTaskSettings.TasksAboveTimeband)
                     {
                         outsideShape.Top = taskTop - outsideShape.Height;
@@ -353,6 +358,7 @@ namespace MelneRia
                     break;
                 case TaskPercentageCompletedPosition.OutsideRightBottom:
                     outsideShape.Left =  taskLeft;
+                    outsideShape.Height = outsideShape.TextFrame2.TextRange.BoundHeight;
                     if (doc.Style.DefaultTaskSettings.TasksAboveTimeband)
                     {
                         outsideShape.Top = taskTop + taskHeight - outsideShape.Height;
