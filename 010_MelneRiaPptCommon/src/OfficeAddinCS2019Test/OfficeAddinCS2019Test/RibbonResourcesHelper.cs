@@ -64,7 +64,8 @@ namespace MelneRia
 				var ext = System.IO.Path.GetExtension(resourceNameCaseSensitive);
 				if (string.IsNullOrEmpty(ext)) throw new ArgumentException("Images resources names must have an extension");
 				ext = ext.ToLower();
-				return (ext == ".png") ? new Bitmap(resourceStream) : new Icon(resourceStream).ToBitmap();
+				if (ext != ".png") return new Icon(resourceStream).ToBitmap();
+				using (var streamBitmap = new Bitmap(resourceStream)) return new Bitmap(streamBitmap);
 			}
 		}
 
