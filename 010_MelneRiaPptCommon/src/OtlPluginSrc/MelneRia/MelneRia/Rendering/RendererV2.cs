@@ -575,6 +575,7 @@ namespace MelneRia
                             revendDT = _actualEndDate.AddDays(deltaRest);
                             break;
                         case LanlaRo.ScaleInterval.Weeks:
+                        case LanlaRo.ScaleInterval.Iso8601Weeks:
                             step = step + 1;
                             revendDT = _actualEndDate.AddDays(7 * deltaRest);
                             break;
