@@ -473,7 +473,7 @@ namespace MelneRia
             if (doc.Style.DefaultTaskSettings.IntervalDatePosition == IntervalDatePosition.CombinedDateCentered)
             {
                 PresentationShape endDateShape = GetShapeByNameSafe(map.RightDateShapeName);
-                if (shape.Visible == MsoTriState.msoFalse && endDateShape.Visible == MsoTriState.msoTrue)
+                if (shape.Visible == MsoTriState.msoFalse && endDateShape != null && endDateShape.Visible == MsoTriState.msoTrue)
                 {
                     shape = endDateShape;
                     settings = data.CustomSettings.EndDateFontSettings.DeepClone();
