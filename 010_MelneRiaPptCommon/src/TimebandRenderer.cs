@@ -213,6 +213,7 @@ namespace MelneRia
                             revisedEndDT = this._actualEndDate.AddDays(difference2);
                             break;
                         case ScaleInterval.Week:
+                        case ScaleInterval.ISOWeek:
                             step = step + 1;
                             revisedEndDT = this._actualEndDate.AddDays(7 * difference2);
                             break;
@@ -279,6 +280,7 @@ namespace MelneRia
                 case ScaleInterval.Day:
                     return actualDate.AddDays(step);
                 case ScaleInterval.Week:
+                case ScaleInterval.ISOWeek:
                     return actualDate.AddDays(7 * step);
                 case ScaleInterval.Month:
                     return actualDate.AddMonths(step);
