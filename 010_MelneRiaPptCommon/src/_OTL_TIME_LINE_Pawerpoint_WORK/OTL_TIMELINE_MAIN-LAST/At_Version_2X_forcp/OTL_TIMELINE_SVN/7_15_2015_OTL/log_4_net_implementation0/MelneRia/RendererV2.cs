@@ -160,7 +160,7 @@ namespace MelneRia
       {
         Shape shape = PptUtils.GetShapeByNameSafe(slide, segmentShapeName);
 
-        if (shape.Type != MsoShapeType.msoTextBox)
+        if (shape == null || shape.Type != MsoShapeType.msoTextBox)
           continue;
 
         shape.TextFrame2.TextRange.Font.Name = vFontName;
@@ -173,7 +173,7 @@ namespace MelneRia
       {
         Shape shape = PptUtils.GetShapeByNameSafe(slide, segmentShapeName);
 
-        if (shape.Type != MsoShapeType.msoTextBox)
+        if (shape == null || shape.Type != MsoShapeType.msoTextBox)
           continue;
 
         shape.TextFrame2.TextRange.Font.Size = fontSize;
@@ -188,7 +188,7 @@ namespace MelneRia
       {
         Shape shape = PptUtils.GetShapeByNameSafe(slide, segmentShapeName);
 
-        if (shape.Type != MsoShapeType.msoTextBox)
+        if (shape == null || shape.Type != MsoShapeType.msoTextBox)
           continue;
 
         shape.TextFrame2.TextRange.Font.Bold = triState;
@@ -203,7 +203,7 @@ namespace MelneRia
       {
         Shape shape = PptUtils.GetShapeByNameSafe(slide, segmentShapeName);
 
-        if (shape.Type != MsoShapeType.msoTextBox)
+        if (shape == null || shape.Type != MsoShapeType.msoTextBox)
           continue;
 
         shape.TextFrame2.TextRange.Font.Italic = triState;
@@ -218,7 +218,7 @@ namespace MelneRia
       {
         Shape shape = PptUtils.GetShapeByNameSafe(slide, segmentShapeName);
 
-        if (shape.Type != MsoShapeType.msoTextBox)
+        if (shape == null || shape.Type != MsoShapeType.msoTextBox)
           continue;
 
         shape.TextFrame2.TextRange.Font.UnderlineStyle = msoTextUnderlineType;
@@ -231,7 +231,7 @@ namespace MelneRia
       {
         Shape shape = PptUtils.GetShapeByNameSafe(slide, segmentShapeName);
 
-        if (shape.Type != MsoShapeType.msoTextBox)
+        if (shape == null || shape.Type != MsoShapeType.msoTextBox)
           continue;
 
         SetShapeTextColor(slide, shape, color);
@@ -242,6 +242,8 @@ namespace MelneRia
     {
       Logger.Info("Entered ApplyTimebandColorChange");
       Shape shpFirstTimeBandSegment = GetTimebandShape();
+      if (shpFirstTimeBandSegment == null)
+        return;
       SetShapeColor(slide, shpFirstTimeBandSegment, color, true);
     }
 
