@@ -497,7 +497,7 @@ namespace MelneRia
                     {
                         if ((conn.Left <= conn2.Left && (PptUtils.Right(conn) + DEF_TOLERANCE_X >= conn2.Left)))
                         {
-                            x1 = conn.Height > conn2.Height ? conn : conn2;
+                            x1 = x1.Height > conn2.Height ? x1 : conn2;
 
                             overlappingShapes.Add(conn2);
                         }
