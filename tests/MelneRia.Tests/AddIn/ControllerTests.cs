@@ -66,6 +66,50 @@ namespace MelneRia.Tests.AddIn
         }
 
         [Fact]
+        public void AcceptChangesSkipsADeletedEndDateWhenTheCombinedDateDidNotFitInsideTheTask()
+        {
+            var slide = PptStreamTests.NewSlide();
+            var doc = DocumentModelTests.NewDocument(TimeLineType.Standard, isPlusEdition: true);
+            doc.Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.CombinedDateCentered;
+            var task = doc.Tasks.Single();
+            task.UtcEndDate = task.UtcStartDate.AddDays(1); // the date is drawn in the end-date box, the start-date box is hidden
+            new RendererV2(slide, doc).RenderTimeline();
+            var map = doc.RenderingMap.Tasks.Single();
+            slide.Shapes[map.RightDateShapeName].Delete();
+            slide.Shapes[map.TitleShapeName].TextFrame2.TextRange.Text = "Build and test";
+
+            new AcceptChangesProcessor(slide, doc, true).AcceptChanges();
+
+            Assert.Equal("Build and test", task.Title);
+        }
+
+        [Fact]
+        public void ATagsBasedTimelineKeepsItsTaskDatesWhenUpgradedUnderADayFirstCulture()
+        {
+            var saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                var slide = PptStreamTests.NewSlide();
+                slide.Tags.Add(MelneRia.Model.TagsNames.TagVersion, "1.0");
+                var shape = slide.Shapes.AddShape(Microsoft.Office.Core.MsoAutoShapeType.msoShapeRectangle, 10, 10, 100, 20);
+                // task tags hold their dates in the invariant culture (TagData.FormatTaskTag)
+                shape.Tags.Add("INTERVAL1", "79,129,189,-11579203,false;;05/06/2020 00:00:00;07/01/2020 00:00:00;Build;5;Shape;;Calibri;11;Calibri;10;Calibri;10;1;0;0;0;False;0;False;False;False;False;False;False;False;False");
+                var upgrade = typeof(OtlController).GetMethod("UpgradeTagsBasedTimelineNoRender", BindingFlags.NonPublic | BindingFlags.Static);
+
+                Assert.True((bool)upgrade.Invoke(null, new object[] { slide }));
+
+                var task = PresentationDom.GetTimelineDomFromSlide(slide).Tasks.Single();
+                Assert.Equal(new DateTime(2020, 5, 6), task.UtcStartDate);
+                Assert.Equal(new DateTime(2020, 7, 1), task.UtcEndDate);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
         public void APlusDocumentIsDowngradedToTheFreeEditionWhenPlusIsNotLicensed()
         {
             var slide = PptStreamTests.NewSlide();

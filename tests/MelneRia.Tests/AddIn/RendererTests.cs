@@ -68,6 +68,24 @@ namespace MelneRia.Tests.AddIn
         }
 
         [Fact]
+        public void ElementsMovedOutOfANarrowTaskGoBackInsideAfterTheRender()
+        {
+            var slide = PptStreamTests.NewSlide();
+            var doc = DocumentModelTests.NewDocument(TimeLineType.Standard);
+            var task = doc.Tasks.Single();
+            task.Title = "A task title far wider than its one-day bar";
+            task.UtcEndDate = task.UtcStartDate;
+            doc.Style.DefaultTaskSettings.IntervalTextPosition = IntervalTextPosition.Inside;
+            doc.Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.Inside;
+
+            new RendererV2(slide, doc).RenderTimeline();
+
+            Assert.True(task.TaskTitleIsWider && task.TaskDateIsWider);
+            Assert.Equal(IntervalTextPosition.Inside, doc.Style.DefaultTaskSettings.IntervalTextPosition);
+            Assert.Equal(IntervalDatePosition.Inside, doc.Style.DefaultTaskSettings.IntervalDatePosition);
+        }
+
+        [Fact]
         public void EachTaskShapeIsDrawnAsItsPowerPointShape()
         {
             var expected = new Dictionary<TaskShape, MsoAutoShapeType>

@@ -45,6 +45,9 @@ namespace MelneRia.Tests.AddIn
             Assert.Equal(TaskDurationFormat.days, wrapper.Data.DurationFormat);
             Assert.Equal(91, wrapper.Data.DurationValue);
             Assert.Equal(TaskDurationFormat.months, task.DurationFormat);
+
+            wrapper.DurationFormat = TaskDurationFormat.months;
+            Assert.Equal(3, wrapper.Data.DurationValue);
         }
 
         [Fact]
