@@ -21,11 +21,11 @@ namespace MelneRia
         private readonly Slide _slide;
         private Slide _chronologySlide;
         private readonly SizeF _slideSize;
-        private float _twidth;
-        private float _tleft;
-        private float _ttop = 50;
+        private float _tableWidth;
+        private float _tableLeft;
+        private float _tableTop = 50;
         private int _shapeIndex = 2;
-        private readonly float _ttopTimelineDateRange = 26;
+        private readonly float _timelineDateRangeTop = 26;
 
         public ChronologyBuilder(Slide slide, SizeF slideSize, OtlDocument doc)
         {
@@ -37,8 +37,8 @@ namespace MelneRia
         public void CreateChronology()
         {
             string title = PptUtils.GetSlideTitleSafe(_slide);
-            _twidth = _slideSize.Width * 0.9f;
-            _tleft = (_slideSize.Width - _twidth) / 2;
+            _tableWidth = _slideSize.Width * 0.9f;
+            _tableLeft = (_slideSize.Width - _tableWidth) / 2;
 
             PptUtils.AddNewSlide();
 
@@ -68,7 +68,7 @@ namespace MelneRia
             string strEndDate = endDateTime.ToShortDateString();
 
 
-            Shape txtBox = _chronologySlide.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, _tleft, _ttopTimelineDateRange, 400, 50);
+            Shape txtBox = _chronologySlide.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, _tableLeft, _timelineDateRangeTop, 400, 50);
             txtBox.MarkAsOtlShape();
             txtBox.TextFrame.TextRange.Text = "Timeline: " + strStartDate + " - " + strEndDate;
             txtBox.TextFrame.TextRange.Font.Size = 14;
@@ -86,7 +86,7 @@ namespace MelneRia
                 string dateFormat = _doc.Style.DefaultTaskSettings.DateFormat.FormatString;
             try
             {
-                Shape slideShape2 = _chronologySlide.Shapes.AddTable(rows + 2, 4, _tleft, _ttop, _twidth, (rows + 2) * 20);
+                Shape slideShape2 = _chronologySlide.Shapes.AddTable(rows + 2, 4, _tableLeft, _tableTop, _tableWidth, (rows + 2) * 20);
                 slideShape2.MarkAsOtlShape();
                 Table slideTable2 = _chronologySlide.Shapes[_shapeIndex].Table;
                 _shapeIndex += 1;
@@ -94,7 +94,7 @@ namespace MelneRia
                 slideTable2.Columns[1].Width = 65;
                 slideTable2.Columns[2].Width = 85;
                 slideTable2.Columns[3].Width = 85;
-                slideTable2.Columns[4].Width = _twidth - 145 - 90;
+                slideTable2.Columns[4].Width = _tableWidth - 145 - 90;
 
                 slideTable2.Cell(1, 1).Merge(slideTable2.Cell(1, 3));
                 slideTable2.Cell(1, 1).Shape.TextFrame2.TextRange.Text = "Task(s)";
@@ -158,21 +158,21 @@ namespace MelneRia
 
             string dateFormat = _doc.Style.DefaultMilestoneSettings.DateFormat.FormatString;
 
-            List<Milestone> nonOverlappingTitles = _doc.VisibleMilestones.OrderBy(i => i.UtcDate).ThenBy(i => i.TitleTop).ToList();
+            List<Milestone> visibleMilestones = _doc.VisibleMilestones.OrderBy(i => i.UtcDate).ThenBy(i => i.TitleTop).ToList();
 
 
             try
             {
-                Shape slideShape = _chronologySlide.Shapes.AddTable(rows + 2, 2, _tleft, _ttop, _twidth,
+                Shape slideShape = _chronologySlide.Shapes.AddTable(rows + 2, 2, _tableLeft, _tableTop, _tableWidth,
                                                                   (rows + 2) * 20);
                 slideShape.MarkAsOtlShape();
-                _ttop = slideShape.Top + (rows + 2) * 20 + 30;
+                _tableTop = slideShape.Top + (rows + 2) * 20 + 30;
                 Table slideTable = _chronologySlide.Shapes[_shapeIndex].Table;
                 _shapeIndex += 1;
 
 
                 slideTable.Columns[1].Width = 85;
-                slideTable.Columns[2].Width = _twidth - 85;
+                slideTable.Columns[2].Width = _tableWidth - 85;
 
                 slideTable.Cell(1, 1).Merge(slideTable.Cell(1, 2));
                 slideTable.Cell(1, 1).Shape.TextFrame2.TextRange.Text = "Milestone(s)";
@@ -191,8 +191,8 @@ namespace MelneRia
                 int i = 3;
                 for (int x = 0; x < rows; x++)
                 {
-                    slideTable.Cell(i, 1).Shape.TextFrame2.TextRange.Text = FormatDateTime(dateFormat, nonOverlappingTitles[x].UtcDate);
-                    slideTable.Cell(i, 2).Shape.TextFrame2.TextRange.Text = nonOverlappingTitles[x].Title;
+                    slideTable.Cell(i, 1).Shape.TextFrame2.TextRange.Text = FormatDateTime(dateFormat, visibleMilestones[x].UtcDate);
+                    slideTable.Cell(i, 2).Shape.TextFrame2.TextRange.Text = visibleMilestones[x].Title;
 
                     slideTable.Cell(i, 1).Shape.TextFrame2.TextRange.Font.Size = 12;
                     slideTable.Cell(i, 2).Shape.TextFrame2.TextRange.Font.Size = 12;

@@ -65,8 +65,8 @@ namespace MelneRia.ShapeFormatters
 
         public void SetTextColor(Shape shape, Color color)
         {
-            Microsoft.Office.Core.MsoThemeColorIndex sndHalfColor = PptThemeUtils.GetObjectThemeColorIndex(Slide, color.ToArgb());
-            Extensions.SetTextColor(shape, color, sndHalfColor);
+            Microsoft.Office.Core.MsoThemeColorIndex themeColorIndex = PptThemeUtils.GetObjectThemeColorIndex(Slide, color.ToArgb());
+            Extensions.SetTextColor(shape, color, themeColorIndex);
         }
 
         private static MsoTextUnderlineType BoolToUnderline(bool value)
