@@ -488,7 +488,7 @@ namespace MelneRia
                 overlappingShapes.Clear();
                 overlappingShapes.Add(conn);
 
-                Shape x1 = conn;
+                Shape tallestConnector = conn;
 
                 //Select overlapping connectors with close Left positions
                 foreach (Shape conn2 in connectors)
@@ -497,7 +497,7 @@ namespace MelneRia
                     {
                         if ((conn.Left <= conn2.Left && (PptUtils.Right(conn) + DEF_TOLERANCE_X >= conn2.Left)))
                         {
-                            x1 = x1.Height > conn2.Height ? x1 : conn2;
+                            tallestConnector = tallestConnector.Height > conn2.Height ? tallestConnector : conn2;
 
                             overlappingShapes.Add(conn2);
                         }
@@ -508,7 +508,7 @@ namespace MelneRia
                 {
                     foreach (Shape c in overlappingShapes)
                     {
-                        if (c != x1)
+                        if (c != tallestConnector)
                         {
                             c.Visible = MsoTriState.msoFalse;
                         }

@@ -159,8 +159,8 @@ namespace MelneRia
             }
 
             var activeSlide = PptUtils.GetActiveSlideSafe();
-            var titleShape = PptUtils.GetShapeByNameSafe(activeSlide, map.DateShapeName);
-            if (titleShape == null)
+            var dateShape = PptUtils.GetShapeByNameSafe(activeSlide, map.DateShapeName);
+            if (dateShape == null)
             {
                 Logger.ErrorFormat("Cannot apply milestone change, unknown shape name:{0}", map.DateShapeName);
                 return;
@@ -170,13 +170,13 @@ namespace MelneRia
             using (var positionHandler = new TasksShapesPositionHandlerForMilestoneBoundsChange(milestone))
             {
                 // apply change
-                var font = titleShape.TextFrame2.TextRange.Font;
-                var initialHeight = titleShape.Height;
-                var initialMiddleY = PptUtils.MiddleY(titleShape);
+                var font = dateShape.TextFrame2.TextRange.Font;
+                var initialHeight = dateShape.Height;
+                var initialMiddleY = PptUtils.MiddleY(dateShape);
                 action(milestone, font);
 
                 // check if height changed
-                var newHeight = titleShape.Height;
+                var newHeight = dateShape.Height;
                 var heightDelta = newHeight - initialHeight;
                 if (Utils.SafeEquals(heightDelta, 0))
                 {
@@ -188,8 +188,7 @@ namespace MelneRia
                 // if height changed, apply change a second time
                 action(milestone, font);
 
-                var dateShape = titleShape;
-                var titleShape2 = PptUtils.GetShapeByNameSafe(map.TitleShapeName);
+                var titleShape = PptUtils.GetShapeByNameSafe(map.TitleShapeName);
                 var markerShape = PptUtils.GetShapeByNameSafe(map.MarkerShapeName);
 
                 if (milestone.IsFlag)
@@ -204,15 +203,15 @@ namespace MelneRia
 
                     if (milestone.AboveTimeband)
                     {
-                        titleShape2.Top = dateShape.Top - titleShape2.Height - 2;
+                        titleShape.Top = dateShape.Top - titleShape.Height - 2;
                     }
                     else
                     {
-                        titleShape2.Top = PptUtils.Bottom(dateShape) + 2;
+                        titleShape.Top = PptUtils.Bottom(dateShape) + 2;
                     }
                 }
 
-                milestone.TitleTop = titleShape2.Top;
+                milestone.TitleTop = titleShape.Top;
                 milestone.ShapeTop = markerShape.Top;
             }
         }
@@ -397,7 +396,7 @@ namespace MelneRia
                 var tbRc = GetTimebandRc();
 
                 var titleShape = PptUtils.GetShapeByNameSafe(map.TitleShapeName);
-                var dateBorderShape = PptUtils.GetShapeByNameSafe(map.DateShapeName);
+                var dateShape = PptUtils.GetShapeByNameSafe(map.DateShapeName);
                 var connector = PptUtils.GetShapeByNameSafe(map.ConnectorShapeName);
 
                 if (milestone.IsFlag)
@@ -406,8 +405,8 @@ namespace MelneRia
                     if (milestone.AboveTimeband) shape.Top = oldTop;
                     titleShape.Top -= deltaY;
                     titleShape.Left = PptUtils.Right(shape);
-                    dateBorderShape.Top -= deltaY;
-                    dateBorderShape.Left = PptUtils.Right(shape);
+                    dateShape.Top -= deltaY;
+                    dateShape.Left = PptUtils.Right(shape);
                 }
                 else
                 {
@@ -418,10 +417,10 @@ namespace MelneRia
 
                     var deltaY = (milestone.ShapeHeight - oldHeight) * (milestone.AboveTimeband ? 1 : -1);
                     titleShape.Top -= deltaY;
-                    dateBorderShape.Top -= deltaY;
+                    dateShape.Top -= deltaY;
                     if (connector != null)
                     {
-                        var topShape = milestone.ShowDate ? dateBorderShape : titleShape;
+                        var topShape = milestone.ShowDate ? dateShape : titleShape;
                         if (milestone.AboveTimeband)
                         {
                             connector.Top = PptUtils.Bottom(topShape);

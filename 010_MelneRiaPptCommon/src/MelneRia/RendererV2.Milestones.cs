@@ -17,9 +17,9 @@ namespace MelneRia
         private Shape RenderMilestoneDateLegacy(Shape shapeMilestoneTitle, float mileDescLeft, float mileDescHeight,
             Milestone milestone, string themeFontName)
         {
-            var mspperTop = shapeMilestoneTitle.TextFrame2.TextRange.BoundTop + shapeMilestoneTitle.TextFrame2.TextRange.BoundHeight;
+            var titleTextBottom = shapeMilestoneTitle.TextFrame2.TextRange.BoundTop + shapeMilestoneTitle.TextFrame2.TextRange.BoundHeight;
             var shapeMilestoneDate = _slide.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, mileDescLeft,
-                mspperTop, 110, mileDescHeight);
+                titleTextBottom, 110, mileDescHeight);
             shapeMilestoneDate.MarkAsOtlShape();
             shapeMilestoneDate.TextFrame2.TextRange.ParagraphFormat.Bullet.Type = MsoBulletType.msoBulletNone;
             shapeMilestoneDate.TextFrame2.TextRange.ParagraphFormat.Alignment = MsoParagraphAlignment.msoAlignLeft;
@@ -128,7 +128,7 @@ namespace MelneRia
             string lastBelowMileName = string.Empty;
 
             float secondLastAbove = 0;
-            float lastBelow2Below = 0;
+            float belowMileNameLeft = 0;
 
             var arrayAboveSpaceCount = new List<float>();
             var arrayBelowSpaceCount = new List<float>();
@@ -199,10 +199,10 @@ namespace MelneRia
 
                         if (nameBelowFound)
                         {
-                            if (lastBelow2Below != 0)
+                            if (belowMileNameLeft != 0)
                             {
                                 var below = (milestone.Title.Length + lastBelowMileName.Length) / 2;
-                                var BelowSpace = lastBelow2Below - mileMarkerLeft;
+                                var BelowSpace = belowMileNameLeft - mileMarkerLeft;
                                 if (BelowSpace < bottomBasicLine || below > 50 || BelowSpace < below * 4.2)
                                     _doc.RenderingOptions.MilestonesOverlappingHandlingOptions =
                                         MilestonesOverlappingHandlingOptions.RecursiveCollisionHandling;
@@ -586,7 +586,7 @@ namespace MelneRia
                 {
                     if (nameBelowFound)
                     {
-                        lastBelow2Below = shapeMileStone.Left;
+                        belowMileNameLeft = shapeMileStone.Left;
                         lastBelowMileName = shapeMilestoneTitle.TextFrame2.TextRange.Text;
                         shapeMilestoneTitle.TextFrame2.VerticalAnchor = MsoVerticalAnchor.msoAnchorTop;
                     }

@@ -356,8 +356,8 @@ namespace MelneRia
         public static void ApplyMilestoneComponentChange(Guid milestoneId, Func<MilestoneMap, string> fieldSelector,
             Action<Slide, Microsoft.Office.Interop.PowerPoint.Shape> action)
         {
-            var suiteSlide = PptUtils.GetActiveSlideSafe();
-            if (suiteSlide == null)
+            var activeSlide = PptUtils.GetActiveSlideSafe();
+            if (activeSlide == null)
                 return;
             var renderingMap = PresentationDom.CurrentDocument.RenderingMap;
             var milestoneMap = renderingMap.Milestones.FirstOrDefault(i => i.MilestoneId == milestoneId);
@@ -366,7 +366,7 @@ namespace MelneRia
                 Logger.ErrorFormat("Cannot apply milestone change, unknown milestone id:{0}", milestoneId);
                 return;
             }
-            var effectedShape = PptUtils.GetShapeByNameSafe(suiteSlide, fieldSelector.Invoke(milestoneMap));
+            var effectedShape = PptUtils.GetShapeByNameSafe(activeSlide, fieldSelector.Invoke(milestoneMap));
             if (effectedShape == null)
             {
                 Logger.ErrorFormat("Cannot apply milestone change, unknown shape name:{0}",
@@ -374,15 +374,15 @@ namespace MelneRia
                 return;
             }
 
-            action.Invoke(suiteSlide, effectedShape);
+            action.Invoke(activeSlide, effectedShape);
 
             PresentationDom.SaveCurrentDocument();
         }
 
         public static void ApplyMilestoneMarkerChange(Guid milestoneId)
         {
-            var suiteSlide = PptUtils.GetActiveSlideSafe();
-            if (suiteSlide == null)
+            var activeSlide = PptUtils.GetActiveSlideSafe();
+            if (activeSlide == null)
                 return;
             var renderingMap = PresentationDom.CurrentDocument.RenderingMap;
             var milestoneMap = renderingMap.Milestones.FirstOrDefault(i => i.MilestoneId == milestoneId);
@@ -391,7 +391,7 @@ namespace MelneRia
                 Logger.ErrorFormat("Cannot apply milestone change, unknown milestone id:{0}", milestoneId);
                 return;
             }
-            var effectedShape = PptUtils.GetShapeByNameSafe(suiteSlide, milestoneMap.MarkerShapeName);
+            var effectedShape = PptUtils.GetShapeByNameSafe(activeSlide, milestoneMap.MarkerShapeName);
             if (effectedShape == null)
             {
                 Logger.ErrorFormat("Cannot apply milestone change, unknown shape name:{0}",

@@ -245,13 +245,13 @@ namespace MelneRia
                     var right = _bandXposition + (_oneDayRenderingWidth * (days + (taskDurationSpan.Days != 0 ? taskDurationSpan.Days : 1)));
                     var durationDays = taskDurationSpan.Days;
 
-                    var maxX = 0f;
+                    var taskHeight = 0f;
                     var taskMap = new TaskMap();
                     taskMap.TaskId = tasks[t].InternalId;
 
                     _map.Tasks.Add(taskMap);
 
-                    maxX = tasks[t].CustomSettings.ShapeHeight;
+                    taskHeight = tasks[t].CustomSettings.ShapeHeight;
 
                     var taskWidth = right - left;
 
@@ -271,7 +271,7 @@ namespace MelneRia
 
                     AdjustIntervalTopPositionLegacyForTasksAbove(ref taskLimitPosition, tasksAboveTimeband,tasks[t].CustomSettings.ShapeHeight);
 
-                    RenderTaskElements(tasks[t], right, left, ref taskLimitPosition, maxX, taskWidth, themeFont, taskMap,
+                    RenderTaskElements(tasks[t], right, left, ref taskLimitPosition, taskHeight, taskWidth, themeFont, taskMap,
                     taskLimitPositionMemento, isPlusEdition);
 
                     var taskTotalHeight = CalcTaskTotalHeight(taskMap, tasks[t], tasksAboveTimeband, taskLimitPositionMemento);
@@ -451,11 +451,11 @@ namespace MelneRia
                         bottomShape.Top = topShape.Top + topShape.Height;
                     }
                 }
-                var durationInterInternalShape = PptUtils.GetShapeByNameSafe(slide, durationShapeName);
+                var durationShape = PptUtils.GetShapeByNameSafe(slide, durationShapeName);
                 switch (doc.Style.DefaultTaskSettings.DurationPosition)
                 {
                     case TaskDurationPosition.Top:
-                        durationInterInternalShape.Top = taskShape.Bottom();
+                        durationShape.Top = taskShape.Bottom();
                         break;
                     case TaskDurationPosition.Left:
                     case TaskDurationPosition.Right:
@@ -464,20 +464,20 @@ namespace MelneRia
                     case TaskDurationPosition.Bottom:
                         if (doc.Style.DefaultTaskSettings.TasksAboveTimeband)
                         {
-                            durationInterInternalShape.Top = taskShape.Top - durationInterInternalShape.Height;
+                            durationShape.Top = taskShape.Top - durationShape.Height;
                         }
                         break;
                     case TaskDurationPosition.Center_Left:
                     case TaskDurationPosition.Center_Right:
-                        durationInterInternalShape.Top = taskShape.Top +
-                                                         Math.Abs((taskShape.Height - durationInterInternalShape.Height) / 2);
+                        durationShape.Top = taskShape.Top +
+                                                         Math.Abs((taskShape.Height - durationShape.Height) / 2);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
 
                 //PercentageCompleted
-                var percentageInterInternalShape = PptUtils.GetShapeByNameSafe(slide, percentageCompletedShapeName);
+                var percentageShape = PptUtils.GetShapeByNameSafe(slide, percentageCompletedShapeName);
                 switch (doc.Style.DefaultTaskSettings.PercentageCompletedPosition)
                 {
                     case TaskPercentageCompletedPosition.Top_Left:
@@ -485,18 +485,18 @@ namespace MelneRia
                     case TaskPercentageCompletedPosition.Hide:
                         break;
                     case TaskPercentageCompletedPosition.Top_Right:
-                        percentageInterInternalShape.Top = taskShape.Bottom();
+                        percentageShape.Top = taskShape.Bottom();
                         break;
                     case TaskPercentageCompletedPosition.Bottom_Right:
                         if (doc.Style.DefaultTaskSettings.TasksAboveTimeband)
                         {
-                            percentageInterInternalShape.Top = taskShape.Top - percentageInterInternalShape.Height;
+                            percentageShape.Top = taskShape.Top - percentageShape.Height;
                         }
                         break;
                     case TaskPercentageCompletedPosition.Center_Left:
                     case TaskPercentageCompletedPosition.Center_Right:
-                        percentageInterInternalShape.Top = taskShape.Top +
-                                                           Math.Abs((taskShape.Height - percentageInterInternalShape.Height)/2);
+                        percentageShape.Top = taskShape.Top +
+                                                           Math.Abs((taskShape.Height - percentageShape.Height)/2);
                         break;
 
                     default:

@@ -279,9 +279,9 @@ namespace MelneRia
 
         public static Shape CreateTaskPercentageShape_InsidePosition(Slide slide, OtlDocument doc, TaskShape taskShape, float taskLeft, float taskTop, float taskWidth, float taskHeight)
         {
-            bool gradientAbove = false;
+            bool isEllipse = false;
             MsoAutoShapeType shapeType;
-            GetPowerPointShapeTypeForTask(taskShape, out shapeType, out gradientAbove);
+            GetPowerPointShapeTypeForTask(taskShape, out shapeType, out isEllipse);
             Shape percentageShape = slide.Shapes.AddShape(shapeType, taskLeft, taskTop, taskWidth, taskHeight);
             
             percentageShape.MarkAsOtlShape();
@@ -309,7 +309,7 @@ namespace MelneRia
                 percentageShape.TextFrame.MarginLeft = 0.5f;
             } 
             
-            ApplyTaskShapeStyle(percentageShape, gradientAbove, false, doc.Style.TimelineSettings.IsThin);
+            ApplyTaskShapeStyle(percentageShape, isEllipse, false, doc.Style.TimelineSettings.IsThin);
             return percentageShape;
         }
         static void AdjustTaskPercentageShape_Outside(Slide slide, OtlDocument doc, Task task, 
@@ -568,8 +568,8 @@ namespace MelneRia
         void RenderTaskDateInsideLegacy(Task task, float taskLeft, float taskTop, float taskRight, 
             float taskHeight, string themeFont, TaskMap map)
         {
-            string durationText = "";
-            Shape leftShape = CreateTextBox(durationText, task.CustomSettings.StartDateFontSettings, themeFont, false);
+            string dummyText = "";
+            Shape leftShape = CreateTextBox(dummyText, task.CustomSettings.StartDateFontSettings, themeFont, false);
             Shape rightShape = CreateTextBox("", task.CustomSettings.StartDateFontSettings, themeFont, false);
             SetTaskDateShapeMargins(leftShape);
             SetTaskDateShapeMargins(rightShape);

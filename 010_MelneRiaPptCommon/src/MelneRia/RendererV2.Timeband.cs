@@ -491,13 +491,13 @@ namespace MelneRia
             shape.TextFrame2.MarginBottom = 3.6f;
             var range = _actualEndDate - _actualStartDate;
 
-            var isGreaterThanMarchFirst1753 = _actualStartDate.Year < 1753 || range.TotalDays > 1095;
+            var isVeryOldDate = _actualStartDate.Year < 1753 || range.TotalDays > 1095;
 
             shape.TextFrame2.HorizontalAnchor =
                 _timelineDivisionsCount == 1 ||
                 _doc.Style.ScaleSettings.IntervalType == LanlaRo.ScaleInterval.Quarters ||
                 _doc.Style.ScaleSettings.IntervalType == LanlaRo.ScaleInterval.Years &&
-                !isGreaterThanMarchFirst1753
+                !isVeryOldDate
                     ? MsoHorizontalAnchor.msoAnchorCenter
                     : MsoHorizontalAnchor.msoAnchorNone;
 
@@ -507,7 +507,7 @@ namespace MelneRia
             _map.Timeband.SegmentShapesNames.Add(shape.Name);
         }
 
-        private void CalcTimelineDivisionsRenderingParameters(ref DateTime revendDT, ref int step)
+        private void CalcTimelineDivisionsRenderingParameters(ref DateTime revisedEndDT, ref int step)
         {
             var sourceDivCount = _timelineDivisionsCount;
             if (_timelineDivisionsCount > 12)
@@ -560,30 +560,30 @@ namespace MelneRia
                     {
                         case LanlaRo.ScaleInterval.Months:
                             step = step + 1;
-                            revendDT = _actualEndDate.AddMonths(deltaRest);
+                            revisedEndDT = _actualEndDate.AddMonths(deltaRest);
                             break;
                         case LanlaRo.ScaleInterval.Quarters:
                             step = step + 1;
-                            revendDT = _actualEndDate.AddMonths(3 * deltaRest);
+                            revisedEndDT = _actualEndDate.AddMonths(3 * deltaRest);
                             break;
                         case LanlaRo.ScaleInterval.Years:
                             step = step + 1;
-                            revendDT = _actualEndDate.AddYears(deltaRest);
+                            revisedEndDT = _actualEndDate.AddYears(deltaRest);
                             break;
                         case LanlaRo.ScaleInterval.Days:
                             step = step + 1;
-                            revendDT = _actualEndDate.AddDays(deltaRest);
+                            revisedEndDT = _actualEndDate.AddDays(deltaRest);
                             break;
                         case LanlaRo.ScaleInterval.Weeks:
                         case LanlaRo.ScaleInterval.Iso8601Weeks:
                             step = step + 1;
-                            revendDT = _actualEndDate.AddDays(7 * deltaRest);
+                            revisedEndDT = _actualEndDate.AddDays(7 * deltaRest);
                             break;
                     }
                 }
                 else
                 {
-                    revendDT = _actualEndDate;
+                    revisedEndDT = _actualEndDate;
                 }
             }
             else

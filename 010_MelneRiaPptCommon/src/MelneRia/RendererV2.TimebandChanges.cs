@@ -33,19 +33,19 @@ namespace MelneRia
         return;
       }
 
-      Shape shpTopConnector = PptUtils.GetShapeByNameSafe(slide, taskMap.VerticalLeftConnectorShapeName);
+      Shape shpLeftConnector = PptUtils.GetShapeByNameSafe(slide, taskMap.VerticalLeftConnectorShapeName);
 
-      if (shpTopConnector == null)
+      if (shpLeftConnector == null)
         return;
 
-      shpTopConnector.Line.Weight = task.CustomSettings.VerticalConnectorSettings.LineWeight;
+      shpLeftConnector.Line.Weight = task.CustomSettings.VerticalConnectorSettings.LineWeight;
 
-      Shape shpBottomConnector = PptUtils.GetShapeByNameSafe(slide, taskMap.VerticalRightConnectorShapeName);
+      Shape shpRightConnector = PptUtils.GetShapeByNameSafe(slide, taskMap.VerticalRightConnectorShapeName);
 
-      if (shpBottomConnector == null)
+      if (shpRightConnector == null)
         return;
 
-      shpBottomConnector.Line.Weight = task.CustomSettings.VerticalConnectorSettings.LineWeight;
+      shpRightConnector.Line.Weight = task.CustomSettings.VerticalConnectorSettings.LineWeight;
     }
 
     public static void ApplyTaskHorizontalConnectorDisplay(Slide slide, OtlDocumentMap renderingMap, Task task)
@@ -611,23 +611,23 @@ namespace MelneRia
 
     public static void ApplyLeftEndCapsVisibilityChange(Slide slide, OtlDocument document, bool isVisible)
     {
-      Shape sltShape = PptUtils.GetSelectedShape();
+      Shape selectedShape = PptUtils.GetSelectedShape();
 
       bool isLeft = false;
 
-      if (sltShape != null)
+      if (selectedShape != null)
       {
-        isLeft = sltShape.Name == document.RenderingMap.Timeband.LeftEndCapsShapeName;
+        isLeft = selectedShape.Name == document.RenderingMap.Timeband.LeftEndCapsShapeName;
       }
 
       if (!isVisible)
       {
-        Shape leftinYear = PptUtils.GetShapeByNameSafe(slide, document.RenderingMap.Timeband.LeftEndCapsShapeName);
+        Shape leftYear = PptUtils.GetShapeByNameSafe(slide, document.RenderingMap.Timeband.LeftEndCapsShapeName);
 
-        if (leftinYear == null)
+        if (leftYear == null)
           return;
 
-        leftinYear.Delete();
+        leftYear.Delete();
 
         document.RenderingMap.Timeband.LeftEndCapsShapeName = null;
 
@@ -644,13 +644,13 @@ namespace MelneRia
 
     public static void ApplyRightEndCapsVisibilityChange(Slide slide, OtlDocument document, bool isVisible)
     {
-      Shape sltShape = PptUtils.GetSelectedShape();
+      Shape selectedShape = PptUtils.GetSelectedShape();
 
       bool isRight = false;
 
-      if (sltShape != null)
+      if (selectedShape != null)
       {
-        isRight = sltShape.Name == document.RenderingMap.Timeband.RightEndCapsShapeName;
+        isRight = selectedShape.Name == document.RenderingMap.Timeband.RightEndCapsShapeName;
       }
 
       if (!isVisible)

@@ -316,7 +316,7 @@ namespace MelneRia
             intervalTopPosition = intervalTopPosition - (bIntervalAbove ? shapeHeight : 0);
         }
 
-        private string RenderTaskTitleRightLegacy(Task task, float leftPosition, ref float taskTop, string themeFont)
+        private string RenderTaskTitleRightLegacy(Task task, float taskRight, ref float taskTop, string themeFont)
         {
             var shapeHeight = task.CustomSettings.ShapeHeight;
 
@@ -324,7 +324,7 @@ namespace MelneRia
             var textBoxShape = CreateTextBox(task.Title, task.CustomSettings.TitleFontSettings, themeFont, true);
             textBoxShape.TextFrame2.VerticalAnchor = MsoVerticalAnchor.msoAnchorMiddle;
 
-            AdjustTaskTitleShape_RightPosition(_slide, textBoxShape, _doc, task, themeFont, ref taskTop, leftPosition, shapeHeight);
+            AdjustTaskTitleShape_RightPosition(_slide, textBoxShape, _doc, task, themeFont, ref taskTop, taskRight, shapeHeight);
             
             return textBoxShape.Name;
         }
@@ -590,35 +590,35 @@ namespace MelneRia
         private void RenderTaskTitleLegacy(Task task, float taskRight, float taskLeft, ref float taskTop, float taskShapeHeight,
             string themeFontName, TaskMap map)
         {
-            string taskShapeName = string.Empty;
+            string titleShapeName = string.Empty;
             switch (_doc.Style.DefaultTaskSettings.IntervalTextPosition)
             {
                 case IntervalTextPosition.BesideShape:
-                    taskShapeName = RenderTaskTitleLeftLegacy(task, taskLeft, ref taskTop, themeFontName);
+                    titleShapeName = RenderTaskTitleLeftLegacy(task, taskLeft, ref taskTop, themeFontName);
                     break;
 
                 case IntervalTextPosition.Centered:
-                    taskShapeName = RenderTaskTitleCenterLegacy(task, taskLeft, ref taskTop, taskRight - taskLeft,
+                    titleShapeName = RenderTaskTitleCenterLegacy(task, taskLeft, ref taskTop, taskRight - taskLeft,
                         taskShapeHeight, themeFontName);
                     break;
 
                 case IntervalTextPosition.AboveShape:
-                    taskShapeName = RenderTaskTitleRightLegacy(task, taskRight, ref taskTop, themeFontName);
+                    titleShapeName = RenderTaskTitleRightLegacy(task, taskRight, ref taskTop, themeFontName);
                     break;
                 case IntervalTextPosition.BelowShapeFromDate:
-                    taskShapeName = RenderTaskTitleAboveLegacy(task, taskLeft, ref taskTop, themeFontName);
+                    titleShapeName = RenderTaskTitleAboveLegacy(task, taskLeft, ref taskTop, themeFontName);
                     break;
                 case IntervalTextPosition.BelowShape:
-                    taskShapeName = RenderTaskTitleBelowLegacy(task, taskLeft, ref taskTop, taskShapeHeight, themeFontName);
+                    titleShapeName = RenderTaskTitleBelowLegacy(task, taskLeft, ref taskTop, taskShapeHeight, themeFontName);
                     break;
                 case IntervalTextPosition.FarLeft:
-                    taskShapeName = RenderTaskTitleLeftLegacy(task, taskLeft, ref taskTop, themeFontName);
+                    titleShapeName = RenderTaskTitleLeftLegacy(task, taskLeft, ref taskTop, themeFontName);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
 
-            map.TitleShapeName = taskShapeName;
+            map.TitleShapeName = titleShapeName;
         }
 
         private void RenderTaskVerticalConnectors(TaskMap map, Task task)

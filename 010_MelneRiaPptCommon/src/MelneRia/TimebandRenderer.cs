@@ -80,15 +80,15 @@ namespace MelneRia
             this.EnsureInitialized();
 
             var timescaleLeftPosition = this._bandXposition;
-            var step = timescaleLeftPosition;
+            var initialTimescaleLeftPosition = timescaleLeftPosition;
 
             var revisedEndDate = this._actualEndDate;
-            var step2 = 1;
+            var step = 1;
 
             // This may change revisedEndDate depending on whether we have space to add an additional label.
-            CalcTimelineDivisionsRenderingParameters(ref revisedEndDate, ref step2);
+            CalcTimelineDivisionsRenderingParameters(ref revisedEndDate, ref step);
 
-            this.RenderTimelineIntervalsInternal(ref step, step2);
+            this.RenderTimelineIntervalsInternal(ref initialTimescaleLeftPosition, step);
 
             this.RenderTimelineIntervalsDividers();
 
