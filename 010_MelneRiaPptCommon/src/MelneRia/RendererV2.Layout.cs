@@ -31,7 +31,7 @@ namespace MelneRia
             IntervalTextPosition taskTitlePos = doc.Style.DefaultTaskSettings.IntervalTextPosition;
             IntervalDatePosition taskDatePos = doc.Style.DefaultTaskSettings.IntervalDatePosition;
             TaskDurationPosition taskDurationPos = doc.Style.DefaultTaskSettings.DurationPosition;
-            TaskPercentageCompletedPosition percentageCompletedPos = ((TaskSettings)doc.Style.DefaultTaskSettings).PercentageCompletedPosition;
+            TaskPercentageCompletedPosition percentageCompletedPos = doc.Style.DefaultTaskSettings.PercentageCompletedPosition;
 
             Shape topShape = taskTitlePos == IntervalTextPosition.Above ? shapeTaskTitle :
                              taskDatePos == IntervalDatePosition.Above ? shapeLeftDate :
@@ -309,7 +309,7 @@ namespace MelneRia
 
         private static bool PrerenderTest_PercentageCenter_IsWiderThenTaskShape(Slide slide, OtlDocument doc, Task task, float shapeWidth)
         {
-            var labelPosition = ((TaskSettings)doc.Style.DefaultTaskSettings).PercentageCompletedPosition;
+            var labelPosition = doc.Style.DefaultTaskSettings.PercentageCompletedPosition;
             if (labelPosition != TaskPercentageCompletedPosition.TextCenter) return false;
 
             var labelWidth = GetMinTaskPercentageTextWidth(slide, task);

@@ -55,16 +55,16 @@ namespace MelneRia
             RenderTaskPercentageCompletedLegacy(task, left, ref top, right, height,
                 width, themeFontName, taskMap);
             if (forcePercentageWithWideText)
-                ((TaskSettings)doc.Style.DefaultTaskSettings).PercentageCompletedPosition = TaskPercentageCompletedPosition.OutTaskRight;
+                doc.Style.DefaultTaskSettings.PercentageCompletedPosition = TaskPercentageCompletedPosition.OutTaskRight;
 
-            if (((TaskSettings)doc.Style.DefaultTaskSettings).PercentageCompletedPosition != TaskPercentageCompletedPosition.OutTaskRight
+            if (doc.Style.DefaultTaskSettings.PercentageCompletedPosition != TaskPercentageCompletedPosition.OutTaskRight
                 || task.PercentageCompleted == null)
             {
                 var topBottomShape = PptUtils.GetShapeByNameSafe(PresentationDom.CurrentDocument.RenderingMap.Timeband.SegmentShapesNames.FirstOrDefault());
                 float bandTopBottomPos = doc.Style.DefaultTaskSettings.TasksAboveTimeband ? topBottomShape.Top :
                     topBottomShape.Bottom();
                 SetVerticalConnectorsDependingOnTaskShape(task.Shape, taskMap, doc.Style.DefaultTaskSettings.TasksAboveTimeband, bandTopBottomPos);
-                if (((TaskSettings)doc.Style.DefaultTaskSettings).PercentageCompletedPosition != TaskPercentageCompletedPosition.InTask
+                if (doc.Style.DefaultTaskSettings.PercentageCompletedPosition != TaskPercentageCompletedPosition.InTask
                     && task.PercentageCompleted != null)
                 {
                     outsidePercentage = PptUtils.GetShapeByNameSafe(taskMap.OutsidePercentageShapeName);

@@ -221,7 +221,7 @@ namespace MelneRia
 
             var tasksAboveTimeband = _doc.Style.DefaultTaskSettings.TasksAboveTimeband;
 
-            var themeFont = PptThemeUtils.GetThemeFonts((Office.Presentation)_presentation).BodyFont;
+            var themeFont = PptThemeUtils.GetThemeFonts(_presentation).BodyFont;
 
             List<Task> tasks = _doc.VisibleTasks.ToList();
             tasks = tasks.OrderBy(i => i.Index).ToList();

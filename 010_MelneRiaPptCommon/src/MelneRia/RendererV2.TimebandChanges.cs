@@ -111,7 +111,7 @@ namespace MelneRia
       if (shape == null)
         return;
 
-      shape.Line.Weight = (float)task.CustomSettings.TaskShapeBorderSettings.LineWeight;
+      shape.Line.Weight = task.CustomSettings.TaskShapeBorderSettings.LineWeight;
       shape.Line.Style = MsoLineStyle.msoLineSingle;
       shape.Line.DashStyle = MsoLineDashStyle.msoLineSolid;
 
@@ -142,7 +142,7 @@ namespace MelneRia
         return;
       }
 
-      shape.Line.Weight = (float)task.CustomSettings.TaskShapeBorderSettings.LineWeight;
+      shape.Line.Weight = task.CustomSettings.TaskShapeBorderSettings.LineWeight;
       shape.Line.Style = MsoLineStyle.msoLineSingle;
       shape.Line.DashStyle = MsoLineDashStyle.msoLineSolid;
 

@@ -85,7 +85,7 @@ namespace MelneRia
             // Calculate internal units
             CalcTimelineRenderingParameters();
 
-            _themeFontName = PptThemeUtils.GetThemeFonts((Presentation)_presentation).BodyFont;
+            _themeFontName = PptThemeUtils.GetThemeFonts(_presentation).BodyFont;
 
             // NO_OF_MON_QUA_YEA_DAY = MM_DivisionsCount
             _noOfMonQuarYeaDay = _timelineDivisionsCount;

@@ -33,7 +33,7 @@ namespace MelneRia
         {
             TimeSpan timeSpan = maximumDate.Subtract(minimumDate);
             int days = timeSpan.Days + 1;
-            var interval = Convert.ToInt32(Math.Ceiling((decimal)(days / (decimal)7)));
+            var interval = Convert.ToInt32(Math.Ceiling(days / (decimal)7));
             return interval;
         }
         #endregion

@@ -237,7 +237,7 @@ namespace MelneRia
 			{
 				Translate_TaskDuration(slide, taskMap, doc, task, themeFontName, ref intervalTopPosition, intervalLeftPosition, intervalRightPosition, intervalHeight);
 			}
-			if (((TaskSettings)doc.Style.DefaultTaskSettings).PercentageCompletedPosition == TaskPercentageCompletedPosition_Compare)
+			if (doc.Style.DefaultTaskSettings.PercentageCompletedPosition == TaskPercentageCompletedPosition_Compare)
 			{
 				Translate_TaskPercentageCompleted(slide, taskMap, doc, task, themeFontName, ref intervalTopPosition, intervalLeftPosition, intervalRightPosition, intervalHeight, intervalWidth);
 			}
