@@ -136,7 +136,6 @@ namespace MelneRia
         
         static void GetTimelineActualStartAndEndDates(OtlDocument doc, out DateTime actualStartDate, out DateTime actualEndDate)
         {
-            var calc = new TimeScaleCalculation();
             actualStartDate = doc.GetTimelineUtcStartDate();
             actualEndDate = doc.GetTimelineUtcEndDate();
 

@@ -99,8 +99,7 @@ namespace MelneRia
             var belowMilestones = doc.VisibleMilestones.Where(i => i.BelowTimeband).ToList();
             if (!belowMilestones.Any()) return null;
 
-            var maxBottom = belowMilestones.Select(i => GetMilestoneBottom(slide, doc, i)).Max();
-            return maxBottom;
+            return belowMilestones.Select(i => GetMilestoneBottom(slide, doc, i)).Max();
         }
 
         public static float? GetMilestonesAreaTop(OtlDocument doc)
@@ -113,8 +112,7 @@ namespace MelneRia
             var aboveMilestones = doc.VisibleMilestones.Where(i => i.AboveTimeband).ToList();
             if (!aboveMilestones.Any()) return null;
 
-            var minTop = aboveMilestones.Select(i => GetMilestoneTop(slide, doc, i)).Min();
-            return minTop;
+            return aboveMilestones.Select(i => GetMilestoneTop(slide, doc, i)).Min();
         }
 
 	    public static void TranslateVerticallyAllMilestoneComponents(Milestone milestone, MilestoneMap map, float delta)

@@ -702,8 +702,7 @@ namespace MelneRia
             var dateDifference = (date.Date - _actualStartDate.Date);
             var dateIntervalLength = Convert.ToInt32(dateDifference.TotalDays);
             var positionOfDate = _oneDayRenderingWidth * dateIntervalLength;
-            var milestoneAbsolutePosition = _bandXposition + positionOfDate;
-            return milestoneAbsolutePosition;
+            return _bandXposition + positionOfDate;
         }
 
         private void RenderTodayMarkerLegacy()

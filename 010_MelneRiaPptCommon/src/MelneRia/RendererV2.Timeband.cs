@@ -788,9 +788,7 @@ namespace MelneRia
 
         private static Color GetDarkerColor(Color color, float factor)
         {
-            Color color2 = new ColorConversion().LightenColor(color.R, color.G, color.B, factor);
-
-            return color2;
+            return new ColorConversion().LightenColor(color.R, color.G, color.B, factor);
         }
 
         private void ApplyFlatStyleToTimebandShape(Shape shape)

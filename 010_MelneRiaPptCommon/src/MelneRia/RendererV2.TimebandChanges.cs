@@ -320,9 +320,7 @@ namespace MelneRia
 
       RectangleF rect = new RectangleF(x, y, milestone.ShapeWidth, milestone.ShapeHeight);
 
-      Shape shape = RenderMilestoneShape(activeSlide, milestone, rect, has3DEffect);
-
-      return shape;
+      return RenderMilestoneShape(activeSlide, milestone, rect, has3DEffect);
     }
 
     public static Shape CreateMilestoneFlagMarker(Milestone milestone, float xPos)
@@ -339,9 +337,7 @@ namespace MelneRia
 
       RectangleF rect = new RectangleF(x, y, milestone.ShapeWidth, milestone.ShapeHeight);
 
-      Shape shape = RenderMilestoneShape(activeSlide, milestone, rect, has3DEffect);
-
-      return shape;
+      return RenderMilestoneShape(activeSlide, milestone, rect, has3DEffect);
     }
 
     public static float GetTimebandTop(Slide slide, OtlDocument doc)
@@ -393,9 +389,7 @@ namespace MelneRia
     {
       string shapeName = doc.RenderingMap.Timeband.SegmentShapesNames[0];
 
-      Shape shpFirstTimeBandSegment = PptUtils.GetShapeByNameSafe(slide, shapeName);
-
-      return shpFirstTimeBandSegment;
+      return PptUtils.GetShapeByNameSafe(slide, shapeName);
     }
 
     public static RectangleF GetTimebandRc()
@@ -409,12 +403,10 @@ namespace MelneRia
 
       if (shpFirstTimeBandSegment != null)
       {
-        RectangleF rc = new RectangleF(shpFirstTimeBandSegment.Left,
+        return new RectangleF(shpFirstTimeBandSegment.Left,
                                    shpFirstTimeBandSegment.Top,
                                    shpFirstTimeBandSegment.Width,
                                    shpFirstTimeBandSegment.Height);
-
-        return rc;
       }
 
       return Rectangle.Empty;
@@ -602,11 +594,9 @@ namespace MelneRia
 
     private static List<Shape> GetTimebandTextBoxes(Slide slide, OtlDocument document)
     {
-      var segments = (from shapeName in document.RenderingMap.Timeband.SegmentShapesNames
+      return (from shapeName in document.RenderingMap.Timeband.SegmentShapesNames
                       select PptUtils.GetShapeByNameSafe(slide, shapeName)
                        into shape where shape.Type == MsoShapeType.msoTextBox select shape).ToList();
-
-      return segments;
     }
 
     public static void ApplyLeftEndCapsVisibilityChange(Slide slide, OtlDocument document, bool isVisible)

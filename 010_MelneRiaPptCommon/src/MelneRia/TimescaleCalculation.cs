@@ -16,8 +16,7 @@ namespace MelneRia
         {
 
             TimeSpan timeSpan = maximumDate.Date.Subtract(minimumDate.Date);
-            var interval = timeSpan.Days + 1;
-            return interval;
+            return timeSpan.Days + 1;
         }
         #endregion
 
@@ -33,8 +32,7 @@ namespace MelneRia
         {
             TimeSpan timeSpan = maximumDate.Subtract(minimumDate);
             int days = timeSpan.Days + 1;
-            var interval = Convert.ToInt32(Math.Ceiling(days / (decimal)7));
-            return interval;
+            return Convert.ToInt32(Math.Ceiling(days / (decimal)7));
         }
         #endregion
 
@@ -62,8 +60,7 @@ namespace MelneRia
         public int MonthsCalculation(DateTime minimumDate, DateTime maximumDate)
         {
             int diffYear = maximumDate.Year - minimumDate.Year;
-            int interval = (diffYear * 12) + (maximumDate.Month - minimumDate.Month) + 1;
-            return interval;
+            return (diffYear * 12) + (maximumDate.Month - minimumDate.Month) + 1;
         }
         #endregion
 

@@ -23,8 +23,7 @@ namespace MelneRia.ShapeFormatters
         private static Color GetDarkerColor(Color color, float factor)
         {
             var colorConv = new ColorConversion();
-            var result = colorConv.LightenColor(color.R, color.G, color.B, factor);
-            return result;
+            return colorConv.LightenColor(color.R, color.G, color.B, factor);
         }
     }
 }
