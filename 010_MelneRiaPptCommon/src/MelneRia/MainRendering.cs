@@ -126,7 +126,7 @@ namespace MelneRia
             var slideSize = _slide.GetSlideSize();
 
             _bandWidth = slideSize.Width * .74f;
-            _bandHeight = _doc.Style.TimelineSettings.IsThin ? 20 : 30;
+            _bandHeight = _doc.Style.TimelineSettings.IsThin ? DataObjects.CommonConstants.F_DEFAULT_TIMELINE_THIN_HEIGHT : DataObjects.CommonConstants.F_DEFAULT_TIMELINE_THICK_HEIGHT;
 
             _bandXposition = (slideSize.Width - _bandWidth) / 2;
 

@@ -90,7 +90,7 @@ namespace MelneRia {
             System.Drawing.SizeF slideSize = PptUtils.GetSlideSize(_slide);
 
             _bandWidth = (slideSize.Width * 0.74f);
-            _bandHeight = 30;
+            _bandHeight = DataObjects.CommonConstants.F_DEFAULT_TIMELINE_THICK_HEIGHT;
             _bandXposition = (slideSize.Width - _bandWidth) / 2;
             _bandYposition = _doc.TimebandVerticalPosition.AbsolutePosition;
         }

@@ -19,7 +19,7 @@ namespace MelneRia
         {
             var titleTextBottom = shapeMilestoneTitle.TextFrame2.TextRange.BoundTop + shapeMilestoneTitle.TextFrame2.TextRange.BoundHeight;
             var shapeMilestoneDate = _slide.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, mileDescLeft,
-                titleTextBottom, 110, mileDescHeight);
+                titleTextBottom, CommonConstants.F_MILESTONE_DATE_WIDTH, mileDescHeight);
             shapeMilestoneDate.MarkAsOtlShape();
             shapeMilestoneDate.TextFrame2.TextRange.ParagraphFormat.Bullet.Type = MsoBulletType.msoBulletNone;
             shapeMilestoneDate.TextFrame2.TextRange.ParagraphFormat.Alignment = MsoParagraphAlignment.msoAlignLeft;
@@ -227,7 +227,7 @@ namespace MelneRia
                     var flagExceedNeg = false;
                     var mileHeight = RendererUtils.MeasureText(_slide, milestone.Title, milestone.CustomSettings.TitleFontSettings,
                         milestone.TitleWidth).Height;
-                    mileNameWidth = milestone.TitleWidth ?? 120;
+                    mileNameWidth = milestone.TitleWidth ?? CommonConstants.F_MILESTONE_FLAG_TITLE_WIDTH;
                     var twoColumnHeight = 0f;
 
                     if (MileName.Length > 15)

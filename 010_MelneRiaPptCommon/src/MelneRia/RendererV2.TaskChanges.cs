@@ -400,7 +400,7 @@ namespace MelneRia
             {
                 connector.Width = leftShape.Left - connector.Left;
             
-                if (connector.Width >= 15F)
+                if (connector.Width >= CommonConstants.F_INTERVAL_MINIMUM_HORIZONTAL_CONNECTOR_WIDTH)
                     connector.Visible = MsoTriState.msoTrue;
                 else
                     connector.Visible = MsoTriState.msoFalse;

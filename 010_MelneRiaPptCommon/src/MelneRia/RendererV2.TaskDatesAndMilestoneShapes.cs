@@ -255,9 +255,9 @@ namespace MelneRia
 
                     var taskWidth = right - left;
 
-                    if (taskWidth < 4)
+                    if (taskWidth < CommonConstants.F_INTERVAL_MINIMUM_WIDTH)
                     {
-                        taskWidth = 4f;
+                        taskWidth = CommonConstants.F_INTERVAL_MINIMUM_WIDTH;
                     }
 
                     if (t != 0)

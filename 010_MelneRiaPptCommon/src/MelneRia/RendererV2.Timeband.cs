@@ -452,7 +452,7 @@ namespace MelneRia
             var font = _doc.Style.TimelineSettings.TimebandFontSettings;
 
 
-            var shapeHeight = _doc.Style.TimelineSettings.IsThin ? 20 : _bandHeight;
+            var shapeHeight = _doc.Style.TimelineSettings.IsThin ? DataObjects.CommonConstants.F_DEFAULT_TIMELINE_THIN_HEIGHT : _bandHeight;
             var shapeTop = _bandYposition;
 
             if (_doc.Style.TimelineSettings.IsThin)
@@ -692,7 +692,7 @@ namespace MelneRia
             var isThin = _doc.Style.TimelineSettings.IsThin;
             if (isThin)
             {
-                _bandHeight = 20;
+                _bandHeight = DataObjects.CommonConstants.F_DEFAULT_TIMELINE_THIN_HEIGHT;
             }
 
             var type = GetTimebandShape(_doc.TimeLineType);

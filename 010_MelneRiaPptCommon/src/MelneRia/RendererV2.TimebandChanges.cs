@@ -65,7 +65,7 @@ namespace MelneRia
 
       if (task.CustomSettings.HorizontalConnectorSettings.IsVisible)
       {
-        if (connector.Width >= 15f)
+        if (connector.Width >= DataObjects.CommonConstants.F_INTERVAL_MINIMUM_HORIZONTAL_CONNECTOR_WIDTH)
           connector.Visible = MsoTriState.msoTrue;
         else
           connector.Visible = MsoTriState.msoFalse;
@@ -424,7 +424,7 @@ namespace MelneRia
         float? todayMarkerTop = GetTodayMarkerTop(slide, doc);
 
         if (todayMarkerTop.HasValue)
-          return todayMarkerTop.Value - 16f - 3.5f;
+          return todayMarkerTop.Value - 16f - TodayMarkerTopMargin;
 
         return GetTimebandTop(slide, doc) - 16f;
       }
@@ -456,7 +456,7 @@ namespace MelneRia
         float? todayMarkerBottom = GetTodayMarkerBottom(slide, doc);
 
         if (todayMarkerBottom.HasValue)
-          return todayMarkerBottom.Value + 16f + 3.5f;
+          return todayMarkerBottom.Value + 16f + TodayMarkerBottomMargin;
 
         return GetTimebandBottom(slide, doc) + 16f;
       }

@@ -314,7 +314,7 @@ namespace MelneRia
             var isThin = this._doc.Style.TimelineSettings.IsThin;
             if (isThin)
             {
-                this._bandHeight = 20F;
+                this._bandHeight = CommonConstants.F_DEFAULT_TIMELINE_THIN_HEIGHT;
             }
 
             var rounded = this._doc.Style.TimelineSettings.TimebandIsRounded;
@@ -376,7 +376,7 @@ namespace MelneRia
                 this.RenderTimescaleValueThick(segmentNumber, timeScaleLeftPosition);
             }
 
-            var timebandHeight = this._doc.Style.TimelineSettings.IsThin ? 20F : this._bandHeight;
+            var timebandHeight = this._doc.Style.TimelineSettings.IsThin ? CommonConstants.F_DEFAULT_TIMELINE_THIN_HEIGHT : this._bandHeight;
             var topPos = this._bandYposition;
 
             // Use text frame otherwise whole day doesn't display properly
