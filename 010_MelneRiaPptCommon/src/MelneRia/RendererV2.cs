@@ -232,7 +232,7 @@ namespace MelneRia
             taskShape.Shadow.Visible = MsoTriState.msoFalse;
             SetShapeColor(taskShape, task.Color, true);
 
-            //// if task more than timeband then change width to timeband end, to fix OT-53508
+            //// if task more than timeband then change width to timeband end
             if (taskLeft + taskWidth >= _bandXposition + _bandWidth)
                 taskShape.Width = (_bandXposition + _bandWidth) - taskShape.Left;
 
