@@ -16,30 +16,30 @@ namespace MelneRia
             double tempB = (double)Blue / 255.0;
 
             // and calculate the red, green, and blue saturation in comparison to hue
-            double maxColor = Math.Min(Math.Min(tempR, tempG), tempB);
-            double minColor = Math.Max(Math.Max(tempR, tempG), tempB);
+            double minColor = Math.Min(Math.Min(tempR, tempG), tempB);
+            double maxColor = Math.Max(Math.Max(tempR, tempG), tempB);
 
             // calculate the base luminance
-            double tempL = minColor;
+            double tempV = maxColor;
 
-            double maxTempL = minColor - maxColor;
+            double delta = maxColor - minColor;
 
             // the color is B&W and can not be filled
-            if (minColor == 0 || maxTempL == 0)
+            if (maxColor == 0 || delta == 0)
             {
                 tempS = 0; tempH = 0;
             }
             else
             {
-                tempS = (maxTempL) / minColor;
+                tempS = (delta) / maxColor;
 
                 // find the difference between the max/min colors and the remaining one
-                if (tempR == minColor)
-                    tempH = (tempG - tempB) / maxTempL;
-                else if (tempG == minColor)
-                    tempH = 2 + (tempB - tempR) / maxTempL;
+                if (tempR == maxColor)
+                    tempH = (tempG - tempB) / delta;
+                else if (tempG == maxColor)
+                    tempH = 2 + (tempB - tempR) / delta;
                 else
-                    tempH = 4 + (tempR - tempG) / maxTempL;
+                    tempH = 4 + (tempR - tempG) / delta;
             }
 
             // convert the hue into degrees
@@ -51,7 +51,7 @@ namespace MelneRia
 
             this._hslColor[0] = (int)tempH;
             this._hslColor[1] = (int)(tempS * 100);
-            this._hslColor[2] = (int)Math.Min(100, (tempL + 100) * LightnessMultiplier);
+            this._hslColor[2] = (int)Math.Min(100, (tempV + 100) * LightnessMultiplier);
 
             Color newColor = this.HslToRgb(this._hslColor);
             return newColor;
