@@ -174,8 +174,8 @@ namespace DataObjects
 
         public static List<Counter> GetGroupOfCounters(eCountersGroups groupName, int month, int year)
             {
-                CountersDocument currentCounter = GetCountersForMonth(month, year);
-                IEnumerable<Counter> cnt = from s in currentCounter.Counters where s.Group == groupName.ToString() select s;
+                CountersDocument countersDocument = GetCountersForMonth(month, year);
+                IEnumerable<Counter> cnt = from s in countersDocument.Counters where s.Group == groupName.ToString() select s;
                 return cnt.ToList();
             }
 
@@ -189,10 +189,10 @@ namespace DataObjects
 				string[] counterFileNames = fileStore.GetFileNames("Counters*");
 				foreach (string counterFileName in counterFileNames)
 				{
-					int year = Int32.Parse(counterFileName.Substring(counterFileName.IndexOf("_") + 1, counterFileName.IndexOf(".") - counterFileName.IndexOf("_") - 1));
-					int month = Int32.Parse(counterFileName.Substring(counterFileName.IndexOf(".") + 1, counterFileName.IndexOf(".txt") - counterFileName.IndexOf(".") - 1));
+					int month = Int32.Parse(counterFileName.Substring(counterFileName.IndexOf("_") + 1, counterFileName.IndexOf(".") - counterFileName.IndexOf("_") - 1));
+					int year = Int32.Parse(counterFileName.Substring(counterFileName.IndexOf(".") + 1, counterFileName.IndexOf(".txt") - counterFileName.IndexOf(".") - 1));
 
-					hashOfCounterDocs[string.Format("{0}.{1}", year, month)] = GetCountersForMonth(year, month);
+					hashOfCounterDocs[string.Format("{0}.{1}", month, year)] = GetCountersForMonth(month, year);
 				}
 
 				return hashOfCounterDocs;
