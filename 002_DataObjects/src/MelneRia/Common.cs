@@ -222,11 +222,11 @@ namespace MelneRia
 
         public static int[] GetScreenResolution()
         {
-            var dpi = new int[2];
+            var resolution = new int[2];
             var currentScreen = SystemInformation.VirtualScreen;
-            dpi[0] = currentScreen.Width;
-            dpi[1] = currentScreen.Height;
-            return dpi;
+            resolution[0] = currentScreen.Width;
+            resolution[1] = currentScreen.Height;
+            return resolution;
         }
 
         public static string GetAddinFolder()
@@ -761,13 +761,13 @@ namespace MelneRia
             try
             {
                 // create COM object with progid
-                Type pptType = System.Type.GetTypeFromProgID("Outlook.Application");
+                Type outlookType = System.Type.GetTypeFromProgID("Outlook.Application");
                 // did we find the registered component?
-                if (pptType == null)
+                if (outlookType == null)
                 {
                     return false;
                 }
-                object objApp = System.Activator.CreateInstance(pptType);
+                object objApp = System.Activator.CreateInstance(outlookType);
                 // close the outlook instance that we just created
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(objApp);
                 return true;

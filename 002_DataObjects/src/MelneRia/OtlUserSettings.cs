@@ -529,9 +529,9 @@ namespace MelneRia
             SetOtlSetting(SettingsTaskPaneWidth, width);
         }
 
-        public static void SetTaskPaneHeight(int width)
+        public static void SetTaskPaneHeight(int height)
         {
-            SetOtlSetting(SettingsTaskPaneHeight, width);
+            SetOtlSetting(SettingsTaskPaneHeight, height);
         }
 
         public static int GetTaskPaneWidth()
