@@ -663,9 +663,9 @@ namespace MelneRia
         public static void ChangeLoadBehaviorFrom9To16()
         {
             int currentValue = GetAddinLoadBehaviorNoThrow();
-            if (currentValue == 9)
+            if (currentValue == (int)OfficeAddinLoadBehavior.LoadOnDemand)
             {
-                SetAddInLoadBehavior(16);
+                SetAddInLoadBehavior((int)OfficeAddinLoadBehavior.LoadFirstTimeThenLoadOnDemand);
             }
         }
 

@@ -28,7 +28,7 @@ namespace AddinUtil
 				Cursor.Current = Cursors.WaitCursor;
 
 				// set add-in load behavior
-				Utils.SetAddInLoadBehavior(3);
+				Utils.SetAddInLoadBehavior((int)OfficeAddinLoadBehavior.LoadAtStartup);
 
 				// Sets the environment variables for the add-in runtime
 				EnableVstoLogAndErrorMessages();

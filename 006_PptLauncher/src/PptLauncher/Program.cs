@@ -106,7 +106,7 @@ namespace PptLauncher
                     {
                         createdKey.SetValue(@"Description", @"Timeline Maker for PowerPoint - http://www.addin-vendor.example");
                         createdKey.SetValue(@"FriendlyName", @"MelneRia 2013");
-                        createdKey.SetValue(@"LoadBehavior", 3);
+                        createdKey.SetValue(@"LoadBehavior", (int)OfficeAddinLoadBehavior.LoadAtStartup);
                         string brabetroBaseDir = AppDomain.CurrentDomain.BaseDirectory;
                         string vstoLocation = Path.Combine(brabetroBaseDir, "MelneRia.vsto");
                         vstoLocation = @"file:///" + vstoLocation + @"|vstolocal";
