@@ -85,7 +85,7 @@ namespace RenviRo {
 
         #region Private helper methods
         private void UpdateMasterTag() {
-            _slide.Tags.Add(MasterTagName, string.Join(';'.ToString(CultureInfo.InvariantCulture), _bufferTagNames.ToArray()));
+            _slide.Tags.Add(MasterTagName, string.Join(TagNameSeparator.ToString(CultureInfo.InvariantCulture), _bufferTagNames.ToArray()));
         }
 
         private byte[] GetWrittenBytes() {
