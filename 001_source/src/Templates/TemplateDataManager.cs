@@ -56,8 +56,7 @@ namespace Templates
 
                 using (var reader = new StreamReader(stream))
                 {
-                    var text = reader.ReadToEnd();
-                    return text;
+                    return reader.ReadToEnd();
                 }
             }
         }

@@ -228,8 +228,7 @@ namespace DataObjects
 
 		private static string GetJsonSerialization(CountersDocument doc)
 		{
-			string jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(doc.Counters);
-			return jsonString;
+			return Newtonsoft.Json.JsonConvert.SerializeObject(doc.Counters);
 		}
 
 		private static CountersDocument LoadFromJsonSerialization(string jsonString)
@@ -246,8 +245,7 @@ namespace DataObjects
 
 		private static string GetCountersFilePath(int month, int year)
 		{
-			string fileName = string.Format("Counters_{0}.{1}.txt", month, year);
-			return fileName;
+			return string.Format("Counters_{0}.{1}.txt", month, year);
 		}
 
 		#endregion Dump-File-MGMT
@@ -536,8 +534,7 @@ namespace DataObjects
 
 			try
 			{
-				eCounters counter = (eCounters)Enum.Parse(typeof(eCounters), strToParse);
-				return counter;
+				return (eCounters)Enum.Parse(typeof(eCounters), strToParse);
 			}
 			catch (Exception e)
 			{

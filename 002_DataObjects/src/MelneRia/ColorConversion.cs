@@ -53,8 +53,7 @@ namespace MelneRia
             this._hslColor[1] = (int)(tempS * 100);
             this._hslColor[2] = (int)Math.Min(100, (tempV + 100) * LightnessMultiplier);
 
-            Color newColor = this.HslToRgb(this._hslColor);
-            return newColor;
+            return this.HslToRgb(this._hslColor);
         }
         private Color HslToRgb(int[] arrayHslValues)
         {
@@ -151,8 +150,7 @@ namespace MelneRia
             if (g < min) min = g;
             if (b < min) min = b;
 
-            float brightness = ((max + min) / 2);
-            return brightness;
+            return (max + min) / 2;
 
         }
 
@@ -237,8 +235,7 @@ namespace MelneRia
 
             if (brightness > 0.5 || (brightness >= 0.5 && hue >= 35 && hue <= 80))
             {
-                Color adjustedColor = LightenColor(specifiedColor.R, specifiedColor.G, specifiedColor.B, 0.55);
-                return adjustedColor;
+                return LightenColor(specifiedColor.R, specifiedColor.G, specifiedColor.B, 0.55);
             }
             else
             {

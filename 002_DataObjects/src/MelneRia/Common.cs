@@ -178,8 +178,7 @@ namespace MelneRia
         {
             AssemblyName assemblyName = assembly.GetName();
             Version version = assemblyName.Version;
-            var versionString = FormatVersionString(version);
-            return versionString;
+            return FormatVersionString(version);
         }
 
         public static string FormatVersionString(Version version)
@@ -237,8 +236,7 @@ namespace MelneRia
         public static string GetAddinFullPath()
         {
             string folder = GetAddinFolder();
-            string assemblyFile = Path.Combine(folder, "MelneRia.dll");
-            return assemblyFile;
+            return Path.Combine(folder, "MelneRia.dll");
         }
 
         public static CultureInfo GetConfiguredCultureInfo()
@@ -373,8 +371,7 @@ namespace MelneRia
 
         public static Font ModifyFontSize(Font font, int newSize)
         {
-            var modifiedFont = new Font(font.FontFamily, newSize, font.Style);
-            return modifiedFont;
+            return new Font(font.FontFamily, newSize, font.Style);
         }
 
         public static void RenderComboBoxBorder(ComboBox cmb, Graphics graphics)
@@ -424,9 +421,7 @@ namespace MelneRia
                 Swap(ref r, ref b);
             
             }
-            int rgb = (r << 16) + (g << 8) + b;
-
-            return rgb;
+            return (r << 16) + (g << 8) + b;
         }
 
         /// <summary>
@@ -438,8 +433,7 @@ namespace MelneRia
         public static Color SwapRAndBAndSetAlphaChannel(int rgb, int alpha)
         {
             Color colorTemp = Color.FromArgb(rgb);
-            Color final = Color.FromArgb(alpha, colorTemp.B, colorTemp.G, colorTemp.R);
-            return final;
+            return Color.FromArgb(alpha, colorTemp.B, colorTemp.G, colorTemp.R);
         }
 
         public static void Swap<T>(ref T left, ref T right) where T : struct
@@ -452,8 +446,7 @@ namespace MelneRia
         public static bool IsInteger(this string value)
         {
             int parsed = 0;
-            var result = Int32.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed);
-            return result;
+            return Int32.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed);
         }
 
         #region Preparing license
@@ -620,9 +613,7 @@ namespace MelneRia
                 d = 0; // bright colors - black font
             else
                 d = 255; // dark colors - white font
-            var contrast = Color.FromArgb(d,d,d);
-
-            return contrast;
+            return Color.FromArgb(d,d,d);
         }
 
         public static void SetAddInLoadBehavior(int loadBehavior)

@@ -326,22 +326,19 @@ namespace MelneRia
                                         int formatIndex)
         {
             var formatString = GetFormatByIndex(separator, useInternationalDateformat, formatIndex);
-            var formattedDate = FormatDate(dateTime, formatString);
-            return formattedDate;
+            return FormatDate(dateTime, formatString);
         }
 
         public static string FormatDate(char separator, bool useInternationalDateFormat, int formatIndex)
         {
-            var formatString = GetFormatByIndex(separator, useInternationalDateFormat, formatIndex);
-            return formatString;
+            return GetFormatByIndex(separator, useInternationalDateFormat, formatIndex);
         }
 
         public static string FormatDate(DateTime dateTime, string fmt)
         {
             var dateTimeFormat = (DateTimeFormatInfo)CultureInfo.CurrentCulture.DateTimeFormat.Clone();
             dateTimeFormat.DateSeparator = "/";
-            var formattedDate = dateTime.ToString(fmt, dateTimeFormat);
-            return formattedDate;
+            return dateTime.ToString(fmt, dateTimeFormat);
         }
 
         /// <summary>
@@ -353,15 +350,13 @@ namespace MelneRia
         /// <returns>Format to use for formatting DateTime.</returns>
         public static string GetFormatByIndex(char dateSeparator, bool useEuropeanDateFormat, int index)
         {
-            var formatString = GetSupportedDateFormatList(dateSeparator, useEuropeanDateFormat).ElementAt(index);
-            return formatString;
+            return GetSupportedDateFormatList(dateSeparator, useEuropeanDateFormat).ElementAt(index);
         }
 
         public static List<string> GetDisplayFormats(DateTime displayValue, char dateSeparator, bool useEuropeanDateFormat)
         {
             var dateFormatList = GetSupportedDateFormatList(dateSeparator, useEuropeanDateFormat);
-            var list = dateFormatList.Select(displayValue.ToString).ToList();
-            return list;
+            return dateFormatList.Select(displayValue.ToString).ToList();
         }
 
         /// <summary>

@@ -303,8 +303,7 @@ namespace MelneRia
                     {
                         return null;
                     }
-                    var strValue = (string) settingsKey.GetValue(settingName);
-                    return strValue;
+                    return (string) settingsKey.GetValue(settingName);
                 }
             }
 

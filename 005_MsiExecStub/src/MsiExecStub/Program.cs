@@ -47,8 +47,7 @@ namespace MsiExecStub
         private static string GetMsiexecFullPath()
         {
             string systemFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
-            string msiExecFullPath = Path.Combine(systemFolderPath, "msiexec.exe");
-            return msiExecFullPath;
+            return Path.Combine(systemFolderPath, "msiexec.exe");
         }
     }
 }

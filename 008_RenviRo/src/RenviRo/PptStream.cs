@@ -146,8 +146,7 @@ namespace RenviRo {
         }
 
         private static string GetString(byte[] bytes) {
-            var result = Convert.ToBase64String(bytes);
-            return result;
+            return Convert.ToBase64String(bytes);
         }
 
         private int ReadBufferFromTags(byte[] buffer, int offset, int count) {

@@ -130,8 +130,7 @@ namespace DataObjects.Model
 
             try
             {
-                var value = Convert.ToDateTime(tagValue, System.Globalization.CultureInfo.InvariantCulture);
-                return value;
+                return Convert.ToDateTime(tagValue, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (FormatException)
             {
@@ -202,8 +201,7 @@ namespace DataObjects.Model
         public static FontSettings GetFontSettings(Slide slide, string tagName)
         {
             var tagValue = slide.Tags[tagName];
-            var result = ParseFontTagSafe(tagValue);
-            return result;
+            return ParseFontTagSafe(tagValue);
         }
 
         /// <summary>
