@@ -142,8 +142,8 @@ namespace MelneRia
             List<Color> result = slideTextColors.Where(i => Utils.GetRgb(i, false) != currentColor).ToList();
             if (result.Any())
             {
-                Color mostOccurring = result.First();
-                _doc.Style.TimelineSettings.TimebandFontSettings.ForegroundColor = Color.FromArgb(255, mostOccurring);
+                Color changedColor = result.First();
+                _doc.Style.TimelineSettings.TimebandFontSettings.ForegroundColor = Color.FromArgb(255, changedColor);
             }
         }
 

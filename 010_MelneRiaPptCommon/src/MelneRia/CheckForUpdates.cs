@@ -84,7 +84,7 @@ namespace MelneRia
 
             int numRetries = 3;
             int i = 0;
-            int sleepSeconds = 30000;
+            int sleepMilliseconds = 30000;
             bool gotResponse = false; // true if, at some retry, we got a response
             while (retry && i < numRetries)
             {
@@ -125,7 +125,7 @@ namespace MelneRia
                     }
                     else
                     {
-                        Thread.Sleep(sleepSeconds);
+                        Thread.Sleep(sleepMilliseconds);
                     }
 
                 }

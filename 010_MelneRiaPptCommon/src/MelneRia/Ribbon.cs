@@ -722,8 +722,8 @@ namespace MelneRia
 
     private string RemoveDevTabDef(string ribbonXml)
     {
-      var regexContextMenu = new System.Text.RegularExpressions.Regex(@"<tab id=""OtlDevTab"".*tab>", System.Text.RegularExpressions.RegexOptions.Singleline);
-      var replaced = regexContextMenu.Replace(ribbonXml, string.Empty);
+      var regexDevTab = new System.Text.RegularExpressions.Regex(@"<tab id=""OtlDevTab"".*tab>", System.Text.RegularExpressions.RegexOptions.Singleline);
+      var replaced = regexDevTab.Replace(ribbonXml, string.Empty);
       return replaced;
     }
 
@@ -2164,7 +2164,7 @@ namespace MelneRia
         var masterSlideHeight = PptUtils.GetMasterSlideHeight();
 
         float oldTimebandPosition = CurrentDocument.TimebandVerticalPosition.AbsolutePosition;
-        bool isTasksPositionChanged = CurrentDocument.Style.DefaultTaskSettings.TasksAboveTimeband;
+        bool tasksWereAboveTimeband = CurrentDocument.Style.DefaultTaskSettings.TasksAboveTimeband;
 
         switch (selectedId)
         {
@@ -2204,9 +2204,9 @@ namespace MelneRia
 
         float delta = newTimebandPosition - oldTimebandPosition;
 
-        bool isTasksPositionAfterChange = (isTasksPositionChanged != CurrentDocument.Style.DefaultTaskSettings.TasksAboveTimeband);
+        bool isTasksPositionChanged = (tasksWereAboveTimeband != CurrentDocument.Style.DefaultTaskSettings.TasksAboveTimeband);
 
-        RendererV2.TranslateVerticallyAllTimelineShapes(Dom.PresentationDom.CurrentDocument, slide, delta, isTasksPositionAfterChange);
+        RendererV2.TranslateVerticallyAllTimelineShapes(Dom.PresentationDom.CurrentDocument, slide, delta, isTasksPositionChanged);
         Dom.PresentationDom.SaveCurrentDocument();
 
         ribbon.InvalidateControl("comboTimelineVerticalPosition");

@@ -598,16 +598,16 @@ namespace MelneRia.Controller
             int offsetFromSlideLeft = 0;
             int offsetFromSlideRight = 0;
 
-            float shapeHeight = 0.26f * slideSize.Height;
-            float shapeOffsetFromTopAndBottom = shapeHeight;
+            float verticalOffset = 0.26f * slideSize.Height;
+            float shapeOffsetFromTopAndBottom = verticalOffset;
 
             var shapeOffsetFromLeft = offsetFromSlideLeft;
-            var shapeOffsetFromTop = shapeHeight;
+            var shapeOffsetFromTop = verticalOffset;
             var shapeWidth = slideSize.Width - offsetFromSlideLeft - offsetFromSlideRight;
-            var shapeHeight2 = slideSize.Height - shapeHeight - shapeOffsetFromTopAndBottom;
+            var shapeHeight = slideSize.Height - verticalOffset - shapeOffsetFromTopAndBottom;
             var horizontalMargin = 0.22f * slideSize.Width;
 
-            Shape msgShape = slide.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, shapeOffsetFromLeft, shapeOffsetFromTop, shapeWidth, shapeHeight2);
+            Shape msgShape = slide.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, shapeOffsetFromLeft, shapeOffsetFromTop, shapeWidth, shapeHeight);
             msgShape.MarkAsOtlShape();
             msgShape.Name = msgShapeName;
             msgShape.TextFrame2.AutoSize = Office.MsoAutoSize.msoAutoSizeNone;
@@ -810,8 +810,8 @@ namespace MelneRia.Controller
             var staThreadPrepare = new Thread(InitializeInternal);
             staThreadPrepare.SetApartmentState(ApartmentState.STA);
             staThreadPrepare.Start();
-            var sendAnalyticsAsync = new AnalyticsManager();
-            sendAnalyticsAsync.SendAnalyticsAsync();
+            var analyticsManager = new AnalyticsManager();
+            analyticsManager.SendAnalyticsAsync();
         }
 
         private static void InitializeInternal()
@@ -1537,8 +1537,8 @@ namespace MelneRia.Controller
                     AdditionalInfo = null
                 };
 
-                var counter = new ClientCounterManager();
-                counter.Add(appEvent);
+                var manager = new ClientCounterManager();
+                manager.Add(appEvent);
             }
             catch (Exception ex)
             {
@@ -1566,8 +1566,8 @@ namespace MelneRia.Controller
                     AdditionalInfo = null
                 };
 
-                var counter = new ClientCounterManager();
-                counter.Add(appEvent);
+                var manager = new ClientCounterManager();
+                manager.Add(appEvent);
             }
             catch (Exception ex)
             {
@@ -1627,8 +1627,8 @@ namespace MelneRia.Controller
             catch (Exception ex)
             {
                 Logger.Error(ex);
-                string temp = string.IsNullOrEmpty(addressee) ? "feedback@melneria.com" : addressee;
-                OtlMessageBox.ErrorMsg("There was an error trying to create an Outlook email. Please send your feedback by emailing " + temp);
+                string recipient = string.IsNullOrEmpty(addressee) ? "feedback@melneria.com" : addressee;
+                OtlMessageBox.ErrorMsg("There was an error trying to create an Outlook email. Please send your feedback by emailing " + recipient);
             }
         }
 

@@ -94,9 +94,9 @@ namespace MelneRia.TaskPanes {
                 }
             }
             else {
-                var currentMilestonesAreaTop = RendererV2.GetMilestonesAreaBottom(PresentationDom.CurrentDocument);
+                var currentMilestonesAreaBottom = RendererV2.GetMilestonesAreaBottom(PresentationDom.CurrentDocument);
 
-                if (!currentMilestonesAreaTop.HasValue) {
+                if (!currentMilestonesAreaBottom.HasValue) {
                     var tasksBelowTimebandAreaTop = RendererV2.GetTasksBelowTimebandAreaTopWhenNoMilestonesExistBelowTimeband(PresentationDom.CurrentDocument);
                     var newMilestonePosition = _milestonesAreaBottom.Value + 16f;
                     var shift = newMilestonePosition - tasksBelowTimebandAreaTop;
@@ -105,13 +105,13 @@ namespace MelneRia.TaskPanes {
                 else
                 {
                     if (_milestonesAreaBottom.HasValue) {
-                        var shift = _milestonesAreaBottom.Value - currentMilestonesAreaTop.Value;
+                        var shift = _milestonesAreaBottom.Value - currentMilestonesAreaBottom.Value;
                         RendererV2.ShiftVerticallyAllTasksShapes(shift);
                     }
                     else {
                         var tasksBelowTimebandAreaTop = RendererV2.GetTasksBelowTimebandAreaTopWhenNoMilestonesExistBelowTimeband(PresentationDom.CurrentDocument);
-                        var newMilestonesAreaTop = currentMilestonesAreaTop.Value + 16f;
-                        var shift = tasksBelowTimebandAreaTop - newMilestonesAreaTop;
+                        var newMilestonesAreaBottom = currentMilestonesAreaBottom.Value + 16f;
+                        var shift = tasksBelowTimebandAreaTop - newMilestonesAreaBottom;
                         RendererV2.ShiftVerticallyAllTasksShapes(shift);
                     }
                 }
