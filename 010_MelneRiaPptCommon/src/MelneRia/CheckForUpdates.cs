@@ -52,7 +52,7 @@ namespace MelneRia
             try
             {
                 autocheck = true;
-                var manotherthread = new Thread(
+                var checkThread = new Thread(
                 () =>
                 {
                     try
@@ -65,8 +65,8 @@ namespace MelneRia
                     }
                 }
                 );
-                manotherthread.SetApartmentState(ApartmentState.STA);
-                manotherthread.Start();
+                checkThread.SetApartmentState(ApartmentState.STA);
+                checkThread.Start();
 
             }
             catch (Exception ex)

@@ -75,7 +75,7 @@ namespace MelneRia {
         /// </summary>
         public static void SendDataAsync(string groupName, string operatinName, decimal miliseconds)
         {
-            var q = new WaitCallback(state =>
+            var workItem = new WaitCallback(state =>
                 {
                     try
                     {
@@ -96,7 +96,7 @@ namespace MelneRia {
                     }
                 });
 
-            ThreadPool.QueueUserWorkItem(q);
+            ThreadPool.QueueUserWorkItem(workItem);
         }
 
         public void Dispose()

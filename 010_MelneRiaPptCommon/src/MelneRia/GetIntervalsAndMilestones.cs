@@ -116,8 +116,8 @@ namespace MelneRia
                                     // recreate color tag
                                     {
                                         Color cm = Color.FromArgb(255, BValue, GValue, RValue);
-                                        var Int = cm.ToArgb();
-                                        colortag = cm.R + "," + cm.G + "," + cm.B + "," + Int + "," + false;
+                                        var argb = cm.ToArgb();
+                                        colortag = cm.R + "," + cm.G + "," + cm.B + "," + argb + "," + false;
                                     }
                                 }
                                 // Reading data from tags after the Version tag
@@ -260,8 +260,8 @@ namespace MelneRia
                                     //recolor color tag
                                     {
                                         Color cm = Color.FromArgb(255, BValue, GValue, RValue);
-                                        var Int = cm.ToArgb();
-                                        colCode = cm.R + "," + cm.G + "," + cm.B + "," + Int + "," + false;
+                                        var argb = cm.ToArgb();
+                                        colCode = cm.R + "," + cm.G + "," + cm.B + "," + argb + "," + false;
                                     }
 
                                 }

@@ -54,8 +54,8 @@ namespace MelneRia
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     private void ShowFrmConfigureTimelineNew()
     {
-      var _CurrentDocumentClone = CurrentDocument.DeepClone();
-      ShowWpfEditWizardDialog(_CurrentDocumentClone, new WizardPageSelector(TimelineStylePageIndex));
+      var documentClone = CurrentDocument.DeepClone();
+      ShowWpfEditWizardDialog(documentClone, new WizardPageSelector(TimelineStylePageIndex));
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
@@ -68,8 +68,8 @@ namespace MelneRia
           DoAcceptChanges();
         }
 
-        var _CurrentDocumentClone = CurrentDocument.DeepClone();
-        ShowWpfEditWizardDialog(_CurrentDocumentClone, new WizardPageSelector(1));
+        var documentClone = CurrentDocument.DeepClone();
+        ShowWpfEditWizardDialog(documentClone, new WizardPageSelector(1));
       }
       catch (Exception exception)
       {
@@ -85,8 +85,8 @@ namespace MelneRia
         DoAcceptChanges();
       }
 
-      var _CurrentDocumentClone = CurrentDocument.DeepClone();
-      ShowWpfEditWizardDialog(_CurrentDocumentClone, new WizardPageSelector(2));
+      var documentClone = CurrentDocument.DeepClone();
+      ShowWpfEditWizardDialog(documentClone, new WizardPageSelector(2));
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
@@ -1224,16 +1224,16 @@ namespace MelneRia
       CountersManager.IncrementCounter(eCounters.buttonAboutMelneRia, eCountersGroups.tab_help);
       var activeSlide = PptUtils.GetActiveSlideSafe();
 
-      var aboutOffTmln = new Brabetro.Views.MISC.About {IsPlusEdition = LicenseManager.IsPlusEdition() && !LicenseManager.IsTrialVersion(),
+      var aboutWindow = new Brabetro.Views.MISC.About {IsPlusEdition = LicenseManager.IsPlusEdition() && !LicenseManager.IsTrialVersion(),
                                                    Version = AddinVersion.GetAddinVerString(),
                                                    HardwareId = LicenseManager.GetHardwareId()};
 
       var ptr = Process.GetCurrentProcess().MainWindowHandle;
-      var interopHelper = new WindowInteropHelper(aboutOffTmln) {Owner = ptr};
+      var interopHelper = new WindowInteropHelper(aboutWindow) {Owner = ptr};
       Win32Window.EnableWindow(interopHelper.Owner, false);
       interopHelper.EnsureHandle();
 
-      aboutOffTmln.ShowDialog();
+      aboutWindow.ShowDialog();
 
       Win32Window.EnableWindow(interopHelper.Owner, true);
 
@@ -1287,8 +1287,8 @@ namespace MelneRia
       }
 
       var settings = CurrentDocument.Style.DefaultMilestoneSettings.DateFormat;
-      var buttonsyntax = OtlDateFormatManager.GetFormatByIndex(settings.Separator, settings.UseInternationalDateFormat, index);
-      CurrentDocument.Style.DefaultMilestoneSettings.DateFormat.FormatString = buttonsyntax;
+      var formatString = OtlDateFormatManager.GetFormatByIndex(settings.Separator, settings.UseInternationalDateFormat, index);
+      CurrentDocument.Style.DefaultMilestoneSettings.DateFormat.FormatString = formatString;
       CurrentDocument.SetNewDateFormatToMilestones();
 
       Dom.PresentationDom.SaveCurrentDocument();
@@ -1296,7 +1296,7 @@ namespace MelneRia
       MelneRia.Controller.OtlController.RefreshTaskPanes(false);
       MelneRia.Controller.OtlController.ChangeAllMilestoneDateFormats();
 
-      var usageCounterName = CountersManager.GetDateFormatCounterByString(buttonsyntax);
+      var usageCounterName = CountersManager.GetDateFormatCounterByString(formatString);
       CountersManager.IncrementCounter(usageCounterName, eCountersGroups.date_format_milestones);
     }
 
@@ -1319,13 +1319,13 @@ namespace MelneRia
       using (new WaitCursorManager())
       {
         var settings = CurrentDocument.Style.DefaultTaskSettings.DateFormat;
-        var buttonsyntax = OtlDateFormatManager.GetFormatByIndex(settings.Separator, settings.UseInternationalDateFormat, index);
-        CurrentDocument.Style.DefaultTaskSettings.DateFormat.FormatString = buttonsyntax;
+        var formatString = OtlDateFormatManager.GetFormatByIndex(settings.Separator, settings.UseInternationalDateFormat, index);
+        CurrentDocument.Style.DefaultTaskSettings.DateFormat.FormatString = formatString;
         CurrentDocument.SetNewDateFormatToTasks();
 
         MelneRia.Controller.OtlController.ChangeAllTaskDateFormats();
 
-        var usageCounterName = CountersManager.GetDateFormatCounterByString(buttonsyntax);
+        var usageCounterName = CountersManager.GetDateFormatCounterByString(formatString);
         CountersManager.IncrementCounter(usageCounterName, eCountersGroups.date_format_tasks);
       }
     }
@@ -1717,10 +1717,10 @@ namespace MelneRia
       }
 
       var doc = PresentationDom.GetTimelineDomFromSlide(slide);
-      var isSameOtl =  doc == null;
+      var isTagsBasedTimeline =  doc == null;
 
       MelneRia.Controller.OtlController.UpgradeDOM_To_2_1_VersionWithBackup(
-        slide: slide, validateLicense: false, trackUsage: isSameOtl);
+        slide: slide, validateLicense: false, trackUsage: isTagsBasedTimeline);
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]

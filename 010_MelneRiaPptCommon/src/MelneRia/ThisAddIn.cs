@@ -549,9 +549,9 @@ namespace MelneRia
 
             SubscribeToPowerPointEvents();
 
-            var ldb = Utils.GetAddinLoadBehaviorNoThrow();
+            var loadBehavior = Utils.GetAddinLoadBehaviorNoThrow();
 
-            if (ldb == 9)
+            if (loadBehavior == 9)
             {
                 OtlController.ShowSplashScreen("Loading MelneRia...");
             }

@@ -42,8 +42,8 @@ namespace MelneRia
             {
                 var childAccObject = child as IAccessible;
 
-                var fo = FindAccessibleObject(childAccObject, accessibleNames);
-                if (fo != null) return fo;
+                var found = FindAccessibleObject(childAccObject, accessibleNames);
+                if (found != null) return found;
             }
             return null;
         }

@@ -172,8 +172,8 @@ namespace MelneRia.TaskPanes
                 IsEnabled = true;
                 ShowControlsOnDataContextChanged(task);
 
-                var bf = this.DataContext as TaskUIWrapper;
-                bf.PropertyChanged += HandleDataPropertyChanged;
+                var taskWrapper = this.DataContext as TaskUIWrapper;
+                taskWrapper.PropertyChanged += HandleDataPropertyChanged;
             }
             else
             {
