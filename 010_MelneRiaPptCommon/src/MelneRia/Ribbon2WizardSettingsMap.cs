@@ -31,7 +31,7 @@ namespace MelneRia
     public class TaskDurationPositionSelector : WizardPageSelector
     {
         public TaskDurationPositionSelector()
-            : base(3)
+            : base(Ribbon.TimelineStylePageIndex)
         {
         }
 
@@ -45,7 +45,7 @@ namespace MelneRia
     public class TaskPercentageCompletePositionSelector : WizardPageSelector
     {
         public TaskPercentageCompletePositionSelector()
-            : base(3)
+            : base(Ribbon.TimelineStylePageIndex)
         {
         }
 

@@ -551,7 +551,7 @@ namespace MelneRia
 
             var loadBehavior = Utils.GetAddinLoadBehaviorNoThrow();
 
-            if (loadBehavior == 9)
+            if (loadBehavior == (int)OfficeAddinLoadBehavior.LoadOnDemand)
             {
                 OtlController.ShowSplashScreen("Loading MelneRia...");
             }

@@ -200,7 +200,7 @@ namespace MelneRia
 			//today text
 
 			var left2 = _elapsedMarkerPosition.Value - 22;
-			_todayTextShape = _slide.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, left2, markerShapeTextPosition, 50, 16);
+			_todayTextShape = _slide.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, left2, markerShapeTextPosition, 50, TodayMarkerTextShapeHeight);
 			_todayTextShape.MarkAsOtlShape();
 			_todayTextShape.TextFrame2.TextRange.ParagraphFormat.Bullet.Type = MsoBulletType.msoBulletNone;
 			_todayTextShape.TextFrame2.AutoSize = MsoAutoSize.msoAutoSizeShapeToFitText;
