@@ -276,8 +276,7 @@ namespace MelneRia
             using (var isoStream = new IsolatedStorageFileStream(fileName, FileMode.Open, FileAccess.Read, isoStore))
             using (var reader = new StreamReader(isoStream))
             {
-                var content = reader.ReadToEnd();
-                return content;
+                return reader.ReadToEnd();
             }
         }
 

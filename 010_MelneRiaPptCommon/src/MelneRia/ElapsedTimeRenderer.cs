@@ -32,8 +32,7 @@ namespace MelneRia
 			var oProjSpan = date.Date - _actualStartDate.Date;
 			var lintSpan = Convert.ToInt32(oProjSpan.TotalDays);
 			var dblSize = OneDayRenderingWidth * lintSpan;
-			var res = _bandXposition + dblSize;
-			return res;
+			return _bandXposition + dblSize;
 		}
 
 		public void DeleteElapsedTimeShape()

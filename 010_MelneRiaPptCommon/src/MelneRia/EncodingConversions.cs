@@ -28,8 +28,7 @@ namespace MelneRia {
             // the use of GetCharCount/GetChars.
             char[] asciiChars = new char[ascii.GetCharCount(asciiBytes, 0, asciiBytes.Length)];
             ascii.GetChars(asciiBytes, 0, asciiBytes.Length, asciiChars, 0);
-            string asciiString = new string(asciiChars);
-            return asciiString;
+            return new string(asciiChars);
         }
     }
 }

@@ -723,8 +723,7 @@ namespace MelneRia
     private string RemoveDevTabDef(string ribbonXml)
     {
       var regexDevTab = new System.Text.RegularExpressions.Regex(@"<tab id=""OtlDevTab"".*tab>", System.Text.RegularExpressions.RegexOptions.Singleline);
-      var replaced = regexDevTab.Replace(ribbonXml, string.Empty);
-      return replaced;
+      return regexDevTab.Replace(ribbonXml, string.Empty);
     }
 
     private string DowngradeRibbonDefForPowerPoint2007(string ribbonXml)
@@ -766,8 +765,7 @@ namespace MelneRia
     {
       var dateFormat = CurrentDocument.Style.DefaultMilestoneSettings.DateFormat;
       var sep = GetDateSeparator(dateFormat);
-      var sample = OtlDateFormatManager.FormatDate(sep, dateFormat.UseInternationalDateFormat, DateTime.Now, index);
-      return sample;
+      return OtlDateFormatManager.FormatDate(sep, dateFormat.UseInternationalDateFormat, DateTime.Now, index);
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
@@ -918,8 +916,7 @@ namespace MelneRia
     {
       var dateFormat = CurrentDocument.Style.DefaultMilestoneSettings.DateFormat;
       var sep = GetDateSeparator(dateFormat);
-      var sample = OtlDateFormatManager.FormatDate(sep, dateFormat.UseInternationalDateFormat, index);
-      return sample;
+      return OtlDateFormatManager.FormatDate(sep, dateFormat.UseInternationalDateFormat, index);
     }
 
     /* Task Date Format */
@@ -1004,8 +1001,7 @@ namespace MelneRia
     {
       var dateFormat = CurrentDocument.Style.DefaultTaskSettings.DateFormat;
       var sep = GetDateSeparator(dateFormat);
-      var sample = OtlDateFormatManager.FormatDate(sep, dateFormat.UseInternationalDateFormat, DateTime.Now, index);
-      return sample;
+      return OtlDateFormatManager.FormatDate(sep, dateFormat.UseInternationalDateFormat, DateTime.Now, index);
     }
 
     private static char GetDateSeparator(LanlaRo.BrabetroDateFormat settings)
@@ -1041,8 +1037,7 @@ namespace MelneRia
     {
       var dateFormat = CurrentDocument.Style.DefaultTaskSettings.DateFormat;
       var sep = GetDateSeparator(dateFormat);
-      var sample = OtlDateFormatManager.FormatDate(sep, dateFormat.UseInternationalDateFormat, index);
-      return sample;
+      return OtlDateFormatManager.FormatDate(sep, dateFormat.UseInternationalDateFormat, index);
     }
 
     #endregion
@@ -1174,8 +1169,7 @@ namespace MelneRia
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     public System.Drawing.Bitmap LoadImage(string imageName)
     {
-      Bitmap bmp = RibbonResourcesHelper.GetResourceBitmapCaseInsensitive("MelneRia.Resources." + imageName);
-      return bmp;
+      return RibbonResourcesHelper.GetResourceBitmapCaseInsensitive("MelneRia.Resources." + imageName);
     }
 
     #endregion
@@ -1506,8 +1500,7 @@ namespace MelneRia
     public string OnGetBtnHideMilestoneDateLabel(IRibbonControl control)
     {
       var isVisible = CurrentDocument.Style.DefaultMilestoneSettings.IsDateVisible;
-      var label = isVisible ? "Hide date" : "Show date";
-      return label;
+      return isVisible ? "Hide date" : "Show date";
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
@@ -1982,8 +1975,7 @@ namespace MelneRia
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     public string comboIntervalPosition_getItemID(IRibbonControl control, int index)
     {
-      var result = "IntervalPosition" + index;
-      return result;
+      return "IntervalPosition" + index;
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
@@ -2081,8 +2073,7 @@ namespace MelneRia
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     public string comboIntervalTitle_getItemID(IRibbonControl control, int index)
     {
-      var result = "IntervalTitle" + index;
-      return result;
+      return "IntervalTitle" + index;
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
@@ -2224,8 +2215,7 @@ namespace MelneRia
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     public string comboTimelineVerticalPosition_getItemID(IRibbonControl control, int index)
     {
-      var result = "VerticalPosition" + index;
-      return result;
+      return "VerticalPosition" + index;
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
@@ -2439,8 +2429,7 @@ namespace MelneRia
         return false; //Must be false, otherwise we will start getting NullReferenceException all over the place
 
       var isTimelinePresent = PresentationDom.SlideHasTimeline(slide);
-      var enabled = isTimelinePresent;
-      return enabled;
+      return isTimelinePresent;
     }
 
     /// <summary>Enabled where HandleBtnUpgradeTimelineToNewerFormat has work: a tags-based or older timeline on the active slide.</summary>
@@ -2704,8 +2693,7 @@ namespace MelneRia
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     public bool HandleBtnSetTaskPaneVisibilityGetPressed(IRibbonControl control)
     {
-      bool result = Globals.ThisAddIn.IsTaskPaneVisible();
-      return result;
+      return Globals.ThisAddIn.IsTaskPaneVisible();
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
@@ -2736,8 +2724,7 @@ namespace MelneRia
       if (Dom.PresentationDom.CurrentDocument == null)
         return false;
 
-      bool visible = Globals.ThisAddIn.IsTaskPaneVisible();
-      return visible;
+      return Globals.ThisAddIn.IsTaskPaneVisible();
     }
 
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
