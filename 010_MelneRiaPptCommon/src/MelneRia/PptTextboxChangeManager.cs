@@ -66,8 +66,7 @@ namespace MelneRia
 			EnsureInitialized();
 
 			var presentation = PptUtils.GetActivePresentationSafe();
-			// ReSharper disable once SuspiciousTypeConversion.Global
-			var fonts = PptThemeUtils.GetThemeFonts((Presentation)presentation);
+			var fonts = PptThemeUtils.GetThemeFonts(presentation);
 			var fontToSet = fonts.BodyFont == fontName ? "+mn-lt" : fontName; 
 			_shape.TextFrame2.TextRange.Font.Name = fontToSet;
 		}
