@@ -91,10 +91,10 @@ namespace LanlaRo
 
         private void EnsureFormatStringIsValid()
         {
-            List<string> l = OtlDateFormatManager.GetSupportedDateFormatList(_separator, UseInternationalDateFormat);
-            if (l.Any(i => i == _formatString)) return;
+            List<string> supportedFormats = OtlDateFormatManager.GetSupportedDateFormatList(_separator, UseInternationalDateFormat);
+            if (supportedFormats.Any(i => i == _formatString)) return;
 
-            _formatString = l.FirstOrDefault();
+            _formatString = supportedFormats.FirstOrDefault();
         }
 
         public void SetSeparatorSafe(char newValue)

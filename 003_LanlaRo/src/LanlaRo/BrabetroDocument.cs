@@ -212,40 +212,39 @@ namespace LanlaRo
 
 		public void ReloadMilestones(List<Milestone> milestones)
 		{
-			float height = this.TimebandVerticalPosition.AbsolutePosition, width = this.Style.TimelineSettings.IsThin ? 20f : 30f;
-			float top2 = height;
-			float timebandBottom = height + width;
+			float timebandTop = this.TimebandVerticalPosition.AbsolutePosition, timebandHeight = this.Style.TimelineSettings.IsThin ? 20f : 30f;
+			float timebandBottom = timebandTop + timebandHeight;
 
-			List<Milestone> innerMilestones = (from i in this.Milestones
+			List<Milestone> movedBelowTimeband = (from i in this.Milestones
 											   join j in milestones on i.InternalId equals j.InternalId
 											   select new { i, j } into c
 											   where c.i.BelowTimeband != c.j.BelowTimeband && c.j.BelowTimeband && c.j.TitleTopIsCustom
 											   select c.j).ToList();
-			innerMilestones.ForEach(i => 
+			movedBelowTimeband.ForEach(i => 
 			{
-				i.TitleTop = timebandBottom + (top2 - i.TitleTop + i.TitleHeight);
+				i.TitleTop = timebandBottom + (timebandTop - i.TitleTop + i.TitleHeight);
 				if (i.ShapeTop != null)
-					i.ShapeTop = timebandBottom + (top2 - i.ShapeTop + i.ShapeHeight);
+					i.ShapeTop = timebandBottom + (timebandTop - i.ShapeTop + i.ShapeHeight);
 			});
 
-			List<Milestone> innerMilestones2 = (from i in this.Milestones
+			List<Milestone> movedAboveTimeband = (from i in this.Milestones
 												join j in milestones on i.InternalId equals j.InternalId
 												select new { i, j } into c
 												where c.i.BelowTimeband != c.j.BelowTimeband && c.j.AboveTimeband && c.j.TitleTopIsCustom
 												select c.j).ToList();
-			innerMilestones2.ForEach(i =>
+			movedAboveTimeband.ForEach(i =>
 			{
-				i.TitleTop = top2 - (i.TitleTop - timebandBottom);
+				i.TitleTop = timebandTop - (i.TitleTop - timebandBottom);
 				if (i.ShapeTop != null)
-					i.ShapeTop = top2 - (i.ShapeTop - timebandBottom);
+					i.ShapeTop = timebandTop - (i.ShapeTop - timebandBottom);
 			});
 
-			List<Milestone> innerMilestones3 = (from i in Milestones
+			List<Milestone> retitledMilestones = (from i in Milestones
 												join j in milestones on i.InternalId equals j.InternalId
 												select new { i, j } into c
 												where c.i.Title != c.j.Title
 												select c.j).ToList();
-			innerMilestones3.ForEach(i =>
+			retitledMilestones.ForEach(i =>
 			{
 				i.TitleWidth = null;
 			});
@@ -1489,8 +1488,8 @@ namespace LanlaRo
 
 		public void ApplyPositionChangesForTaskElements(DefaultTaskSettings settings, Color slideBackgroundColor, bool isPlusEdition)
         {
-			bool test = false;
-			Color colorPerc= Color.White;
+			bool isSmartColorApplied = false;
+			Color smartColor= Color.White;
             foreach (var task in Tasks)
 			{
 				if (task.TaskDatePosition != settings.IntervalDatePosition)
@@ -1498,11 +1497,11 @@ namespace LanlaRo
 					if (isPlusEdition)
 					{
 						Color dateColor = (settings.IntervalDatePosition != IntervalDatePosition.Bottom_of_interval) ? task.CustomSettings.StartDateFontSettings.ForegroundColor : task.CustomSettings.EndDateFontSettings.ForegroundColor;
-						test = false;
-						Task.ApplyTextSmartColor(slideBackgroundColor, task.Color, dateColor, TaskElementType.Date, settings.IntervalDatePosition, task.TaskDatePosition, ref test, ref colorPerc);
-						if (test == true)
-                            task.CustomSettings.SmartDateForeground = colorPerc;
-						task.CustomSettings.SmartDateForegroundIsActive = test;
+						isSmartColorApplied = false;
+						Task.ApplyTextSmartColor(slideBackgroundColor, task.Color, dateColor, TaskElementType.Date, settings.IntervalDatePosition, task.TaskDatePosition, ref isSmartColorApplied, ref smartColor);
+						if (isSmartColorApplied == true)
+                            task.CustomSettings.SmartDateForeground = smartColor;
+						task.CustomSettings.SmartDateForegroundIsActive = isSmartColorApplied;
 					}
 					task.TaskDatePosition = settings.IntervalDatePosition;
 				}
@@ -1511,11 +1510,11 @@ namespace LanlaRo
 					if (isPlusEdition)
                     {
 						Color durationColor = task.CustomSettings.DurationFontSettings.ForegroundColor;
-						test = false;
-						Task.ApplyTextSmartColor(slideBackgroundColor, task.Color, durationColor, TaskElementType.Duration, settings.DurationPosition, task.TaskDurationPosition, ref test, ref colorPerc);
-						if (test == true)
-							task.CustomSettings.SmartDurationForeground = colorPerc;
-						task.CustomSettings.SmartDurationForegroundIsActive = test;
+						isSmartColorApplied = false;
+						Task.ApplyTextSmartColor(slideBackgroundColor, task.Color, durationColor, TaskElementType.Duration, settings.DurationPosition, task.TaskDurationPosition, ref isSmartColorApplied, ref smartColor);
+						if (isSmartColorApplied == true)
+							task.CustomSettings.SmartDurationForeground = smartColor;
+						task.CustomSettings.SmartDurationForegroundIsActive = isSmartColorApplied;
 					}
 					task.TaskDurationPosition = settings.DurationPosition;
 				}
@@ -1524,11 +1523,11 @@ namespace LanlaRo
 					if (isPlusEdition)
 					{
 						Color titleColor = task.CustomSettings.TitleFontSettings.ForegroundColor;
-						test = false;
-						Task.ApplyTextSmartColor(slideBackgroundColor, task.Color, titleColor, TaskElementType.Title, settings.IntervalTextPosition, task.TaskTitlePosition, ref test, ref colorPerc);
-						if (test == true)
-							task.CustomSettings.SmartTitleForeground = colorPerc;
-						task.CustomSettings.SmartTitleForegroundIsActive = test;
+						isSmartColorApplied = false;
+						Task.ApplyTextSmartColor(slideBackgroundColor, task.Color, titleColor, TaskElementType.Title, settings.IntervalTextPosition, task.TaskTitlePosition, ref isSmartColorApplied, ref smartColor);
+						if (isSmartColorApplied == true)
+							task.CustomSettings.SmartTitleForeground = smartColor;
+						task.CustomSettings.SmartTitleForegroundIsActive = isSmartColorApplied;
 					}
 					if (task.TaskTitlePosition == IntervalTextPosition.Horizontal_connector)
 					{
@@ -1545,16 +1544,16 @@ namespace LanlaRo
 					if (isPlusEdition)
 					{
 						Color percentageColor = task.CustomSettings.PercentageCompletedFontSettings.ForegroundColor;
-						test = false;
-						Task.ApplyTextSmartColor(slideBackgroundColor, task.Color, percentageColor, TaskElementType.PercentageCompleted, settings.PercentageCompletedPosition, task.CustomSettings.PercentageCompletedPosition, ref test, ref colorPerc);
-						if (test == true)
+						isSmartColorApplied = false;
+						Task.ApplyTextSmartColor(slideBackgroundColor, task.Color, percentageColor, TaskElementType.PercentageCompleted, settings.PercentageCompletedPosition, task.CustomSettings.PercentageCompletedPosition, ref isSmartColorApplied, ref smartColor);
+						if (isSmartColorApplied == true)
 						{
 							if (settings.PercentageCompletedPosition == TaskPercentageCompletedPosition.Inside)
 								task.CustomSettings.SmartPercentageCompletedForeground = Task.GetPercentageInsideDefaultColor();
 							else
-								task.CustomSettings.SmartPercentageCompletedForeground = colorPerc;
+								task.CustomSettings.SmartPercentageCompletedForeground = smartColor;
 						}
-						task.CustomSettings.SmartPercentageCompletedIsActive = test;
+						task.CustomSettings.SmartPercentageCompletedIsActive = isSmartColorApplied;
 					}
                     task.CustomSettings.PercentageCompletedPosition = settings.PercentageCompletedPosition;
                 }

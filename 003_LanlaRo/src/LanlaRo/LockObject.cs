@@ -16,8 +16,8 @@ namespace LanlaRo
 
         public bool TryAquireLock()
         {
-            int valueBeforeCareless = Interlocked.CompareExchange(ref _taskReindexLock, TaskReindexLockedValue, TaskReindexReleasedValue);
-            if (valueBeforeCareless == TaskReindexLockedValue)
+            int valueBeforeExchange = Interlocked.CompareExchange(ref _taskReindexLock, TaskReindexLockedValue, TaskReindexReleasedValue);
+            if (valueBeforeExchange == TaskReindexLockedValue)
             {
                 // it may or may not be our lock
                 return false; // someone already has (or looks it does) the lock

@@ -219,8 +219,8 @@ namespace LanlaRo
                 {
                     if (_powerPointKnownFontNames == null)
                     {
-                        var yo = System.Drawing.FontFamily.Families.Where(i => i.IsStyleAvailable(System.Drawing.FontStyle.Regular));
-                        _powerPointKnownFontNames = yo.Select(i => i.Name).ToList();
+                        var regularFontFamilies = System.Drawing.FontFamily.Families.Where(i => i.IsStyleAvailable(System.Drawing.FontStyle.Regular));
+                        _powerPointKnownFontNames = regularFontFamilies.Select(i => i.Name).ToList();
                     }
                 }
             }
