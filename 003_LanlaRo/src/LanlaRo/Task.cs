@@ -591,7 +591,7 @@ namespace LanlaRo
             DateTime result = DateTime.MinValue;
             int totalCalendarMonthsInt = Convert.ToInt32(Math.Truncate(monthDurationValue));
             result = startDate.AddMonths(totalCalendarMonthsInt);
-            double doubleDaysToAdd = Convert.ToDouble(monthDurationValue - Math.Truncate(monthDurationValue));
+            double doubleDaysToAdd = monthDurationValue - Math.Truncate(monthDurationValue);
             var calendarDaysInMonth = DateTime.DaysInMonth(result.Year, result.Month);
             result = result.AddDays(doubleDaysToAdd * calendarDaysInMonth - 1);
             //when durationValue is integer, the result should the same for both modes calalendrar or business days, so, with this method we can ensure that.
