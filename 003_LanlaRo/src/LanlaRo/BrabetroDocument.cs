@@ -1839,13 +1839,11 @@ namespace LanlaRo
 			}
 			else if (hasMilestones == true)
 			{
-				DateTime milestoneMin = VisibleMilestones.Min(i => i.UtcDate);
-				return milestoneMin;
+				return VisibleMilestones.Min(i => i.UtcDate);
 			}
 			else if (hasTasks == true)
 			{
-				DateTime taskMin = VisibleTasks.Min(i => i.UtcStartDate);
-				return taskMin;
+				return VisibleTasks.Min(i => i.UtcStartDate);
 			}
 			else
 			{
@@ -1874,13 +1872,11 @@ namespace LanlaRo
 			}
 			else if (hasMilestones == true)
 			{
-				DateTime milestoneMax = VisibleMilestones.Max(i => i.UtcDate);
-				return milestoneMax;
+				return VisibleMilestones.Max(i => i.UtcDate);
 			}
 			else if (hasTasks == true)
 			{
-				DateTime taskMax = VisibleTasks.Max(i => i.UtcEndDate);
-				return taskMax; 
+				return VisibleTasks.Max(i => i.UtcEndDate);
 			}
 			else
 			{

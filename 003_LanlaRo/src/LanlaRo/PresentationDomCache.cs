@@ -31,8 +31,7 @@ namespace LanlaRo
             {
                 return null;
             }
-            var o = InternalCache[presentationName][slideId];
-            return o;
+            return InternalCache[presentationName][slideId];
         }
 
 		public bool Remove(string presentationName, int slideId)

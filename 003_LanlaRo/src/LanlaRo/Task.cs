@@ -343,8 +343,7 @@ namespace LanlaRo
 
         public string GetPercentageCompletedDisplay()
         {
-            string result = PercentageCompleted == null ? "-" : string.Format(CultureInfo.CurrentCulture, "{0:0.#}", PercentageCompleted);
-            return result;
+            return PercentageCompleted == null ? "-" : string.Format(CultureInfo.CurrentCulture, "{0:0.#}", PercentageCompleted);
         }
         public double? GetPercentageCompletedFromDisplay(string percentageDisplay)
         {
@@ -355,8 +354,7 @@ namespace LanlaRo
 
             try
             {
-                double result = double.Parse(percentageDisplay);
-                return result;
+                return double.Parse(percentageDisplay);
             }
             catch
             {
@@ -394,9 +392,7 @@ namespace LanlaRo
 
         public string GetDurationDisplay(string cultrureName)
         {
-            var durationDisplay = string.Empty;
-            durationDisplay = string.Format(CultureInfo.CurrentCulture, "{0:0.#} {1}", DurationValue, GetDurationShortFormatDisplay(cultrureName));
-            return durationDisplay;
+            return string.Format(CultureInfo.CurrentCulture, "{0:0.#} {1}", DurationValue, GetDurationShortFormatDisplay(cultrureName));
         }
 
         private string GetDurationShortFormatDisplay(string cultureName)
@@ -442,9 +438,7 @@ namespace LanlaRo
 
         public string GetDurationDisplay()
         {
-            string durationDisplay = string.Empty;
-            durationDisplay = string.Format(CultureInfo.CurrentCulture, "{0:0.#} {1}", DurationValue, GetDurationShortFormatDisplay());
-            return durationDisplay;
+            return string.Format(CultureInfo.CurrentCulture, "{0:0.#} {1}", DurationValue, GetDurationShortFormatDisplay());
         }
 
         private string GetDurationShortFormatDisplay()
@@ -708,8 +702,7 @@ namespace LanlaRo
         {
             var monthsDuration = (endDate.Year-startDate.Year)*12 + endDate.Month - startDate.Month;
             var daysInTheCurrentMonth = DateTime.DaysInMonth(endDate.Year, endDate.Month);
-            var totalCalendarMonths = monthsDuration + ((endDate.Day - startDate.Day + 1) / Convert.ToDouble(daysInTheCurrentMonth));
-            return totalCalendarMonths;
+            return monthsDuration + ((endDate.Day - startDate.Day + 1) / Convert.ToDouble(daysInTheCurrentMonth));
         }
 
         public static void CalcTaskTextHorizontalPositionByShape(TaskShape taskShape, float shapeHeight, ref float? minPosition, bool isLeft)
