@@ -430,13 +430,13 @@ namespace LanlaRo
             switch (taskShapeHeight)
             {
                 case TaskShapeThickness.Thin:
-                    ShapeHeight = 10;
+                    ShapeHeight = Task.ThinShapeThickness;
                     break;
                 case TaskShapeThickness.Regular:
-                    ShapeHeight = 16;
+                    ShapeHeight = Task.RegularShapeThickness;
                     break;
                 case TaskShapeThickness.Thick:
-                    ShapeHeight = 22;
+                    ShapeHeight = Task.ThickShapeThickness;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("taskShapeHeight");
@@ -445,9 +445,9 @@ namespace LanlaRo
         public TaskShapeThickness GetTaskShapeThickness()
         {
             float shapeHeight = ShapeHeight;
-            if (shapeHeight <= 10)
+            if (shapeHeight <= Task.ThinShapeThickness)
                 return TaskShapeThickness.Thin;
-            if (shapeHeight <= 16)
+            if (shapeHeight <= Task.RegularShapeThickness)
                 return TaskShapeThickness.Regular;
             return TaskShapeThickness.Thick;
         }
@@ -456,13 +456,13 @@ namespace LanlaRo
             switch (taskSpacing)
             {
                 case LanlaRo.TasksSpacing.Narrow:
-                    TasksSpacing = 2;
+                    TasksSpacing = Task.NarrowSpacingTask;
                     break;
                 case LanlaRo.TasksSpacing.Medium:
-                    TasksSpacing = 5;
+                    TasksSpacing = Task.MediumSpacingTask;
                     break;
                 case LanlaRo.TasksSpacing.Wide:
-                    TasksSpacing = 10;
+                    TasksSpacing = Task.WideSpacingTask;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("Style.DefaultTaskSettings.TasksSpacing invalid value");
@@ -471,9 +471,9 @@ namespace LanlaRo
         public TasksSpacing GetTasksSpacing()
         {
             int tasksSpacing = TasksSpacing;
-            if (tasksSpacing <= 2)
+            if (tasksSpacing <= Task.NarrowSpacingTask)
                 return LanlaRo.TasksSpacing.Narrow;
-            if (tasksSpacing <= 5)
+            if (tasksSpacing <= Task.MediumSpacingTask)
                 return LanlaRo.TasksSpacing.Medium;
             return LanlaRo.TasksSpacing.Wide;
         }
