@@ -567,14 +567,14 @@ namespace LanlaRo
 				{
 					settings.IsHorizontalConnectorVisible = true;
 					settings.HorizontalConnectorSettings.IsVisible = true;
-					settings.HorizontalConnectorSettings.LineWeight = 0.1f;
+					settings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
 					return;
 				}
 				else if (initialIntervalTextPosition == IntervalTextPosition.Horizontal_connector)
 				{
 					settings.IsHorizontalConnectorVisible = false;
 					settings.HorizontalConnectorSettings.IsVisible = false;
-					settings.HorizontalConnectorSettings.LineWeight = 0f;
+					settings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 				}
 			}
 		}
@@ -596,10 +596,10 @@ namespace LanlaRo
 					Style.DefaultTaskSettings.SetTaskShapeThickness(TaskShapeThickness.Regular);
 					Style.DefaultTaskSettings.IsVerticalConnectorVisible = false;
 					Style.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = false;
-					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0f;
+					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 					Style.DefaultTaskSettings.IsHorizontalConnectorVisible = true;
 					Style.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = true;
-					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0.1f;
+					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
 					Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.Bottom_of_interval;
 					if (Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Right)
 					{
@@ -632,10 +632,10 @@ namespace LanlaRo
 					Style.DefaultTaskSettings.SetTaskShapeThickness(IsPlusEdition ? TaskShapeThickness.Thin : TaskShapeThickness.Regular);
 					Style.DefaultTaskSettings.IsVerticalConnectorVisible = true;
 					Style.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = true;
-					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0.1f;
+					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
 					Style.DefaultTaskSettings.IsHorizontalConnectorVisible = false;
 					Style.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = false;
-					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0f;
+					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 					Style.DefaultTaskSettings.IntervalTextPosition = IntervalTextPosition.Timeline_scale;
 					Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.Top_of_interval;
 					if (Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Right || Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Left)
@@ -669,10 +669,10 @@ namespace LanlaRo
 					Style.DefaultTaskSettings.SetTaskShapeThickness(TaskShapeThickness.Regular);
 					Style.DefaultTaskSettings.IsVerticalConnectorVisible = true;
 					Style.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = true;
-					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0.1f;
+					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
 					Style.DefaultTaskSettings.IsHorizontalConnectorVisible = false;
 					Style.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = false;
-					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0f;
+					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 					Style.DefaultTaskSettings.IntervalTextPosition = IntervalTextPosition.Inside;
 					Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.Beneath_the_interval;
 					Style.DefaultTaskSettings.DurationPosition = TaskDurationPosition.Above;
@@ -701,10 +701,10 @@ namespace LanlaRo
 					Style.DefaultTaskSettings.SetTaskShapeThickness(TaskShapeThickness.Regular);
 					Style.DefaultTaskSettings.IsVerticalConnectorVisible = false;
 					Style.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = false;
-					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0f;
+					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 					Style.DefaultTaskSettings.IsHorizontalConnectorVisible = true;
 					Style.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = true;
-					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0.1f;
+					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
 					Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.Bottom_of_interval;
 					Style.DefaultTaskSettings.DurationPosition = TaskDurationPosition.Inside;
 					if (Style.DefaultTaskSettings.PercentageCompletedPosition == TaskPercentageCompletedPosition.Inside ||
@@ -726,10 +726,10 @@ namespace LanlaRo
 					Style.DefaultTaskSettings.SetTaskShapeThickness(TaskShapeThickness.Thick);
 					Style.DefaultTaskSettings.IsVerticalConnectorVisible = true;
 					Style.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = true;
-					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0.1f;
+					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
 					Style.DefaultTaskSettings.IsHorizontalConnectorVisible = false;
 					Style.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = false;
-					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0f;
+					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 					Style.DefaultTaskSettings.IntervalTextPosition = IntervalTextPosition.Inside;
 					Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.Bottom_of_interval;
 					if (Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Right || Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Inside)
@@ -763,10 +763,10 @@ namespace LanlaRo
 					Style.DefaultTaskSettings.SetTaskShapeThickness(TaskShapeThickness.Regular);
 					Style.DefaultTaskSettings.IsVerticalConnectorVisible = false;
 					Style.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = false;
-					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0f;
+					Style.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 					Style.DefaultTaskSettings.IsHorizontalConnectorVisible = false;
 					Style.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = false;
-					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0f;
+					Style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 					Style.DefaultTaskSettings.IntervalTextPosition = IntervalTextPosition.Inside;
 					Style.DefaultTaskSettings.IntervalDatePosition = IntervalDatePosition.Beneath_the_interval;
 					if (Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Inside || Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Left || Style.DefaultTaskSettings.DurationPosition == TaskDurationPosition.Right)
@@ -1995,7 +1995,7 @@ namespace LanlaRo
 				{
 					_style.DefaultTaskSettings.IntervalTextPosition = corrections.TaskTitlePosition;
 					_style.DefaultTaskSettings.IsHorizontalConnectorVisible = _style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.Horizontal_connector;
-					_style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = _style.DefaultTaskSettings.IsHorizontalConnectorVisible ? 0.1f : 0f;
+					_style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = _style.DefaultTaskSettings.IsHorizontalConnectorVisible ? ConnectorSettings.ThinConnectorThickness : ConnectorSettings.InvisibleConnectorThickness;
 				}
                 if (corrections.TaskDatePosition != Style.DefaultTaskSettings.IntervalDatePosition)
                 {
@@ -2028,7 +2028,7 @@ namespace LanlaRo
 				{
 					_style.DefaultTaskSettings.IntervalTextPosition = corrections.TaskTitlePosition;
 					_style.DefaultTaskSettings.IsHorizontalConnectorVisible = _style.DefaultTaskSettings.IntervalTextPosition == IntervalTextPosition.Horizontal_connector;
-					_style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = _style.DefaultTaskSettings.IsHorizontalConnectorVisible ? 0.1f : 0f;
+					_style.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = _style.DefaultTaskSettings.IsHorizontalConnectorVisible ? ConnectorSettings.ThinConnectorThickness : ConnectorSettings.InvisibleConnectorThickness;
 				}
 				if (corrections.TaskDatePosition != Style.DefaultTaskSettings.IntervalDatePosition)
 				{

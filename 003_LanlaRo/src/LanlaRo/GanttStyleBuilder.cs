@@ -74,12 +74,12 @@ namespace LanlaRo
 
 			DefaultStyle.DefaultTaskSettings.IsVerticalConnectorVisible = true;
 			DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = true;
-			DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0.1f;
+			DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
 			DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.Color = System.Drawing.Color.FromArgb(204, 204, 204);
 
 			DefaultStyle.DefaultTaskSettings.IsHorizontalConnectorVisible = false;
 			DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = false;
-			DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0f;
+			DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
 			DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.Color = System.Drawing.Color.FromArgb(204, 204, 204);
 
 			DefaultStyle.DefaultTaskSettings.TasksAboveTimeband = true;

@@ -94,11 +94,11 @@ namespace LanlaRo
             this.DefaultStyle.DefaultTaskSettings.RenderLongTaskTitleAboveTaskShape = false;
             this.DefaultStyle.DefaultTaskSettings.IsVerticalConnectorVisible = false;
             this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = false;
-            this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0;
+            this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
             this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.Color = Color.FromArgb(204, 204, 204);
             this.DefaultStyle.DefaultTaskSettings.IsHorizontalConnectorVisible = false;
             this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = false;
-            this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0;
+            this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
             this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.Color = Color.FromArgb(204, 204, 204);
             this.DefaultStyle.DefaultTaskSettings.TasksBelowTimeband = true;
             this.DefaultStyle.DefaultTaskSettings.IntervalTextPosition = DataObjects.Model.IntervalTextPosition.Inside;

@@ -72,12 +72,12 @@ namespace LanlaRo
 
             this.DefaultStyle.DefaultTaskSettings.IsVerticalConnectorVisible = true;
             this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = true;
-            this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0.1F;
+            this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
             this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.Color = Color.FromArgb(0xCC, 0xCC, 0xCC);
 
             this.DefaultStyle.DefaultTaskSettings.IsHorizontalConnectorVisible = false;
             this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = false;
-            this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0;
+            this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
             this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.Color = Color.FromArgb(0xCC, 0xCC, 0xCC);
 
             this.DefaultStyle.DefaultTaskSettings.TasksBelowTimeband = true;

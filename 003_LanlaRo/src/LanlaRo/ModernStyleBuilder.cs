@@ -66,12 +66,12 @@ namespace LanlaRo
 
             this.DefaultStyle.DefaultTaskSettings.IsVerticalConnectorVisible = false;
             this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = false;
-            this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0F;
+            this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
             this.DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.Color = Color.FromArgb(0xCC, 0xCC, 0xCC);
 
             this.DefaultStyle.DefaultTaskSettings.IsHorizontalConnectorVisible = true;
             this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = true;
-            this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0.1F;
+            this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
             this.DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.Color = Color.FromArgb(0xCC, 0xCC, 0xCC);
 
             this.DefaultStyle.DefaultTaskSettings.DurationPosition = TaskDurationPosition.Inside;

@@ -120,13 +120,13 @@ namespace LanlaRo
             // Vertical Task Connector.
             DefaultStyle.DefaultTaskSettings.IsVerticalConnectorVisible = true;
             DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = true; // Visible.
-            DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0.1f;
+            DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
             DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.Color = System.Drawing.Color.FromArgb(204, 204, 204);
 
             // Horizontal Task Connector.
             DefaultStyle.DefaultTaskSettings.IsHorizontalConnectorVisible = false;
             DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = false; // Not Visible.
-            DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0;
+            DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
             DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.Color = System.Drawing.Color.FromArgb(204, 204, 204);
 
             DefaultStyle.DefaultTaskSettings.TasksAboveTimeband = true;

@@ -60,13 +60,13 @@ namespace LanlaRo
             DefaultStyle.DefaultTaskSettings.IsVerticalConnectorVisible = false;
 
             DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.IsVisible = false;
-            DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = 0f;
+            DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.LineWeight = ConnectorSettings.InvisibleConnectorThickness;
             DefaultStyle.DefaultTaskSettings.VerticalConnectorSettings.Color = Color.FromArgb(204, 204, 204);
 
             DefaultStyle.DefaultTaskSettings.IsHorizontalConnectorVisible = true;
 
             DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.IsVisible = true;
-            DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = 0.1f;
+            DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.LineWeight = ConnectorSettings.ThinConnectorThickness;
             DefaultStyle.DefaultTaskSettings.HorizontalConnectorSettings.Color = Color.FromArgb(204, 204, 204);
 
             DefaultStyle.DefaultTaskSettings.TasksBelowTimeband = true;
