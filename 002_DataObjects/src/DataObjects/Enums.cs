@@ -55,7 +55,7 @@ namespace DataObjects
         Chevron16by9Simple = Leaf,
         ParallelTimeline = Leaf,
         // New: each sits in a switch beside the names of all six types above
-        // (OtlPluginSrc .../Rendering/RendererV2.cs, MelneRia/ElapsedTimeRenderer.cs, ShapeFormatterFactory.cs).
+        // (RendererV2.Timeband.cs, ElapsedTimeRenderer.cs, ShapeFormatterFactory.cs).
         Plain = 7,
         RelativeTimeline = 9
     }

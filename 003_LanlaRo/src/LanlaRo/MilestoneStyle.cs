@@ -30,7 +30,7 @@ namespace LanlaRo
 		Star5Point = 13,
 		Star8Point,
 		Heart,
-		// New: AddInPPT9/RendererV2.cs only; no circular milestone shape exists above.
+		// New: RendererV2.TaskDatesAndMilestoneShapes.cs only; no circular milestone shape exists above.
 		Circle = 16
 	}
 }

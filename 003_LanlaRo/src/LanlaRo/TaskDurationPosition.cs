@@ -29,7 +29,7 @@ namespace LanlaRo
         Right,
         InsideCenter = Right,
         OutsideEndDate = Right,
-        // New: AddInPPT9/RendererV2.cs AdjustTaskShapesForTwoElementsInside has it beside Left, Right and Center_Left.
+        // New: RendererV2.TaskDatesAndMilestoneShapes.cs AdjustTaskShapesForTwoElementsInside has it beside Left, Right and Center_Left.
         Center_Right = 6
     }
 }

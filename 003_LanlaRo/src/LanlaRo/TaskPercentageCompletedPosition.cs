@@ -31,7 +31,7 @@ namespace LanlaRo
 		BelowTimeband = Above, // just below the timeband: above a task below it
 		OutsideRightBottom = Below,
 		Top_Right = Below,
-		// New: AddInPPT9/RendererV2.cs AdjustTaskShapesForTwoElementsInside has it beside all six positions.
+		// New: RendererV2.TaskDatesAndMilestoneShapes.cs AdjustTaskShapesForTwoElementsInside has it beside all six positions.
 		Center_Right = 6
 	}
 }

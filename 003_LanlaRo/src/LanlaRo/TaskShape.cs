@@ -33,7 +33,7 @@ namespace LanlaRo
 		Square = SnipDiagonalCornerRectangle,
 		RoundDiagonalCornerRectangle,
 		Arrow = RoundDiagonalCornerRectangle,
-		// New shapes with no counterpart above (only in backup/BackupService_1.16.0/RendererV2.cs).
+		// New shapes with no counterpart above (only in RendererV2.Layout.cs).
 		Bar = 9,
 		Wave = 10
 	}

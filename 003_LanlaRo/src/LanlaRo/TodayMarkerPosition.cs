@@ -9,7 +9,7 @@ namespace LanlaRo
 		Up = Above,
 		Below,
 		Bottom = Below,
-		// AddInPPT9/RendererV2.cs RenderTasksLegacy names the two shown positions (via its TimelineTodayMarkerPosition alias).
+		// RendererV2.TaskDatesAndMilestoneShapes.cs RenderTasksLegacy names the two shown positions (via its TimelineTodayMarkerPosition alias).
 		ShowAsHardLine = Below,
 		ShowAboveTimeband = Above
 	}
