@@ -336,9 +336,7 @@ namespace MelneRia
 
         public static string FormatDate(DateTime dateTime, string fmt)
         {
-            var dateTimeFormat = (DateTimeFormatInfo)CultureInfo.CurrentCulture.DateTimeFormat.Clone();
-            dateTimeFormat.DateSeparator = "/";
-            return dateTime.ToString(fmt, dateTimeFormat);
+            return DataObjects.DateTimeUtils.OtlToString(dateTime, fmt, CultureInfo.CurrentCulture, '/');
         }
 
         /// <summary>
