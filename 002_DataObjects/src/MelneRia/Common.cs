@@ -385,7 +385,7 @@ namespace MelneRia
         public static bool SafeEquals(this float left, float right)
         {
             float diff = Math.Abs(right - left);
-            return diff < 1e-21f;
+            return diff < 1e-3f;
         }
 
         public static DateTime SafeMin(this DateTime? left, DateTime? right)

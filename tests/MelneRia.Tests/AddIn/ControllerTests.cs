@@ -26,6 +26,12 @@ namespace MelneRia.Tests.AddIn
             var milestoneTitle = slide.Shapes[doc.RenderingMap.Milestones.Single().TitleShapeName];
             var taskTitle = slide.Shapes[doc.RenderingMap.Tasks.Single().TitleShapeName];
             var timeband = slide.Shapes[doc.RenderingMap.Timeband.SegmentShapesNames[0]];
+            // ten 0.1 pt nudges down and a 1 pt nudge up bring the timeband back, short only of float rounding
+            var quickPosition = doc.TimebandVerticalPosition.QuickPosition;
+            for (int i = 0; i < 10; i++) timeband.Top += 0.1f;
+            timeband.Top -= 1;
+            new AcceptChangesProcessor(slide, doc, true).AcceptChanges();
+            Assert.Equal(quickPosition, doc.TimebandVerticalPosition.QuickPosition);
             milestoneTitle.TextFrame2.TextRange.Text = "Go live";
             milestoneTitle.Left += 40;
             taskTitle.TextFrame2.TextRange.Text = "Build and test";
