@@ -90,7 +90,7 @@ namespace MelneRia
             {
                 try
                 {
-                    var versionUrl = (LicenseManager.IsPlusEdition() && !LicenseManager.IsTrialVersion()) ? "http://updates.example/app/version-2013-Plus.xml" : "http://updates.example/app/version-2013-Free.xml";
+                    var versionUrl = (LicenseManager.IsPlusEdition() && !LicenseManager.IsTrialVersion()) ? "https://updates.example/app/version-2013-Plus.xml" : "https://updates.example/app/version-2013-Free.xml";
 
                     var readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit };
                     XDocument xml;
