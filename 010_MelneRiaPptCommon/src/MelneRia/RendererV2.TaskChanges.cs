@@ -222,9 +222,9 @@ namespace MelneRia
 
                         if (slot == IntervalDatePosition.Left)
                         {
+                            leftDateShape.Left = taskShape.Left - leftDateShape.Width;
                             // adjust horizontal connector
                             AdjustHorizontalConnectorLenght_WhenLeftShapeIsChanging(slide, taskMap, task, leftDateShape);
-                            leftDateShape.Left = taskShape.Left - leftDateShape.Width;
                         }
                     }
                     break;
