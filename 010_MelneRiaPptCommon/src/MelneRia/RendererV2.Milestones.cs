@@ -603,9 +603,9 @@ namespace MelneRia
                 shapeMilestoneTitle.TextFrame2.AutoSize = MsoAutoSize.msoAutoSizeShapeToFitText;
 
                 if (milestone.BelowTimeband)
-                    CheckLargestMilestoneTitleHeigthAbove(shapeMilestoneTitle);
-                else
                     CheckLargestMilestoneTitleHeigthBelow(shapeMilestoneTitle);
+                else
+                    CheckLargestMilestoneTitleHeigthAbove(shapeMilestoneTitle);
                 CheckMilestoneMinMaxPosition(shapeMileStone);
                 CheckMilestoneMinMaxPosition(shapeMilestoneTitle);
                 CheckMilestoneMinMaxPosition(shapeMilestoneDate);
